@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 
-using QuadaLin.Entity.General;
+using MediMCP.Entity.General;
 using Brivivia.CSPAdapter.ORM;
 using Brivivia.CSPAdapter.BizHandler;
 using Brivivia.CSPAdapter.Common;

@@ -1,4 +1,4 @@
-using QuadaLin.Entity.General;
+using MediMCP.Entity.General;
 using Brivivia.CSPAdapter.BizMenZhen.DBEntity;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.ORM;
@@ -13,7 +13,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
     /// Static helpers that query the hospital database and map rows into the shared outpatient
     /// entities.
     /// </summary>
-    public class BasicMethod
+    public partial class BasicMethod
     {
         /// <summary>
         /// 判断是否为周末
@@ -266,10 +266,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         /// Builds one pending-charge bill from the unbilled prescription and exam rows, or returns
         /// bingRenBills when there are none.
         /// </summary>
-        public static List<I_MenZhenSF> PackMenZhenYjsxx(List<QuadaLin.Entity.General.I_MenZhenCF> bingRenCfxx,
-            List<QuadaLin.Entity.General.I_MenZhenYJ> bingRenYjxx, List<I_MenZhenJZJL> bingRenJzxx, List<I_MenZhenSF> bingRenBills)
+        public static List<I_MenZhenSF> PackMenZhenYjsxx(List<MediMCP.Entity.General.I_MenZhenCF> bingRenCfxx,
+            List<MediMCP.Entity.General.I_MenZhenYJ> bingRenYjxx, List<I_MenZhenJZJL> bingRenJzxx, List<I_MenZhenSF> bingRenBills)
         {
-            List<QuadaLin.Entity.General.I_MenZhenSFMX> hisBillDetail = null;
+            List<MediMCP.Entity.General.I_MenZhenSFMX> hisBillDetail = null;
             //费用明细 - 药品
             if (bingRenCfxx != null && bingRenCfxx.Count > 0)
             {
@@ -365,7 +365,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         /// 获取病人就诊疾病信息
         /// </summary>
         /// <returns></returns>
-        public static List<QuadaLin.Entity.General.I_MenZhenJBXX> PackMenZhenJbxx(List<QuadaLin.Entity.General.I_MenZhenJBXX> bingRenJbxx, List<QuadaLin.Entity.General.I_MenZhenJZJL> bingRenJzxx,
+        public static List<MediMCP.Entity.General.I_MenZhenJBXX> PackMenZhenJbxx(List<MediMCP.Entity.General.I_MenZhenJBXX> bingRenJbxx, List<MediMCP.Entity.General.I_MenZhenJZJL> bingRenJzxx,
             string dynamicSql, List<System.Data.Common.DbParameter> DbPara)
         {
             DBAccessor db = new DBAccessor("ZJHIS");

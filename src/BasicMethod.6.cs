@@ -1,7 +1,7 @@
 using Brivivia.CSPAdapter.ORM;
 using MediMCP.Entity.General;
 using MediMCP.Entity.General.Entity;
-using SWSoft.Framework.DBVisitor;
+using SWSoft.Framework;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

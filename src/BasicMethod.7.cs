@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MediMCP.Entity.General;
-using Brivivia.CSPAdapter.BizMenZhen.Common;
+using DBEntity_JiaXingSDRYY = Brivivia.CSPAdapter.Entity.DBEntity_JiaXingSDRYY;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.Entity;
 using Brivivia.CSPAdapter.ORM;
@@ -137,7 +137,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 var bm = new BasicMethod();
                 if (bingRenYjxx.Count(w => w.ZhenLiaoGLDM == bm.LabClass && string.IsNullOrEmpty(w.ShouFeiID)) > 0)
                 {
-                    bm.BingRenBindChargeDetails_JiaXingSDRYY(ref bingRenYjxx, dbListYj);
+                    bm.BingRenBindChargeDetails_MivaNia(ref bingRenYjxx, dbListYj);
                 }
             }
             return bingRenYjxx;

@@ -3,6 +3,7 @@ using Brivivia.CSPAdapter.BizHandler;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.Entity.DBEntity_MivaNia;
 using Brivivia.CSPAdapter.ORM;
+using Db_BingRenMZCFXX = Brivivia.CSPAdapter.ORM.Db_BingRenMZCFXX;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -170,7 +171,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         /// </summary>
         /// <param name="ospChargeDetails"></param>
         /// <param name="hisChargeDetails"></param>
-        public virtual void BingRenBindChargeDetails_MivaNia(ref List<I_MenZhenYJ> ospChargeDetails, IList<Db_BingRenYJXX> hisChargeDetails)
+        public virtual void BingRenBindChargeDetails_MivaNia(ref List<I_MenZhenYJ> ospChargeDetails, IEnumerable<Db_BingRenYJXX> hisChargeDetails)
         {
             // Only lab rows with a non-zero item code and price and a sample type found in the
             // list string take part. Rows sharing executing department, lab category, HUAYANDBH

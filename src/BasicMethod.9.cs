@@ -1,7 +1,7 @@
 using Brivivia.CSPAdapter.ORM;
 using Brivivia.CSPAdapter.Entity;
 using SWSoft.Framework;
-using SWSoft.Framework.DBVisitor;
+using DBEntity_MivaNia = Brivivia.CSPAdapter.Entity.DBEntity_MivaNia;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -17,10 +17,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
     /// Reads today's and upcoming outpatient schedules with their remaining slots, and records
     /// electronic health card use against a visit.
     /// </summary>
-    public class BasicMethod
+    public partial class BasicMethod
     {
-        //是否保存卡与就诊记录对照
-        static readonly bool SaveYKJL;
         public string LabClass { get; set; }
 
         public BasicMethod()

@@ -12,32 +12,8 @@ using System.Text;
 
 namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 {
-    public class OSPMenZhen : OSPBase
+    public partial class OSPMenZhen : OSPBase
     {
-        /// <summary>
-        /// 数据访问器
-        /// </summary>
-        private DBAccessor DbAccess;
-        /// <summary>
-        /// 操作员代码
-        /// </summary>
-        string CAOZUOYDM;
-        /// <summary>
-        /// 支付宝支付交易类型
-        /// </summary>
-        string ZHIFUBAOJYLX;
-        /// <summary>
-        /// 微信支付交易类型
-        /// </summary>
-        string WEIXINJYLX;
-        /// <summary>
-        /// 预约读取排班是否做周筛选
-        /// </summary>
-        private bool isYuyuePBZJ;
-        /// <summary>
-        /// 是否更新HIS库存信息，true=更新（标识HIS中库存信息由表[f_yaopincxpcb]的列[shuliang]进行控制），false=不更新（标识HIS中库存信息由表[f_yaopincxpcb]的列[shuliangn]进行控制）
-        /// </summary>
-        private bool UpdatePCKCXX = false;
         /// <summary>
         /// 自助机处理门诊缴费请求（扫码直支付）
         /// </summary>

@@ -72,9 +72,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     BizContentGHMX_IN yibaoghmx_in = new BizContentGHMX_IN();
                     yibaoghmx_in.resultType = "json";
                     yibaoghmx_in.yad900 = "hoslife";
-                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                     yibaoghmx_in.yad902 = "XARSZFB060";
-                    yibaoghmx_in.yad904 = getStr(true, 10);
+                    yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                     Db_YiBaoGHMX_RC yibaoghmx_rc = new Db_YiBaoGHMX_RC();
 
                     //固定内容
@@ -109,9 +109,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     BizContentZFMX_IN yibaoghmx_in = new BizContentZFMX_IN();
                     yibaoghmx_in.resultType = "json";
                     yibaoghmx_in.yad900 = "hoslife";
-                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                     yibaoghmx_in.yad902 = "XARSZFB070";
-                    yibaoghmx_in.yad904 = getStr(true, 10);
+                    yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                     Db_YiBaoZFMX_RC yibaoghmx_rc = new Db_YiBaoZFMX_RC();
 
                     //固定内容
@@ -236,9 +236,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     BizContentGHZF_IN yibaoghmx_in = new BizContentGHZF_IN();
                     yibaoghmx_in.resultType = "json";
                     yibaoghmx_in.yad900 = "hoslife";
-                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                     yibaoghmx_in.yad902 = "XARSZFB061";
-                    yibaoghmx_in.yad904 = getStr(true, 10);
+                    yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                     Db_YiBaoGHZF_RC yibaoghmx_rc = new Db_YiBaoGHZF_RC();
                     //固定内容
                     yibaoghmx_rc.hospitalCode = YHHospitalID;
@@ -268,9 +268,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     BizContentMZZF_IN yibaoghmx_in = new BizContentMZZF_IN();
                     yibaoghmx_in.resultType = "json";
                     yibaoghmx_in.yad900 = "hoslife";
-                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                    yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                     yibaoghmx_in.yad902 = "XARSZFB071";
-                    yibaoghmx_in.yad904 = getStr(true, 10);
+                    yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                     Db_YiBaoMZZF_RC yibaoghmx_rc = new Db_YiBaoMZZF_RC();
                     //固定内容
                     yibaoghmx_rc.hospitalCode = YHHospitalID;
@@ -399,9 +399,9 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 BizContentGHZF_IN yibaoghmx_in = new BizContentGHZF_IN();
                 yibaoghmx_in.resultType = "json";
                 yibaoghmx_in.yad900 = "hoslife";
-                yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                 yibaoghmx_in.yad902 = "XARSZFB073";
-                yibaoghmx_in.yad904 = getStr(true, 10);
+                yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                 Db_YiBaoGHZF_RC yibaoghmx_rc = new Db_YiBaoGHZF_RC();
                 //固定内容
                 yibaoghmx_rc.hospitalCode = YHHospitalID;
@@ -478,9 +478,9 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 BizContentMZZF_IN yibaoghmx_in = new BizContentMZZF_IN();
                 yibaoghmx_in.resultType = "json";
                 yibaoghmx_in.yad900 = "hoslife";
-                yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + getStr(true, 4);
+                yibaoghmx_in.yad901 = DateTime.Now.ToString("yyyyMMddHHmmss") + BasicMethod.getStr(true, 4);
                 yibaoghmx_in.yad902 = "XARSZFB072";
-                yibaoghmx_in.yad904 = getStr(true, 10);
+                yibaoghmx_in.yad904 = BasicMethod.getStr(true, 10);
                 Db_YiBaoMZZF_RC yibaoghmx_rc = new Db_YiBaoMZZF_RC();
                 //固定内容
                 yibaoghmx_rc.hospitalCode = YHHospitalID;

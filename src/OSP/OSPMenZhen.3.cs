@@ -7,8 +7,6 @@ using System.Data;
 
 using MediMCP.Entity;
 using MediMCP.Entity.General;
-using MediMCP.Entity.Duty;
-using Brivivia.WebServices;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.ORM;
 using Brivivia.CSPAdapter.BizHandler;

@@ -6,7 +6,6 @@ using Brivivia.CSPAdapter.Common;
 using MediMCP.Entity.General;
 using MediMCP.Entity.General.Entity;
 using System.Data.Common;
-using Brivivia.CSPAdapter.Common.Encrypt;
 using Brivivia.CSPAdapter.ORM;
 using System.Data;
 using Brivivia.CSPAdapter.Entity;

@@ -8,8 +8,8 @@ using System.Data;
 using Brivivia.CSPAdapter.ORM;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.BizHandler;
-using QuadaLin.Entity.General;
-using QuadaLin.Entity.General.Entity;
+using MediMCP.Entity.General;
+using MediMCP.Entity.General.Entity;
 using System.Data.Common;
 using System.Data.Entity;
 #endregion

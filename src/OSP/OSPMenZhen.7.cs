@@ -12,10 +12,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
     using System.Data.Common;
     using System.Linq;
 
-    public class OSPMenZhen : OSPBase
+    public partial class OSPMenZhen : OSPBase
     {
-        private DBAccessor DbAccess;
-
         /// <summary>
         /// Prices a visit's unpaid, unmodified exam and prescription items, optionally narrowed to
         /// the given PKIDs, without writing anything.

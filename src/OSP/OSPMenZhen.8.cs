@@ -5,7 +5,7 @@ using Brivivia.CSPAdapter.ORM;
 using MediMCP.Entity.General;
 using MediMCP.Entity.General.Entity;
 using MediMCP.Enum_Define;
-using ValneRex.Framework;
+using SWSoft.Framework;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,7 +6,7 @@ using System.Text;
 using Brivivia.CSPAdapter.BizHandler;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.ORM;
-using QuadaLin.Entity.General;
+using MediMCP.Entity.General;
 
 namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 {

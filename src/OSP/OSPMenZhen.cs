@@ -1,4 +1,4 @@
-using QuadaLin.Entity.General;
+using MediMCP.Entity.General;
 using Brivivia.CSPAdapter.BizHandler;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.Entity;

@@ -4,7 +4,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
     using Brivivia.CSPAdapter.Common;
     using Brivivia.CSPAdapter.ORM;
     using MediMCP.Entity.General;
-    using SWSoft.Framework.DBVisitor;
+    using SWSoft.Framework;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Brivivia.CSPAdapter.BizMenZhen.DBEntity
+{
+    public class Db_GuaHaoYSYHYXX
+    {
+        public DateTime HAOYUANSYRQ { get; set; }
+        public string HAOYUANSYSJ { get; set; }
+        public string HAOYUANSYXH { get; set; }
+        public string PAIBANKSDM { get; set; }
+        public string PAIBANYSGH { get; set; }
+        public string PAIBANGHLB { get; set; }
+        public string PAIBANID { get; set; }
+    }
+}

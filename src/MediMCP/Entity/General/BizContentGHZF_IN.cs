@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace MediMCP.Entity.General
+{
+    public class BizContentGHZF_IN
+    {
+        public Yad906GHZF yad906 { get; set; }
+        public string resultType { get; set; }
+        public string yad900 { get; set; }
+        public string yad901 { get; set; }
+        public string yad902 { get; set; }
+        public string yad904 { get; set; }
+    }
+}

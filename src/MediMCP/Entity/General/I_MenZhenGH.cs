@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace MediMCP.Entity.General
+{
+    public class I_MenZhenGH
+    {
+        public DateTime? JiuZhenRQ { get; set; }
+        public string GuaHaoLB { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace MediMCP.Entity.General
+{
+    public class I_MenZhenJZJL_Reqs
+    {
+        public string JiuZhenKH { get; set; }
+    }
+}
