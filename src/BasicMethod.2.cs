@@ -97,7 +97,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     regFees.ZHENLIAOFEIMC = detail.ZHENLIAOFEIMC;
                     regFees.ZHENLIAOFEIZFBL = 1;
                     regFees.ZHENLIAOJSFDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
-                    regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
+                    regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFGLDM) ? 0 : int.Parse(detail.ZHENLIAOJSFGLDM);
                     regFees.ZHENLIAOJSFGLMC = "诊疗费";
                     regFees.ZHENLIAOJSFJE = decimal.Parse(detail.ZHENLIAOJSF.ToString());
                     regFees.ZHENLIAOJSFMC = detail.ZHENLIAOJSFMC;
@@ -242,7 +242,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     regFees.ZHENLIAOFEIMC = detail.ZHENLIAOFEIMC;
                     regFees.ZHENLIAOFEIZFBL = 1;
                     regFees.ZHENLIAOJSFDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
-                    regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
+                    regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFGLDM) ? 0 : int.Parse(detail.ZHENLIAOJSFGLDM);
                     regFees.ZHENLIAOJSFGLMC = "诊疗费";
                     regFees.ZHENLIAOJSFJE = decimal.Parse(detail.ZHENLIAOJSF.ToString());
                     regFees.ZHENLIAOJSFMC = detail.ZHENLIAOJSFMC;

@@ -27,14 +27,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         /// <returns>挂号费</returns>
         public static RegFees GetRegFeesGH(I_TranGuaHaoFK_Req reg, AdapterContext_HisDb Ac, Db_BingRenXX patientInfo, Brivivia.CSPAdapter.Entity.DBEntity_MivaNia.Db_YiYuanDTPBXX dbYiYuanDtpbxx, IList<Db_BingRenGHXX> dbBingRenGhxxList)
         {
-            // The treatment fee code and amount have no empty check, so the schedule must supply
-            // them as integer text. An amount such as "10.5" cannot be parsed here.
+            // The treatment fee code has no empty check, so the schedule must supply it as integer
+            // text.
             var feesEntity = new RegFees
             {
                 ZHENLIAOFEIDM = int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIDM),
                 ZHENLIAOFEIGLDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM) ? 0 : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOFEI.ToString()),
                 ZHENLIAOFEIMC = dbYiYuanDtpbxx.ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
 
@@ -50,10 +50,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             // discount steps below never run for this call.
             if (ToolMethod.ConfigValue("AgainRegDeals") == "1")
             {
-                // Fees are waived only when no registration in the list has both GUAHAOZFPB and
-                // GUAHAOTHBZ different from 1. An empty list therefore waives both fees. Any
-                // single such registration keeps the full schedule fees.
-                if (dbBingRenGhxxList.Count(w => w.GUAHAOZFPB != 1 && w.GUAHAOTHBZ != 1) < 1)
+                // One registration in the list with both GUAHAOZFPB and GUAHAOTHBZ different
+                // from 1 is enough to waive both fees.
+                if (dbBingRenGhxxList.Count(w => w.GUAHAOZFPB != 1 && w.GUAHAOTHBZ != 1) >= 1)
                 {
                     feesEntity.ZHENLIAOJSFJE = 0;
                     feesEntity.ZHENLIAOFEIJE = 0;
@@ -189,7 +188,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 ZHENLIAOFEIDM = int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIDM),
                 ZHENLIAOFEIGLDM = int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEI.ToString()),
                 ZHENLIAOFEIMC = dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
 
@@ -214,9 +213,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             // 23:59:59 on the same date, so the range covers the whole day.
             var endDateTime = Convert.ToDateTime(beginDateTime.ToString("yyyy-MM-dd HH:mm:ss").Replace("00:00:00", "23:59:59"));
             var dbYiYuanDTPBXX1 =
-            Ac.Db_V_YIYUANDTPBXX_MCP.Where(w => w.DANGTIANPBLBDM == regCategroy &&
+            Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == regCategroy &&
                                         DateTime.Parse(w.DANGTIANPBRQ) >= beginDateTime &&
-                                        DateTime.Parse(w.DANGTIANPBRQ) <= endDateTime).AsNoTracking().ToList().
+                                        DateTime.Parse(w.DANGTIANPBRQ) <= endDateTime).
                 FirstOrDefault();
             // The holiday schedule row must exist. If none is found for the category and date,
             // this line throws.

@@ -218,7 +218,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
             // The IN clause is appended after the date filter, so the two conditions are joined by
             // AND.
-            strSql.Append(string.Format(" AND A.PAIBANID IN ({0})", string.Join(",", paramNames)));
+            if (paramNames.Count > 0)
+                strSql.Append(string.Format(" AND A.PAIBANID IN ({0})", string.Join(",", paramNames)));
             IList<Brivivia.CSPAdapter.Entity.DBEntity_MivaNia.Db_GuaHaoYSYHYXX> result = db.ExecuteList<Brivivia.CSPAdapter.Entity.DBEntity_MivaNia.Db_GuaHaoYSYHYXX>(strSql.ToString(), dpm.ToArray());
             return result.Select(s => new I_MenZhenHY()
             {

@@ -321,10 +321,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             {
                DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, bingRenJZKH, ParameterDirection.Input)
             };
-            // The statement has no placeholder for :PARM_JIUZHENKH, so the bound card number does
-            // not filter the rows that come back.
             IList<Db_BingRenXX>
-                dbListBh = DbAccess.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP  A   ",
+                dbListBh = DbAccess.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP  A  WHERE A.JIUZHENKH=:PARM_JIUZHENKH ",
                     paramVal.ToArray());
             if (dbListBh.Count > 0)
             {

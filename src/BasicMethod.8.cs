@@ -304,11 +304,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 cfmxxx.GeiYaoFS = item.GEIYAOFS;
 
                 cfxx.MingXiJEs.Add(cfmxxx);
-                // Categories are matched on both code and name. A match only adds this amount to
-                // the existing category total.
+                // Categories are matched on both code and name. A match adds this drug and its
+                // amount to the existing category.
                 gl=bingRenCfxx.Find(g => g.GuiLeiDM == item.YAOPINGLDM && g.GuiLeiMC == item.YAOPINGLMC);
                 if (gl != null)
                 {
+                    gl.MingXiJEs.Add(cfmxxx);
                     gl.JinE += item.JINE;
                 }
                 else

@@ -400,11 +400,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                         // The entry exists at this point because the step above adds it when
                         // missing.
                         var gl = cf.ShouFeiGLJEList.Where(w => w.GuiLeiDM == item.ZHENLIAOGLDM).FirstOrDefault();
-                        // The existing ids are one comma-joined string, and this check is a
-                        // substring match. An id is appended only when its text is not already
-                        // inside that string. For example, starting from "A", adding B gives
-                        // "A,B".
-                        if (!gl.ChuFangID.Contains(item.YIJISB))
+                        // The existing ids are one comma-joined string; it is split on ',' so that
+                        // an id is not matched as a substring of a longer one. For example,
+                        // starting from "A", adding B gives "A,B".
+                        if (!gl.ChuFangID.Split(',').Contains(item.YIJISB))
                         {
                             gl.ChuFangID = gl.ChuFangID + "," + item.YIJISB;
                         }

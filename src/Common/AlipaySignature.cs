@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Brivivia.CSPAdapter.Common
 {
@@ -33,13 +34,8 @@ namespace Brivivia.CSPAdapter.Common
 
         private static RSAParameters ReadPrivateKey(string pem)
         {
-            StringBuilder base64 = new StringBuilder();
-            foreach (string line in pem.Split('\n'))
-            {
-                if (!line.StartsWith("-----"))
-                    base64.Append(line.Trim());
-            }
-            BinaryReader reader = new BinaryReader(new MemoryStream(Convert.FromBase64String(base64.ToString())));
+            string base64 = Regex.Replace(Regex.Replace(pem, "-----[A-Z ]+-----", string.Empty), @"\s", string.Empty);
+            BinaryReader reader = new BinaryReader(new MemoryStream(Convert.FromBase64String(base64)));
             ReadLength(reader, 0x30);
             ReadInteger(reader);
             if (reader.PeekChar() == 0x30)

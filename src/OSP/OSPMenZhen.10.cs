@@ -30,7 +30,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             //调用预结算接口
             try
             {
-                ypResult = YuJieSuanMX(ToolMethod.ToJson(yuJieSuanTranEntity));
+                ypResult = JieSuanMX(ToolMethod.ToJson(yuJieSuanTranEntity));
                 if (ypResult.ErrorCode < 0)
                 {
                     ToolMethod.TuiFEiYY(

@@ -312,7 +312,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             var list1 = LogAccess.ExecuteList<Db_YiYuanDTPBXX>(sql1, listPrm.ToArray());
             if (list1.Count == 0)
             {
-                return ToolMethod.PackResult(-1001, "找不到排班信息" + sql1, null);
+                return ToolMethod.PackResult(-1001, null, "找不到排班信息" + sql1);
             }
             I_TranGuaHaoPrePay_Rep rep = new I_TranGuaHaoPrePay_Rep();
             var listYj = new List<I_MenZhenYJ>();

@@ -118,7 +118,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                         Params.Clear();
                         //2、取一周排班信息
-                        Params.Add(db.CreateParameter(db, ":PARM_YIZHOUPAIBANID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
+                        Params.Add(db.CreateParameter(db, ":PARM_YIZHOUPBID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
                         Sql = @" SELECT * FROM V_YIYUANYZPBXX_MCP WHERE YIZHOUPBID=:PARM_YIZHOUPBID ";
                         IList<Db_YiYuanYZPBXX> listYiZhou = DbAccess.ExecuteList<Brivivia.CSPAdapter.ORM.Db_YiYuanYZPBXX>(Sql, Params.ToArray());
                         LogUtils.Info("挂号付款 ------取一周排班信息 " + Sql);
@@ -137,8 +137,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     {
                         Params.Clear();
                         //3、取当天排班信息
-                        Params.Add(db.CreateParameter(db, ":PARM_YIZHOUPBID", DbType.AnsiString, req.DangTianPBID, ParameterDirection.Input));
-                        Sql = @" SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE YIZHOUPBID=:PARM_YIZHOUPBID ";
+                        Params.Add(db.CreateParameter(db, ":PARM_DANGTIANPBID", DbType.AnsiString, req.DangTianPBID, ParameterDirection.Input));
+                        Sql = @" SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANPBID=:PARM_DANGTIANPBID ";
                         IList<Db_YiYuanDTPBXX> listDangTian = DbAccess.ExecuteList<Db_YiYuanDTPBXX>(Sql, Params.ToArray());
                         LogUtils.Info("挂号付款 ------取当天排班信息 " + Sql);
                         if (listDangTian.Count == 0)

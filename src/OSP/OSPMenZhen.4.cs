@@ -90,9 +90,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 if (jiuzhenrq.Subtract(DateTime.Now).Days > 0)//不是当天
                 {
                     paramsList.Clear();
-                    // This parameter name differs from the placeholder in the query below, so
-                    // binding depends on how DbAccess matches names.
-                    paramsList.Add(DbAccess.CreateParameter(":PARM_YIZHOUPAIBANID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
+                    paramsList.Add(DbAccess.CreateParameter(":PARM_YIZHOUPBID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
                     string SQL_YiZhouPB = " SELECT * FROM V_YIYUANYZPBXX_MCP WHERE YIZHOUPBID=:PARM_YIZHOUPBID ";
                     var YiZhouPB = DbAccess.ExecuteList<Db_YiYuanYZPBXX>(SQL_YiZhouPB, paramsList.ToArray());
                     if (YiZhouPB.Count == 0)

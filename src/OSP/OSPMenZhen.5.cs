@@ -226,12 +226,17 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 if (!string.IsNullOrEmpty(sb_chufangid.ToString()))
                                 {
                                     list_param_ok.Clear();
+                                    list_param_ok.Add(his_db.CreateParameter(his_db, ":PARM_SFZH", DbType.AnsiString, brjbxx_dbmodel.ZHENGJIANHM, ParameterDirection.Input));
+                                    list_param_ok.Add(his_db.CreateParameter(his_db, ":PARM_XM", DbType.AnsiString, brjbxx_dbmodel.XINGMING, ParameterDirection.Input));
                                     querySql = string.Format(" SELECT  TO_CHAR(NVL(LXDH,'0')) ShouJiHM,TO_CHAR(JZKH) JiuZhenKH,TO_CHAR(FEIYONGXZ) JiuZhenKLX,FEIYONGXZ FeiYongLX,FEIYONGXZ KaLeiXing,XIUGAISJ CaoZuoSJ FROM GY_BRJBXXK  where (SFZH =:PARM_SFZH) AND NVL(ZFPB,0) = 0 and xingming=:PARM_XM ", sb_chufangid.ToString());
                                     his_db.ExecuteSql(his_db, querySql, list_param_ok.ToArray());
                                 }
                                 if (!string.IsNullOrEmpty(sb_yijiid.ToString()))
                                 {
                                     list_param_ok.Clear();
+                                    list_param_ok.Add(his_db.CreateParameter(his_db, ":PARM_JZKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
+                                    list_param_ok.Add(his_db.CreateParameter(his_db, ":PARM_SFZH", DbType.AnsiString, brjbxx_dbmodel.ZHENGJIANHM, ParameterDirection.Input));
+                                    list_param_ok.Add(his_db.CreateParameter(his_db, ":PARM_XM", DbType.AnsiString, brjbxx_dbmodel.XINGMING, ParameterDirection.Input));
                                     querySql = string.Format(" SELECT count(*) FROM GY_BRJBXXK  where  JZKH =:PARM_JZKH and  sfzh=:PARM_SFZH and xm=:PARM_XM AND NVL(ZFPB,0) = 0", sb_yijiid.ToString());
                                     his_db.ExecuteSql(his_db, querySql, list_param_ok.ToArray());
                                 }

@@ -223,7 +223,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 group p by new { p.YaoPinGLDM, p.YaoPinGLMC } into r
                                 select new { drugsLargeProCode = r.Key.YaoPinGLDM, drugsLargeProName = r.Key.YaoPinGLMC, drugsAmount = r.Sum(x => x.JinE) });
 
-                    Rep.MenZhenSFMXList = t2.Select(s => new I_MenZhenSFMX
+                    Rep.MenZhenSFMXList = (Rep.MenZhenSFMXList ?? new List<I_MenZhenSFMX>()).Concat(t2.Select(s => new I_MenZhenSFMX
                     {
                         JiuZhenKH = patientInfo.JIUZHENKH, //采用his自己的就诊卡号，确保显示的是wjzkh
                         JiuZhenJLID = Rep.MenZhenCFList.FirstOrDefault().JiuZhenJLID,
@@ -231,7 +231,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         HeSuanDM = s.drugsLargeProCode,
                         HeSuanMC = s.drugsLargeProName,
                         JieSuanJE = s.drugsAmount
-                    }).ToList();
+                    })).ToList();
                 }
 
                 //3.0 合计明细金额
@@ -271,11 +271,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 {
                     if (pubParameter.FirstOrDefault().clum5 == "1")
                     {
-                        // Math.Round with one digit uses banker's rounding: 12.25 becomes 12.2 and
-                        // 12.35 becomes 12.4. This differs from the away-from-zero rounding used
-                        // for each line.
-                        Rep.ShouFeiJE = Math.Round(YiJiJE, 1);
-                        Rep.FeiYongZE = Math.Round(YiJiJE, 1);
+                        // One digit, halves away from zero, as the quote in YuJieSuanMX: 12.25
+                        // becomes 12.3.
+                        Rep.ShouFeiJE = Math.Round(YiJiJE, 1, MidpointRounding.AwayFromZero);
+                        Rep.FeiYongZE = Math.Round(YiJiJE, 1, MidpointRounding.AwayFromZero);
                     }
                     else
                     {

@@ -215,6 +215,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 // When both numbers are sent, this guardian query replaces the query built above.
                 if (!string.IsNullOrEmpty(req.JianHuRZJH))
                 {
+                    list.Clear();
                     sql = "SELECT TO_CHAR(NVL(LXDH,'0')) ShouJiHM,TO_CHAR(JZKH) JiuZhenKH,TO_CHAR(FEIYONGXZ) JiuZhenKLX,XIUGAISJ CaoZuoSJ FROM GY_BRJBXXK where JHRSFZH =:PARM_JHRSFZH AND NVL(ZFPB, 0) = 0 and xingming =:PARM_XM";
                     list.Add(accessor.CreateParameter(":PARM_JHRSFZH", DbType.AnsiString, req.JianHuRZJH, ParameterDirection.Input));
                     list.Add(accessor.CreateParameter(":PARM_XM", DbType.AnsiString, req.XingMing, ParameterDirection.Input));

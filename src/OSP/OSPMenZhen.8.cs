@@ -249,7 +249,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             dbParams.Add(hisDb.CreateParameter(":PARM_SHENFENZH", DbType.AnsiString, bdReq.ZhengJianHM, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_XIEYIHM", DbType.AnsiString, bdReq.BangDingXYHM, ParameterDirection.Input));
             //判断是否已经绑定
-            var bddb = hisDb.ExecuteSingle<CommonTempEntity>(ybsql, dbParams.ToArray());
+            var bddb = hisDb.ExecuteSingle<CommonTempEntity>(" SELECT JIUZHENKH DataCol01 FROM GY_BANGDINGGX WHERE SHENFENZH=:PARM_SHENFENZH AND XIEYIHM=:PARM_XIEYIHM AND ZUOFEIPB=0", dbParams.ToArray());
             // When a record is found, the method returns code 1 with the patient info and writes
             // nothing new.
             if (bddb != null)
@@ -273,14 +273,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             dbParams.Add(hisDb.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, bdReq.JiuZhenKH, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_SHENFENZH", DbType.AnsiString, bdReq.ZhengJianHM, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_BINGRENXM", DbType.AnsiString, bdReq.BingRenXM, ParameterDirection.Input));
-            dbParams.Add(hisDb.CreateParameter(":PARM_XIEYIHM", DbType.AnsiString, bdReq.BangDingYHHM, ParameterDirection.Input));
+            dbParams.Add(hisDb.CreateParameter(":PARM_XIEYIHM", DbType.AnsiString, bdReq.BangDingXYHM, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_LIANXIDH", DbType.AnsiString, bdReq.ShouJiHM, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_BINGRENSB", DbType.AnsiString, bdReq.BangDingYHHM, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_CAOZUORQ", DbType.DateTime, DateTime.Now, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_CAOZUOGH", DbType.AnsiString, operatorCode, ParameterDirection.Input));
-            dbParams.Add(hisDb.CreateParameter(":PARM_BEIZHUXX", DbType.DateTime, bdReq.BeiZhuXX, ParameterDirection.Input));
+            dbParams.Add(hisDb.CreateParameter(":PARM_BEIZHUXX", DbType.AnsiString, bdReq.BeiZhuXX, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_BANGDINGLX", DbType.AnsiString, bdReq.LaiYuan, ParameterDirection.Input));
-            int dbrows = hisDb.ExecuteSql(@"INSERT INTO GY_BANGDINGGX(JIUZHENKH,SHENFENZH,BINGRENXM,XIEYIHM,LIANXIDH,BINGRENSB,BANGDINGRQ,CAOZUORQ,CAOZUOGH,BEIZHUXX,BANGDINGLX,ZUOFEIPB)(:PARM_JIUZHENKH,:PARM_SHENFENZH,:PARM_BINGRENXM,:PARM_XIEYIHM,:PARM_LIANXIDH,:PARM_BINGRENSB,Sysdate,Sysdate,:PARM_CAOZUORQ,:PARM_CAOZUOGH,:PARM_BEIZHUXX,:PARM_BANGDINGLX,0)", dbParams.ToArray());
+            int dbrows = hisDb.ExecuteSql(@"INSERT INTO GY_BANGDINGGX(JIUZHENKH,SHENFENZH,BINGRENXM,XIEYIHM,LIANXIDH,BINGRENSB,BANGDINGRQ,CAOZUORQ,CAOZUOGH,BEIZHUXX,BANGDINGLX,ZUOFEIPB) VALUES (:PARM_JIUZHENKH,:PARM_SHENFENZH,:PARM_BINGRENXM,:PARM_XIEYIHM,:PARM_LIANXIDH,:PARM_BINGRENSB,Sysdate,:PARM_CAOZUORQ,:PARM_CAOZUOGH,:PARM_BEIZHUXX,:PARM_BANGDINGLX,0)", dbParams.ToArray());
             // Any non-zero row count is treated as success and returns the patient info. Zero rows
             // returns code 0.
             if (dbrows != 0)
@@ -347,12 +347,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 {
                     // The HIS database context is scoped to the lookup and released when the block
                     // ends, including on an exception.
-                    using (new AdapterContext_HisDb())
+                    using (AdapterContext_HisDb hisDb = new AdapterContext_HisDb())
                     {
                         switch (reqData.HaoYuanLX)
                         {
-                            // The Day type fetches nothing, so it ends with code 0 below.
                             case (int)HaoYuanLX.Day:
+                                repData = BasicMethod.GetTodayShiftPlan(hisDb, reqData);
                                 break;
                             case (int)HaoYuanLX.Week:
                                 repData = BasicMethod.GetWeekShiftPlan2(reqData);

@@ -33,7 +33,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             OSPResult yjresult = null;
             try
             {
-                yjresult = YuJieSuanMX(yujiesuan.ToJson());
+                yjresult = JieSuanMX(yujiesuan.ToJson());
 
                 if (yjresult.ErrorCode < 0)
                 {

@@ -116,11 +116,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
             //1.5预约在就诊日的前一天的截止时间(当然超出也无法提交了)
             string resEndTime = ToolMethod.ConfigValue("ResEndTime", "16:00");
-            // Cutoff applies only when now plus one day equals YuYueRQ exactly; DateTime.Now
-            // carries a time of day, so this matches only if YuYueRQ has the same time component.
-            // Both clock times are parsed as today's date, so only hour and minute are compared,
-            // e.g. 16:05 vs "16:00" gives >= 0 and rejects.
-            if (!string.IsNullOrEmpty(resEndTime) && DateTime.Now.AddDays(1) == req.YuYueRQ && System.DateTime.Compare(Convert.ToDateTime(DateTime.Now.ToString("HH:mm")), Convert.ToDateTime(resEndTime)) >= 0)
+            // Cutoff applies when the visit date is tomorrow. Both clock times are parsed as
+            // today's date, so only hour and minute are compared, e.g. 16:05 vs "16:00" gives >= 0
+            // and rejects.
+            if (!string.IsNullOrEmpty(resEndTime) && DateTime.Now.Date.AddDays(1) == req.YuYueRQ.Date && System.DateTime.Compare(Convert.ToDateTime(DateTime.Now.ToString("HH:mm")), Convert.ToDateTime(resEndTime)) >= 0)
             {
                 return ToolMethod.PackResult(-1006, null, string.Format("预约操作：预约在就诊日{0}的前一天{1}时已截止，已无法预约", req.YuYueRQ.ToString(), resEndTime));
             }

@@ -77,7 +77,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                     return ToolMethod.PackResult(-2007, null, "取号操作：需要取号的预约信息已被取号");
                 }
-                if (ghyyxx.FirstOrDefault().ZHUANGTAI == "2")
+                if (ghyyxx.FirstOrDefault().ZHUANGTAI == "-1")
                 {
                     ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                     return ToolMethod.PackResult(-2008, null, "取号操作：需要取号预约的信息已被取消");
@@ -209,7 +209,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         parms.Add(DbAccess.CreateParameter(":PARM_GUAHAOID", System.Data.DbType.AnsiString, GUAHAOID, System.Data.ParameterDirection.Input));
                         sql = " SELECT * FROM V_GUAHAO2_MCP WHERE GUAHAOID=:PARM_GUAHAOID ";
 
-                        IList<DB_GUAHAO2> JiFeiXXList = DbAccess.ExecuteList<DB_GUAHAO2>(sql, parms.ToArray());
+                        IList<DB_GUAHAO2> JiFeiXXList = db.Database.SqlQuery<DB_GUAHAO2>(sql, parms.ToArray()).ToList();
 
                         List<I_MenZhenYJ> yjList = null;
                         if (JiFeiXXList != null)

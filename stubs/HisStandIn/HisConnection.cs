@@ -9,6 +9,11 @@ namespace HisStandIn
     {
         internal readonly NpgsqlConnection Inner = new NpgsqlConnection();
 
+        public HisConnection()
+        {
+            Inner.StateChange += (sender, e) => OnStateChange(e);
+        }
+
         public override string ConnectionString
         {
             get => Inner.ConnectionString;
