@@ -90,11 +90,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 mzcf.YaoPinKFK = item.YAOPINCFLX == "4" ? item.GEIYAOFS : item.PINLVMC + "^每次" + item.DANCIYL.ToString() + item.YONGLIANGDW + "^" + item.GEIYAOFS;
                 mzcf.GuaHaoID =item.GUAHAOID;
                 mzcf.YuanChuFID = item.YUANCHUFANGID;
-                // This marks the row as voided (1) when any row in the same input list names this
-                // CHUFANGID as its YUANCHUFANGID. A row with no such follower gets 0. The whole
-                // list is scanned for every row, so the cost grows with the square of the row
-                // count.
-                mzcf.ZuoFeiBZ =(dbListCf.Count(w => w.YUANCHUFANGID == item.CHUFANGID) > 0) ? 1 : 0;
+                // This marks the row as voided (1) when any other row in the same input list names
+                // this CHUFANGID as its YUANCHUFANGID (an original names itself). A row with no
+                // such follower gets 0. The whole list is scanned for every row, so the cost grows
+                // with the square of the row count.
+                mzcf.ZuoFeiBZ =(dbListCf.Count(w => w.YUANCHUFANGID == item.CHUFANGID && w.CHUFANGID != item.CHUFANGID) > 0) ? 1 : 0;
                 bingRenCfxx.Add(mzcf);
             }
             return bingRenCfxx;
@@ -169,9 +169,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 mzcf.YaoPinKFK = item.YAOPINCFLX == "4" ? item.GEIYAOFS : item.PINLVMC + "^每次" + item.DANCIYL + item.YONGLIANGDW + "^" + item.GEIYAOFS;
                 mzcf.GuaHaoID = item.GUAHAOID;
                 mzcf.YuanChuFID = item.YUANCHUFANGID;
-                // This marks the row as voided (1) when any row in the same input list names this
-                // CHUFANGID as its YUANCHUFANGID. The whole list is scanned for every row.
-                mzcf.ZuoFeiBZ = (dbListCf.Count(w => w.YUANCHUFANGID == item.CHUFANGID) > 0) ? 1 : 0;
+                // This marks the row as voided (1) when any other row in the same input list names
+                // this CHUFANGID as its YUANCHUFANGID. The whole list is scanned for every row.
+                mzcf.ZuoFeiBZ = (dbListCf.Count(w => w.YUANCHUFANGID == item.CHUFANGID && w.CHUFANGID != item.CHUFANGID) > 0) ? 1 : 0;
                 bingRenCfxx.Add(mzcf);
             }
             return bingRenCfxx;

@@ -220,11 +220,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     KeShiDM = item.YIZHOUKSDM,
                     KeShiMC = item.YIZHOUKSMC,
                     PaiBanRQ = schedulingDate.Date,
-                    ShangWuHYZS = int.Parse(item.YIZHOUSWXH.ToString()),
-                    ShangWuHYSYS = int.Parse(item.YIZHOUSWXH.ToString()),
+                    ShangWuHYZS = (item.YIZHOUSWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
+                    ShangWuHYSYS = (item.YIZHOUSWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
                     ShangWuTZZT = item.YIZHOUSWZGXH == -1 ? 1 : 0,
-                    XiaWuHYZS = int.Parse(item.YIZHOUXWXH.ToString()),
-                    XiaWuHYSYS = int.Parse(item.YIZHOUXWXH.ToString()),
+                    XiaWuHYZS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
+                    XiaWuHYSYS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
                     XiaWuTZZT = item.YIZHOUXWZGXH == -1 ? 1 : 0,
                     YiShengDM = item.YIZHOUYSDM,
                     YiShengXM = item.YIZHOUYSXM,
@@ -251,7 +251,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         /// <returns></returns>
         public static List<I_TranPaiBanHY_Rep> GetWeekShiftPlan2(I_TranPaiBanHY_Req req)
         {
-            string YYGH_HYXX_SQL = @" SELECT  * from V_GUAHAOYSYHYXX_MCP A  where PAIBANKSDM='" + EscapeSql(req.KeShiDM) + "'";
+            // Only slots used after today count: the plans below are for the coming week.
+            string YYGH_HYXX_SQL = @" SELECT  * from V_GUAHAOYSYHYXX_MCP A  where PAIBANKSDM='" + EscapeSql(req.KeShiDM) + "' AND TO_CHAR(HAOYUANSYRQ,'yyyy-mm-dd') > TO_CHAR(SYSDATE,'yyyy-mm-dd')";
 
 
             List<I_TranPaiBanHY_Rep> result = new List<I_TranPaiBanHY_Rep>();

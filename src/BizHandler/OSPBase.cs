@@ -50,10 +50,11 @@ namespace Brivivia.CSPAdapter.BizHandler
             string birthday = DateTime.TryParseExact(jianDangXX.ChuShengRQ, new[] { "yyyyMMdd", "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out chuShengRQ)
                 ? chuShengRQ.ToString("yyyy-MM-dd HH:mm:ss") : null;
             DBAccessor db = new DBAccessor("ZJHIS");
-            string bingRenID = db.ExecuteSingle<string>("SELECT FUN_GY_GETORDER('','GY_BINGRENXX',10) FROM DUAL");
+            string bingRenID = db.ExecuteSingle<string>("SELECT FUN_GY_GETORDER('','GY_BINGRENXX',0) FROM DUAL");
+            string jiuZhenKH = db.ExecuteSingle<string>("SELECT FUN_GY_GETORDER('','GY_JIUZHENKH',0) FROM DUAL");
             int rows = db.ExecuteSql("INSERT INTO GY_BINGRENXX (BINGRENID,JIUZHENKH,XINGMING,XINGBIE,SHENFENZH,CHUSHENRQ,LIANXIDH,JIANDANGLY,JIANDANGRQ) VALUES (:PARM_BINGRENID,:PARM_JIUZHENKH,:PARM_XINGMING,:PARM_XINGBIE,:PARM_SHENFENZH,:PARM_CHUSHENRQ,:PARM_LIANXIDH,:PARM_JIANDANGLY,SYSDATE)",
                 db.CreateParameter(":PARM_BINGRENID", DbType.AnsiString, bingRenID, ParameterDirection.Input),
-                db.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, bingRenID, ParameterDirection.Input),
+                db.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, jiuZhenKH, ParameterDirection.Input),
                 db.CreateParameter(":PARM_XINGMING", DbType.AnsiString, jianDangXX.HuanZheXM, ParameterDirection.Input),
                 db.CreateParameter(":PARM_XINGBIE", DbType.AnsiString, jianDangXX.XingBie, ParameterDirection.Input),
                 db.CreateParameter(":PARM_SHENFENZH", DbType.AnsiString, jianDangXX.ZhengJianHM, ParameterDirection.Input),

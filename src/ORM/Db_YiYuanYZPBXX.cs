@@ -8,10 +8,10 @@ namespace Brivivia.CSPAdapter.ORM
         public decimal ZHENLIAOFEI { get; set; }
         public decimal ZHENLIAOJSF { get; set; }
         public decimal? YIZHOUPBLBDM { get; set; }
-        public decimal? YIZHOUSWXH { get; set; }
+        public string YIZHOUSWXH { get; set; }
         public decimal? YIZHOUSWZGXH { get; set; }
         public decimal? YIZHOUXQ { get; set; }
-        public decimal? YIZHOUXWXH { get; set; }
+        public string YIZHOUXWXH { get; set; }
         public decimal? YIZHOUXWZGXH { get; set; }
         public string GUAHAOKSWZMC { get; set; }
         public string YIZHOUKSDM { get; set; }
