@@ -140,6 +140,12 @@ INSERT INTO mz_guahao1 (guahaoid, shoufeiid, bingrenid, yizhoupbid, dangtianpbid
      '01', 'XJ01', '门诊二楼内科普通门诊', '08:00-09:30', 6, NULL, '9999', (current_date - 1) + time '08:05', 1),
     (300004, NULL, '100001', NULL, NULL, current_date - 5, 1, '6', '101', '内科', '1001', '王建华',
      '01', 'XJ01', '门诊二楼内科1诊室', '09:00-10:00', 25, NULL, '9999', (current_date - 5) + time '08:30', 1),
+    (300006, NULL, '100001', NULL, NULL, current_date - 1, 2, '12', '101', '内科', '1001', '王建华',
+     '01', 'XJ01', '门诊二楼内科1诊室', '14:00-15:00', 25, NULL, '9999', (current_date - 1) + time '13:50', 1),
+    (300007, NULL, '100001', NULL, NULL, current_date - 1, 2, '13', '101', '内科', '1001', '王建华',
+     '01', 'XJ01', '门诊二楼内科1诊室', '14:00-15:00', 25, NULL, '9999', (current_date - 1) + time '13:55', 1),
+    (300008, NULL, '100001', NULL, NULL, current_date - 1, 2, '14', '101', '内科', '1001', '王建华',
+     '01', 'XJ01', '门诊二楼内科1诊室', '14:00-15:00', 25, NULL, '9999', (current_date - 1) + time '14:00', 1),
     (300005, '700002', '100002', '53' || extract(isodow FROM current_date)::integer,
      '953' || extract(isodow FROM current_date)::integer,
      current_date, 1, '1', '101', '内科', NULL, NULL,
@@ -154,6 +160,12 @@ INSERT INTO mz_guahao2 (guahaoid, xh, xiangmudm, xiangmumc, xiangmugldm, xiangmu
     (300003, 2, '2003', '普通挂号费', '21', '挂号费', 1, 1),
     (300004, 1, '2001', '门诊诊查费', '20', '诊查费', 10, 1),
     (300004, 2, '2002', '专家挂号费', '21', '挂号费', 15, 1),
+    (300006, 1, '2001', '门诊诊查费', '20', '诊查费', 10, 1),
+    (300006, 2, '2002', '专家挂号费', '21', '挂号费', 15, 1),
+    (300007, 1, '2001', '门诊诊查费', '20', '诊查费', 10, 1),
+    (300007, 2, '2002', '专家挂号费', '21', '挂号费', 15, 1),
+    (300008, 1, '2001', '门诊诊查费', '20', '诊查费', 10, 1),
+    (300008, 2, '2002', '专家挂号费', '21', '挂号费', 15, 1),
     (300005, 1, '2005', '普通门诊诊查费', '20', '诊查费', 5, 1),
     (300005, 2, '2003', '普通挂号费', '21', '挂号费', 1, 1);
 
@@ -172,7 +184,9 @@ INSERT INTO mz_chufang1 (chufangid, yuanchufangid, bingrenid, guahaoid, jiuzhenx
     ('400004', '400004', '100002', 300003, '300003', NULL, '1', '1', 'CF400004',
      '101', '内科', NULL, NULL, (current_date - 1) + time '09:10', '0', NULL),
     ('400005', '400005', '100001', 300004, '300004', '700001', '0', '1', 'CF400005',
-     '101', '内科', '1001', '王建华', (current_date - 5) + time '09:20', '0', NULL);
+     '101', '内科', '1001', '王建华', (current_date - 5) + time '09:20', '0', NULL),
+    ('400006', '400006', '100001', 300008, '300008', NULL, '0', '1', 'CF400006',
+     '101', '内科', '1001', '王建华', (current_date - 1) + time '14:20', '0', NULL);
 
 INSERT INTO mz_chufang2 (chufangmxid, chufangid, yaopindm, yaopinmc, yaopingg, yaopinjx, yaopingldm, yaopinglmc,
                          yaopincddm, yaopincdmc, yaopindw, baozhuangsl, baozhuangdw, zuixiaojldw, danciyl,
@@ -195,7 +209,10 @@ INSERT INTO mz_chufang2 (chufangmxid, chufangid, yaopindm, yaopinmc, yaopingg, y
      32.15, 2, 64.30, 64.30, 64.30),
     ('410006', '400005', 'Y0006', '维生素C片', '0.1g*100片', '片剂', '1', '西药费', 'CD01', '示例制药一厂',
      '瓶', 100, '瓶', '片', 0.1, 'g', 3, 10, '口服', '2', 'TID', '每日三次', NULL,
-     3.20, 1, 3.20, 3.20, 3.20);
+     3.20, 1, 3.20, 3.20, 3.20),
+    ('410007', '400006', 'Y0006', '维生素C片', '0.1g*100片', '片剂', '1', '西药费', 'CD01', '示例制药一厂',
+     '瓶', 100, '瓶', '片', 0.1, 'g', 3, 10, '口服', '2', 'TID', '每日三次', NULL,
+     3.20, 2, 6.40, 6.40, 6.40);
 
 ------------------------------------------------------------------------------------------
 -- Exam orders (none of the lab class '11')
@@ -211,6 +228,10 @@ INSERT INTO mz_yiji1 (yijiid, yuanyijid, bingrenid, guahaoid, jiuzhenxh, shoufei
      (current_date - 1) + time '09:15', '203', '心电图室', '2', '检查单', '高血压', 'SQ600003'),
     ('600004', '600004', '100001', 300004, '300004', '700001', 0, '0', '101', '内科', '1001', '王建华',
      (current_date - 5) + time '09:25', '201', '超声科', '2', '检查单', '体检', 'SQ600004'),
+    ('600006', '600006', '100001', 300006, '300006', NULL, 0, '0', '101', '内科', '1001', '王建华',
+     (current_date - 1) + time '14:10', '203', '心电图室', '2', '检查单', '心悸', 'SQ600006'),
+    ('600007', '600007', '100001', 300007, '300007', NULL, 0, '0', '101', '内科', '1001', '王建华',
+     (current_date - 1) + time '14:15', '204', '检验科', '2', '检查单', '乏力', 'SQ600007'),
     ('600005', '600005', '100002', 300005, '300005', NULL, 1, '0', '101', '内科', NULL, NULL,
      LOCALTIMESTAMP(0), '101', '内科', '1', '挂号代收', NULL, NULL);
 
@@ -221,6 +242,8 @@ INSERT INTO mz_yiji2 (yijimxid, yijiid, zhenliaodm, zhenliaomc, zhenliaogldm, zh
     ('610003', '600002', '5003', '医用胶片',     '13', '放射费',     '张', 15.00,  1, 15.00,  15.00,  '0'),
     ('610004', '600003', '5004', '常规心电图',   '15', '心电图费',   '次', 25.50,  1, 25.50,  25.50,  '0'),
     ('610005', '600004', '5005', '肝胆彩超',     '12', '检查费',     '次', 80.00,  1, 80.00,  80.00,  '0'),
+    ('610008', '600006', '5004', '常规心电图',   '15', '心电图费',   '次', 30.25,  1, 30.25,  30.25,  '0'),
+    ('610009', '600007', '5006', '血常规',       '16', '化验费',     '次', 12.35,  1, 12.35,  12.35,  '0'),
     ('610006', '600005', '2005', '普通门诊诊查费', '20', '诊查费',   '次', 5,      1, 5,      0,      '0'),
     ('610007', '600005', '2003', '普通挂号费',   '21', '挂号费',     '次', 1,      1, 1,      0,      '0');
 
@@ -261,10 +284,10 @@ INSERT INTO mz_yuyue (yuyuexh, yuyuehao, bingrenid, xingming, zhengjianhm, lianx
 INSERT INTO gy_xuhao (biaoming, dangqianzhi) VALUES
     ('GY_BINGRENXX',   100003),
     ('GY_JIUZHENKH',   20000003),
-    ('MZ_GUAHAO1',     300005),
+    ('MZ_GUAHAO1',     300008),
     ('MZ_SHOUFEI1',    700002),
-    ('MZ_YIJI1',       600005),
-    ('MZ_YIJI2',       610007),
+    ('MZ_YIJI1',       600007),
+    ('MZ_YIJI2',       610009),
     ('MZ_YUYUE',       500003),
     ('MZ_YUYUEHAO',    880003),
     ('MZ_JIAOYILSH',   800000),
@@ -308,6 +331,9 @@ INSERT INTO gy_xuhao (biaoming, dangqianzhi) VALUES
 --   300003 李四 内科 general clinic, yesterday
 --          prescription 400004: line 410005 硝苯地平控释片 2 x 32.15 = 64.30
 --          exam 600003: line 610004 常规心电图 25.50                        visit total 89.80
+--   300006 张三 内科 王建华, yesterday: exam 600006, line 610008 常规心电图 30.25
+--   300007 张三 内科 王建华, yesterday: exam 600007, line 610009 血常规 12.35
+--   300008 张三 内科 王建华, yesterday: prescription 400006, line 410007 维生素C片 2 x 3.20 = 6.40
 -- Paid visit
 --   300004 张三 内科, 5 days ago: prescription 400005 (line 410006, 3.20) and exam 600004
 --          (line 610005, 80.00), both SHOUFEIID 700001 (gy_zhanghujymx 0000000001, 83.20)
@@ -319,6 +345,6 @@ INSERT INTO gy_xuhao (biaoming, dangqianzhi) VALUES
 --   880002 / 500002 张三 tomorrow, '52'||W(today + 1) afternoon slot 12, booked: for cancelling (YuYueTH)
 --   880003 / 500003 李四 3 days ago, '53'||W(today - 3) morning slot 3, cancelled
 -- Holiday: today + 3.   Stock: Y0001..Y0006, Y0004 at 0.
--- Next serials: GUAHAOID 300006, SHOUFEIID 700003, YIJIID 600006, YIJIMXID 610008, YUYUEXH 500004,
+-- Next serials: GUAHAOID 300009, SHOUFEIID 700003, YIJIID 600008, YIJIMXID 610010, YUYUEXH 500004,
 --   YUYUEHAO 880004, BINGRENID 100004, JIUZHENKH 20000004, MZ_JIAOYILSH 800001,
 --   ZHANGHUJYMXID 0000000003

@@ -1,0 +1,176 @@
+// Appointments and registration, through OSPMenZhen as the host calls it, against the seeded HIS.
+using System.Linq;
+using Brivivia.CSPAdapter.BizMenZhen.OSP;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Backend.Tests
+{
+    public class AppointmentTests : HisTest
+    {
+        private static object Booking(string card, string name, string clinic, int day, string session, string slot, string idNumber = null)
+        {
+            return new
+            {
+                JiuZhenKH = card, ZhengJianHM = idNumber, BingRenXM = name, YiZhouPBID = Week(clinic, day), YuYueRQ = Day(day), JiuZhenRQ = Day(day),
+                GuaHaoBC = session, LaiYuan = 1, KeShiDM = clinic == "52" ? "102" : "101", DianHua = "13800000009", GuaHaoXH = slot
+            };
+        }
+
+        private static object Payment(string order, decimal amount)
+        {
+            return new { JinE = amount, LaiYuan = 2, ShangHuDDH = "SH-" + order, DingDanHao = order };
+        }
+
+        [Fact]
+        public void YuYueGH_books_a_slot_for_a_patient()
+        {
+            var result = new OSPMenZhen().YuYueGH(Json(Booking("20000001", "张三", "51", 2, "1", "3")));
+
+            string quHaoMM = (string)Out(result)["QuHaoMM"];
+            Assert.Equal("张三|0|" + Week("51", 2), Scalar("SELECT XINGMING || '|' || ZHUANGTAI || '|' || PAIBANXH FROM V_BINGRENMZGHYYXX_MCP WHERE YUYUEHAO=:p0", quHaoMM));
+        }
+
+        [Fact]
+        public void YuYueGH_new_patient_taken_slot_and_request_rules()
+        {
+            var service = new OSPMenZhen();
+            var newPatient = Booking(null, "赵六", "53", 3, "2", "22", "110101200001010018");
+            Assert.Equal(1, service.YuYueGH(Json(newPatient)).ErrorCode);
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM GY_BINGRENXX WHERE SHENFENZH=:p0 AND XINGMING=:p1", "110101200001010018", "赵六"));
+
+            Assert.Equal(-1008, service.YuYueGH(Json(newPatient)).ErrorCode);
+            Assert.Equal(-1007, service.YuYueGH(Json(Booking("20000001", "张三", "51", 8, "1", "4"))).ErrorCode);
+            Assert.Equal(-1005, service.YuYueGH(Json(Booking("20000001", "张三", "51", 0, "1", "4"))).ErrorCode);
+            Assert.Equal(-1004, service.YuYueGH(Json(Booking("20000001", "张三", "51", 2, "3", "4"))).ErrorCode);
+            Assert.Equal(-1003, service.YuYueGH(Json(Booking(null, "张三", "51", 2, "1", "4"))).ErrorCode);
+            var noName = service.YuYueGH(Json(Booking("20000001", null, "51", 2, "1", "4")));
+            Assert.Equal(-1001, noName.ErrorCode);
+            Assert.Contains("BingRenXM", noName.ErrorMsg);
+        }
+
+        [Fact]
+        public void YuYueGHJL_lists_the_bookings_of_a_card()
+        {
+            var service = new OSPMenZhen();
+            string quHaoMM = (string)Out(service.YuYueGH(Json(Booking("20000002", "李四", "52", 4, "1", "4"))))["QuHaoMM"];
+
+            var list = (JArray)Out(service.YuYueGHJL(Json(new { JiuZhenKH = "20000002" })));
+
+            Assert.Contains(list, b => (string)b["QuHaoMM"] == quHaoMM && (string)b["KeShiDM"] == "102");
+            Assert.Equal(-1001, service.YuYueGHJL(Json(new { JiuZhenKH = "29999999" })).ErrorCode);
+        }
+
+        [Fact]
+        public void YuYueQH_picks_up_a_booking_and_registers()
+        {
+            var result = new OSPMenZhen().YuYueQH(Json(new
+            {
+                JiuZhenKH = "20000001", QuHaoMM = "880001", BingRenXM = "张三", GuaHaoBC = "1", JiuZhenRQ = Day(0), DingDanHao = "QH-DD1", MenZhenJYLS = Payment("QH-DD1", 25)
+            }));
+
+            var rep = Out(result);
+            string guaHaoID = (string)rep["GuaHaoID"];
+            Assert.Equal(25m, rep["MenZhenYJList"].Sum(y => (decimal)y["JinE"]));
+            Assert.Equal("1", Scalar("SELECT ZHUANGTAI FROM V_BINGRENMZGHYYXX_MCP WHERE YUYUEHAO='880001'"));
+            Assert.Equal("QH-DD1", Scalar("SELECT ZIFU1 FROM GY_ZHANGHUJYMX WHERE MENZHENID=:p0", guaHaoID));
+            Assert.Equal(string.Empty, Refunds("QH-DD1"));
+        }
+
+        [Fact]
+        public void YuYueTH_cancels_a_booking()
+        {
+            var result = new OSPMenZhen().YuYueTH(Json(new { QuHaoMM = "880002" }));
+
+            Assert.Equal(1, result.ErrorCode);
+            Assert.Equal("-1", Scalar("SELECT ZHUANGTAI FROM V_BINGRENMZGHYYXX_MCP WHERE YUYUEHAO='880002'"));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM V_YGUAHAOHYXX_MCP WHERE PAIBANID=:p0 AND GUAHAOXH='12'", Week("52", 1)));
+        }
+
+        [Fact]
+        public void Cancelled_or_unknown_bookings_are_refused()
+        {
+            var service = new OSPMenZhen();
+            Assert.Equal(-2008, service.YuYueTH(Json(new { QuHaoMM = "880003" })).ErrorCode);
+            Assert.Equal(-3001, service.YuYueTH(Json(new { QuHaoMM = "999999" })).ErrorCode);
+
+            var pickUp = service.YuYueQH(Json(new
+            {
+                JiuZhenKH = "20000002", QuHaoMM = "880003", BingRenXM = "李四", GuaHaoBC = "1", JiuZhenRQ = Day(0), DingDanHao = "QH-DD3", MenZhenJYLS = Payment("QH-DD3", 6)
+            }));
+            Assert.Equal(-2008, pickUp.ErrorCode);
+            Assert.Contains("#QH-DD3#1#6.0#2", Refunds("QH-DD3"));
+        }
+
+        [Fact]
+        public void GuaHaoFkHis4_registers_a_same_day_visit()
+        {
+            var result = new OSPMenZhen().GuaHaoFkHis4(Json(new
+            {
+                JiuZhenKH = "20000002", BingRenXM = "李四", JiuZhenRQ = Day(0), GuaHaoBC = "1", YiZhouPBID = Week("52", 0), DangTianPBID = "9" + Week("52", 0),
+                KeShiDM = "102", YiShengDM = "1002", DingDanHao = "FK-DD1", JiuZhenKLX = "01", MenZhenJYLS = Payment("FK-DD1", 25)
+            }));
+
+            var rep = Out(result);
+            Assert.Equal(2, rep["MenZhenYJList"].Count());
+            Assert.Equal("SH-FK-DD1", Scalar("SELECT ZIFU2 FROM GY_ZHANGHUJYMX WHERE MENZHENID=:p0", (string)rep["GuaHaoID"]));
+        }
+
+        [Fact]
+        public void GuaHaoTH_refunds_a_registration()
+        {
+            var result = new OSPMenZhen().GuaHaoTH(Json(new { GuaHaoID = "300005", JiuZhenKH = "20000002", BingRenXM = "李四" }));
+
+            Assert.Equal(1, result.ErrorCode);
+            Assert.Equal("1", Scalar("SELECT GUAHAOTHBZ FROM V_BINGRENMZGHDSXX_MCP WHERE GUAHAOID='300005'"));
+        }
+
+        [Fact]
+        public void Registration_request_rules()
+        {
+            var service = new OSPMenZhen();
+            Assert.Equal(-2014, service.GuaHaoTH(Json(new { GuaHaoID = "300005", JiuZhenKH = "20000002", BingRenXM = "张三" })).ErrorCode);
+            var registration = new
+            {
+                JiuZhenKH = "20000002", BingRenXM = "李四", JiuZhenRQ = Day(0), GuaHaoBC = "3", YiZhouPBID = Week("52", 0), DangTianPBID = "9" + Week("52", 0),
+                KeShiDM = "102", DingDanHao = "FK-DD2", MenZhenJYLS = Payment("FK-DD2", 25)
+            };
+            Assert.Equal(-1004, service.GuaHaoFkHis4(Json(registration)).ErrorCode);
+            Assert.Contains("#FK-DD2#1#25.0#2", Refunds("FK-DD2"));
+        }
+
+        [Fact]
+        public void GUAHAOCL_registers_a_free_slot_and_refuses_a_taken_one()
+        {
+            var service = new OSPMenZhen();
+            var free = service.GUAHAOCL(Json(new
+            {
+                JiuZhenKH = "20000001", BingRenXM = "张三", JiuZhenRQ = Day(0), GuaHaoBC = "2", YiZhouPBID = Week("51", 0), DangTianPBID = "9" + Week("51", 0),
+                KeShiDM = "101", YiShengDM = "1001", GuaHaoXH = "15", JiuZhenKLX = "02", DingDanHao = "CL-DD1", MenZhenJYLS = Payment("CL-DD1", 25)
+            }));
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM V_BINGRENMZGHDSXX_MCP WHERE GUAHAOID=:p0", (string)Out(free)["GuaHaoID"]));
+
+            var taken = service.GUAHAOCL(Json(new
+            {
+                JiuZhenKH = "20000002", BingRenXM = "李四", JiuZhenRQ = Day(0), GuaHaoBC = "1", YiZhouPBID = Week("51", 0), GuaHaoXH = "5", DingDanHao = "CL-DD2", MenZhenJYLS = Payment("CL-DD2", 25)
+            }));
+            Assert.Equal(-1008, taken.ErrorCode);
+            Assert.Contains("#CL-DD2#1#25.0#2", Refunds("CL-DD2"));
+        }
+
+        [Fact]
+        public void GUAHAOYCL_prices_a_free_slot_and_refuses_a_taken_one()
+        {
+            var service = new OSPMenZhen();
+            var free = Out(service.GUAHAOYCL(Json(new
+            {
+                KeShiDM = "102", YiShengDM = "1002", DangTianPBID = "9" + Week("52", 0), YiZhouPBID = Week("52", 0), GuaHaoBC = "1", GuaHaoXH = "8", JiuZhenKH = "20000002"
+            })));
+            Assert.Equal(25m, (decimal)free["ZongJinE"]);
+            Assert.Equal(2, free["MenZhenYJList"].Count());
+
+            var taken = service.GUAHAOYCL(Json(new { KeShiDM = "101", DangTianPBID = "9" + Week("51", 0), YiZhouPBID = Week("51", 0), GuaHaoBC = "1", GuaHaoXH = "5" }));
+            Assert.Equal(-1008, taken.ErrorCode);
+        }
+    }
+}
