@@ -259,7 +259,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             else
             {
                 //按查表获取减免比例
-                var ghyhlbxx = Ac.Db_V_YIYUANGHYHLBXX_MCP.Where(w => w.YOUHUILBDM == GSPCategroy && w.GUAHAOLBDM == dbYiYuanDTPBXX.FirstOrDefault().DANGTIANPBLBDM).AsNoTracking().ToList().FirstOrDefault();
+                var ghyhlbxx = Ac.Db_V_YIYUANGHYHLBXX_MCP.AsNoTracking().ToList().Where(w => w.YOUHUILBDM == GSPCategroy && w.GUAHAOLBDM == dbYiYuanDTPBXX.FirstOrDefault().DANGTIANPBLBDM).FirstOrDefault();
                 if (ghyhlbxx != null)
                 {
                     youhuiBlZhenLiao = ghyhlbxx.ZHENLIAOFZFBL;

@@ -206,7 +206,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                         byte[] buffer = new byte[4096];//创建4096字节的缓冲区
                         // The drive root is stripped so that entries are stored as relative paths.
                         // For example, "C:\a\b.txt" is stored as "a\b.txt".
-                        ZipEntry entry = new ZipEntry(file.Replace(Path.GetPathRoot(file), "")); //压缩文件里面的存储路径
+                        ZipEntry entry = new ZipEntry(file.Substring(Path.GetPathRoot(file).Length)); //压缩文件里面的存储路径
                         // Entries are stamped with the time of zipping, not the file's own
                         // modified time.
                         entry.DateTime = DateTime.Now;//记录时间

@@ -1,7 +1,6 @@
 // Test helpers: zh-CN culture as on the hospital's servers, direct reads of the HIS stand-in to see
 // what an operation changed, the refund stand-in's record, and a way to switch a setting for one test.
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
@@ -61,7 +60,7 @@ namespace Backend.Tests
             return db.ExecuteSql(sql, Parameters(db, values));
         }
 
-        private static DbParameter[] Parameters(DBAccessor db, object[] values)
+        protected static DbParameter[] Parameters(DBAccessor db, params object[] values)
         {
             return values.Select((v, i) => db.CreateParameter(":p" + i, DbType.AnsiString, v, ParameterDirection.Input)).ToArray();
         }
@@ -73,15 +72,15 @@ namespace Backend.Tests
                 return client.DownloadString(ConfigurationManager.AppSettings["TuiFeiURL"] + "?order=" + Uri.EscapeDataString(order));
         }
 
-        /// <summary>Sets an appSettings value until the returned scope is disposed.</summary>
+        /// <summary>Sets an appSettings value until the returned scope is disposed (through Mono's loaded configuration).</summary>
         protected static IDisposable Setting(string key, string value)
         {
-            NameValueCollection settings = ConfigurationManager.AppSettings;
-            PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            readOnly.SetValue(settings, false, null);
-            string old = settings[key];
-            settings[key] = value;
-            return new Restore(() => settings[key] = old);
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var configuration = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system, null);
+            KeyValueConfigurationElement setting = configuration.AppSettings.Settings[key];
+            string old = setting.Value;
+            setting.Value = value;
+            return new Restore(() => setting.Value = old);
         }
 
         private sealed class Restore : IDisposable

@@ -23,7 +23,7 @@ namespace Brivivia.CSPAdapter.Entity.DBEntity_JiaXingSDRYY
         public string KAIDANYSDM { get; set; }
         public string KAIDANYSMC { get; set; }
         public string LINCHUANGZD { get; set; }
-        public string SHOUFEIID { get; set; }
+        public decimal? SHOUFEIID { get; set; }
         public string TAOCANYLBM { get; set; }
         public string TAOCANYLMC { get; set; }
         public string YIJIMXID { get; set; }

@@ -21,7 +21,7 @@ namespace Brivivia.CSPAdapter.Entity.DBEntity_MivaNia
         public string PINLVDM { get; set; }
         public string PINLVMC { get; set; }
         public string QIANGZHIZFBZ { get; set; }
-        public string SHOUFEIID { get; set; }
+        public decimal? SHOUFEIID { get; set; }
         public string TAOCANSL { get; set; }
         public string TAOCANYLMC { get; set; }
         public string TAOCANYLXH { get; set; }
