@@ -109,7 +109,7 @@ namespace Services
                 }
                 else if (method == "GET")
                 {
-                    Reply(ctx, 200, "text/plain; charset=utf-8", refund.List(req.QueryString["order"], req.QueryString["merchant"]));
+                    Reply(ctx, 200, "text/plain; charset=utf-8", refund.List(req.QueryString["order"]));
                 }
                 else
                 {

@@ -6,7 +6,7 @@
 // Answers "成功" when the refund is taken (recorded in memory and in services.log), or "失败:<reason>"
 // for fewer than 6 fields, both order numbers ([1] and [2]) empty, or an amount that is not a decimal > 0.
 // GET /refund?order=<DingDanHao> lists the recorded specs of that order ([2]) one per line, oldest first
-// (empty body when none); GET /refund?merchant=<ShangHuDDH> does the same by field [1].
+// (empty body when none).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,24 +48,11 @@ namespace Services
             return answer;
         }
 
-        public string List(string order, string merchant)
+        public string List(string order)
         {
             lock (gate)
             {
-                IEnumerable<string[]> hits = refunds;
-                if (order != null)
-                {
-                    hits = hits.Where(f => f[2] == order);
-                }
-                else if (merchant != null)
-                {
-                    hits = hits.Where(f => f[1] == merchant);
-                }
-                else
-                {
-                    return "";
-                }
-                return string.Concat(hits.Select(f => string.Join("#", f) + "\n"));
+                return string.Concat(refunds.Where(f => f[2] == order).Select(f => string.Join("#", f) + "\n"));
             }
         }
     }
