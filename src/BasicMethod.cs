@@ -210,6 +210,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             foreach (var item in listPbxx)
             {
                 DateTime schedulingDate = Convert.ToDateTime(item.SCHEDULINGDATE);//排班时间
+                // The morning and afternoon slots are '^' lists; their counts are the slot totals.
+                int shangWuHYS = (item.YIZHOUSWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length;
+                int xiaWuHYS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length;
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
                     PaiBanLX = 1,
@@ -220,11 +223,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     KeShiDM = item.YIZHOUKSDM,
                     KeShiMC = item.YIZHOUKSMC,
                     PaiBanRQ = schedulingDate.Date,
-                    ShangWuHYZS = (item.YIZHOUSWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
-                    ShangWuHYSYS = (item.YIZHOUSWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
+                    ShangWuHYZS = shangWuHYS,
+                    ShangWuHYSYS = shangWuHYS,
                     ShangWuTZZT = item.YIZHOUSWZGXH == -1 ? 1 : 0,
-                    XiaWuHYZS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
-                    XiaWuHYSYS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length,
+                    XiaWuHYZS = xiaWuHYS,
+                    XiaWuHYSYS = xiaWuHYS,
                     XiaWuTZZT = item.YIZHOUXWZGXH == -1 ? 1 : 0,
                     YiShengDM = item.YIZHOUYSDM,
                     YiShengXM = item.YIZHOUYSXM,

@@ -82,8 +82,7 @@ namespace Brivivia.CSPAdapter.Common
         /// </summary>
         public static void TuiFEiYY(string tuiFeiXX)
         {
-            string msg = string.Empty;
-            TuiFEiYB(tuiFeiXX, ref msg);
+            TuiFEi(tuiFeiXX);
         }
 
         /// <summary>
