@@ -322,7 +322,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, bingRenJZKH, ParameterDirection.Input)
             };
             IList<Db_BingRenXX>
-                dbListBh = DbAccess.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP  A  WHERE A.JIUZHENKH=:PARM_JIUZHENKH ",
+                dbListBh = DbAccess.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP  A  WHERE A.JIUZHENKH=:PARM_JIUZHENKH OR A.YIBAOKH=:PARM_JIUZHENKH ",
                     paramVal.ToArray());
             if (dbListBh.Count > 0)
             {

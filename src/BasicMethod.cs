@@ -190,7 +190,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             //医院挂号关系数据
             var listYyxx = db.ExecuteList<Db_YiYuanGHHYXX>(yyxxSql, ListDbParm.ToArray());
             //移除已挂号的号源
-            foreach (var item in db_YGHHYXXList)
+            // Only bookings after today count: the plan's dates run from tomorrow.
+            foreach (var item in db_YGHHYXXList.Where(o => o.JIUZHENSJ.Date > DateTime.Today))
             {
                 // A booked slot is matched on serial number, session, schedule id and doctor code
                 // together; only the first match is removed, so each booking frees exactly one

@@ -12,7 +12,7 @@ if [ -f "$PIDFILE" ]; then
   kill "$(cat "$PIDFILE")" 2>/dev/null || true
   for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/$PORT) 2>/dev/null || break; sleep 0.1; done
 fi
-SERVICES_PORT=$PORT nohup mono stubs/Services/bin/Debug/net48/Services.exe > /tmp/backend-services-$PORT.out 2>&1 &
+HIS_CONN="Host=127.0.0.1;Port=${HIS_PORT:-54329};Database=his;Username=postgres" SERVICES_PORT=$PORT nohup mono stubs/Services/bin/Debug/net48/Services.exe > /tmp/backend-services-$PORT.out 2>&1 &
 echo $! > "$PIDFILE"
 for _ in $(seq 100); do
   if (echo > /dev/tcp/127.0.0.1/$PORT) 2>/dev/null; then echo "stand-ins up: HIS on 127.0.0.1:${HIS_PORT:-54329}, services on 127.0.0.1:$PORT"; exit 0; fi

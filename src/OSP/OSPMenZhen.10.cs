@@ -122,20 +122,20 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     if (!string.IsNullOrEmpty(chufang.ToString()))
                     {
                         parameterList.Clear();
-                        parameterList.Add(DbAccess.CreateParameter(":PARM_JIAOYILSH", DbType.AnsiString, tradeNo, ParameterDirection.Input));
+                        parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_JIAOYILSH", DbType.AnsiString, tradeNo, ParameterDirection.Input));
                         for (int i = 0; i < chufangIdList.Count; i++)
-                            parameterList.Add(DbAccess.CreateParameter(":PARM_CHUFANGID" + i, DbType.AnsiString, chufangIdList[i], ParameterDirection.Input));
+                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_CHUFANGID" + i, DbType.AnsiString, chufangIdList[i], ParameterDirection.Input));
                         strSql = string.Format("UPDATE MZ_CHUFANG1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE CHUFANGID IN ({0}) ", chufang.ToString());
-                        var row = DbAccess.ExecuteSql(strSql, parameterList.ToArray());
+                        var row = dbContext.ExecuteSql(dbContext, strSql, parameterList.ToArray());
                     }
                     if (!string.IsNullOrEmpty(yiZhu.ToString()))
                     {
                         parameterList.Clear();
-                        parameterList.Add(DbAccess.CreateParameter(":PARM_JIAOYILSH", DbType.AnsiString, tradeNo, ParameterDirection.Input));
+                        parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_JIAOYILSH", DbType.AnsiString, tradeNo, ParameterDirection.Input));
                         for (int i = 0; i < yiZhuIdList.Count; i++)
-                            parameterList.Add(DbAccess.CreateParameter(":PARM_YIJIID" + i, DbType.AnsiString, yiZhuIdList[i], ParameterDirection.Input));
+                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_YIJIID" + i, DbType.AnsiString, yiZhuIdList[i], ParameterDirection.Input));
                         strSql = string.Format("UPDATE MZ_YIJI1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE YIJIID IN ({0}) ", yiZhu.ToString());
-                        var row = DbAccess.ExecuteSql(strSql, parameterList.ToArray());
+                        var row = dbContext.ExecuteSql(dbContext, strSql, parameterList.ToArray());
                     }
 
                     LogUtils.Info("自助机扫码 ------开始执行结算事务");

@@ -231,7 +231,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             var gh = list.Where(o =>
                                 o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC &&
                                 o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) ==
-                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH)).FirstOrDefault();
+                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
 
             if (gh != null)
             {
@@ -281,7 +281,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             var gh = list.Where(o =>
                                 o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC &&
                                 o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) ==
-                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH)).FirstOrDefault();
+                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
 
             if (gh != null)
             {

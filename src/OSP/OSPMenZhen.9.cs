@@ -150,19 +150,19 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         // ParamList is cleared before each reuse, because the index reads above
                         // assume it held only that call's parameters.
                         ParamList.Clear();
-                        ParamList.Add(DbAccess.CreateParameter(":PARM_JIAOYILSH", System.Data.DbType.AnsiString, jylsh, System.Data.ParameterDirection.Input));
+                        ParamList.Add(_db.CreateParameter(_db, ":PARM_JIAOYILSH", System.Data.DbType.AnsiString, jylsh, System.Data.ParameterDirection.Input));
                         // Stamping jylsh on the prescriptions before PRC_MZ_WEBJS runs is what
                         // ties these rows to this settlement.
                         sql = string.Format("UPDATE MZ_CHUFANG1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE CHUFANGID IN ({0}) ", chufangids_list.ToString());
-                        var j = DbAccess.ExecuteSql(sql, ParamList.ToArray());
+                        var j = _db.ExecuteSql(_db, sql, ParamList.ToArray());
                     }
 
                     if (!string.IsNullOrEmpty(yijiids_list.ToString()))
                     {
                         ParamList.Clear();
-                        ParamList.Add(DbAccess.CreateParameter(":PARM_JIAOYILSH", System.Data.DbType.AnsiString,jylsh, System.Data.ParameterDirection.Input));
+                        ParamList.Add(_db.CreateParameter(_db, ":PARM_JIAOYILSH", System.Data.DbType.AnsiString,jylsh, System.Data.ParameterDirection.Input));
                         sql = string.Format("UPDATE MZ_YIJI1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE YIJIID IN ({0}) ", yijiids_list.ToString());
-                        var j = DbAccess.ExecuteSql(sql, ParamList.ToArray());
+                        var j = _db.ExecuteSql(_db, sql, ParamList.ToArray());
                     }
                     LogUtils.Info("导诊单扫码 ------开始执行结算事务");
 

@@ -140,11 +140,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             // empty because the query has no bind variables.
             var datayl = DbAccess.ExecuteList<DB_YGHHYXX>(data_sql, paramL.ToArray());
 
-            // A slot counts as taken when sequence number, session, schedule id and doctor all
-            // match; an empty doctor code on the row is read as "*", the same default applied to
-            // the request above, so unassigned-doctor slots compare equal.
+            // A slot counts as taken when sequence number, session, schedule id, doctor and visit
+            // date all match; an empty doctor code on the row is read as "*", the same default
+            // applied to the request above, so unassigned-doctor slots compare equal.
             var entity = datayl.Where(o => o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC && o.PAIBANID == req.YiZhouPBID
-            && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM).FirstOrDefault();
+            && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM && o.JIUZHENSJ.Date == Convert.ToDateTime(req.JiuZhenRQ).Date).FirstOrDefault();
             if (entity != null) //验证是否已有记录,返回错误了
             {
                 return ToolMethod.PackResult(-1008, null, string.Format("预约操作：挂号序号{0}已被预约,请重新选择", req.GuaHaoXH));

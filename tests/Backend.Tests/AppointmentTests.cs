@@ -8,12 +8,12 @@ namespace Backend.Tests
 {
     public class AppointmentTests : HisTest
     {
-        private static object Booking(string card, string name, string clinic, int day, string session, string slot, string idNumber = null)
+        private static object Booking(string card, string name, string clinic, int day, string session, string slot, string idNumber = null, string doctor = null)
         {
             return new
             {
                 JiuZhenKH = card, ZhengJianHM = idNumber, BingRenXM = name, YiZhouPBID = Week(clinic, day), YuYueRQ = Day(day), JiuZhenRQ = Day(day),
-                GuaHaoBC = session, LaiYuan = 1, KeShiDM = clinic == "52" ? "102" : "101", DianHua = "13800000009", GuaHaoXH = slot
+                GuaHaoBC = session, LaiYuan = 1, KeShiDM = clinic == "52" ? "102" : "101", YiShengDM = doctor, DianHua = "13800000009", GuaHaoXH = slot
             };
         }
 
@@ -40,6 +40,16 @@ namespace Backend.Tests
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM GY_BINGRENXX WHERE SHENFENZH=:p0 AND XINGMING=:p1", "110101200001010018", "赵六"));
 
             Assert.Equal(-1008, service.YuYueGH(Json(newPatient)).ErrorCode);
+            // A slot registered today is free on the same weekday a week on.
+            var registration = Out(service.GUAHAOCL(Json(new
+            {
+                JiuZhenKH = "20000003", BingRenXM = "王小明", JiuZhenRQ = Day(0), GuaHaoBC = "1", YiZhouPBID = Week("53", 0), DangTianPBID = "9" + Week("53", 0),
+                KeShiDM = "101", GuaHaoXH = "20", JiuZhenKLX = "02", DingDanHao = "CL-DD3", MenZhenJYLS = Payment("CL-DD3", 6)
+            })));
+            string slot = Scalar("SELECT GUAHAOXH FROM MZ_GUAHAO1 WHERE GUAHAOID=:p0", (string)registration["GuaHaoID"]);
+            string quHaoMM = (string)Out(service.YuYueGH(Json(Booking("20000001", "张三", "53", 7, "1", slot))))["QuHaoMM"];
+            Assert.Equal(Day(7), Scalar("SELECT TO_CHAR(YUYUERQ1,'yyyy-mm-dd') FROM V_BINGRENMZGHYYXX_MCP WHERE YUYUEHAO=:p0", quHaoMM));
+            Assert.Equal(-1008, service.YuYueGH(Json(Booking("20000002", "李四", "53", 7, "1", slot))).ErrorCode);
             Assert.Equal(-1007, service.YuYueGH(Json(Booking("20000001", "张三", "51", 8, "1", "4"))).ErrorCode);
             Assert.Equal(-1005, service.YuYueGH(Json(Booking("20000001", "张三", "51", 0, "1", "4"))).ErrorCode);
             Assert.Equal(-1004, service.YuYueGH(Json(Booking("20000001", "张三", "51", 2, "3", "4"))).ErrorCode);
@@ -143,10 +153,12 @@ namespace Backend.Tests
         public void GUAHAOCL_registers_a_free_slot_and_refuses_a_taken_one()
         {
             var service = new OSPMenZhen();
+            // Slot 15 taken a week on does not take today's slot 15.
+            Out(service.YuYueGH(Json(Booking("20000002", "李四", "52", 7, "2", "15", null, "1002"))));
             var free = service.GUAHAOCL(Json(new
             {
-                JiuZhenKH = "20000001", BingRenXM = "张三", JiuZhenRQ = Day(0), GuaHaoBC = "2", YiZhouPBID = Week("51", 0), DangTianPBID = "9" + Week("51", 0),
-                KeShiDM = "101", YiShengDM = "1001", GuaHaoXH = "15", JiuZhenKLX = "02", DingDanHao = "CL-DD1", MenZhenJYLS = Payment("CL-DD1", 25)
+                JiuZhenKH = "20000001", BingRenXM = "张三", JiuZhenRQ = Day(0), GuaHaoBC = "2", YiZhouPBID = Week("52", 0), DangTianPBID = "9" + Week("52", 0),
+                KeShiDM = "102", YiShengDM = "1002", GuaHaoXH = "15", JiuZhenKLX = "02", DingDanHao = "CL-DD1", MenZhenJYLS = Payment("CL-DD1", 25)
             }));
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM V_BINGRENMZGHDSXX_MCP WHERE GUAHAOID=:p0", (string)Out(free)["GuaHaoID"]));
 
@@ -162,6 +174,8 @@ namespace Backend.Tests
         public void GUAHAOYCL_prices_a_free_slot_and_refuses_a_taken_one()
         {
             var service = new OSPMenZhen();
+            // Slot 8 taken a week on does not take today's slot 8.
+            Out(service.YuYueGH(Json(Booking("20000003", "王小明", "52", 7, "1", "8", null, "1002"))));
             var free = Out(service.GUAHAOYCL(Json(new
             {
                 KeShiDM = "102", YiShengDM = "1002", DangTianPBID = "9" + Week("52", 0), YiZhouPBID = Week("52", 0), GuaHaoBC = "1", GuaHaoXH = "8", JiuZhenKH = "20000002"

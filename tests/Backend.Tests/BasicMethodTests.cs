@@ -114,6 +114,10 @@ namespace Backend.Tests
                 var plan = week.Single(p => p.YiZhouPBID == Week("52", 3));
                 Assert.Equal(10, plan.ShangWuHYZS);
                 Assert.Equal(18, plan.HaoYuans.Count);
+
+                // Slot 5 of 51 is taken today only (booking 880001): next week's plan offers it.
+                var nextWeek = BasicMethod.GetWeekShiftPlan(ac, new I_TranPaiBanHY_Req { KeShiDM = "101", YiShengDM = "1001" }).Single(p => p.YiZhouPBID == Week("51", 0));
+                Assert.Contains(nextWeek.HaoYuans, h => h.GuaHaoBC == "1" && h.GuaHaoXH == "5");
             }
         }
 

@@ -1,5 +1,5 @@
 // Outpatient charges and payment: quotes, pricing and settlement against the seeded visits
-// (300001 and 300002 stay unpaid; 300006, 300007 and 300008 are settled here; 300004 is paid).
+// (300001 and 300002 stay unpaid, a failed kiosk payment tried on 300001; 300006, 300007 and 300008 are settled here; 300004 is paid).
 using System.Linq;
 using System.Reflection;
 using Brivivia.CSPAdapter.BizMenZhen.OSP;
@@ -21,9 +21,9 @@ namespace Backend.Tests
             };
         }
 
-        private static object ScanPayment(string visit, string amount, string order)
+        private static object ScanPayment(string visit, string amount, string order, string card = "20000001")
         {
-            return new { JiuZhenKH = "20000001", LiuShuiHao = visit, JinE = amount, LaiYuan = 1, ShangHuDDH = "SH-" + order, DingDanHao = order };
+            return new { JiuZhenKH = card, LiuShuiHao = visit, JinE = amount, LaiYuan = 1, ShangHuDDH = "SH-" + order, DingDanHao = order };
         }
 
         /// <summary>A service with the named switches (UpdatePCKCXX, ChangeYBFYLB) on.</summary>
@@ -92,13 +92,20 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void DaoZhenDSMHD_settles_a_scanned_payment()
+        public void DaoZhenDSMHD_settles_a_scanned_payment_and_a_failed_one_leaves_no_trade_number()
         {
-            var result = new OSPMenZhen().DaoZhenDSMHD(Json(ScanPayment("300007", "12.35", "DZ-DD1")));
+            // 张三's insurance card passes the quote but not the settlement's visit-card look-up.
+            var service = new OSPMenZhen();
+            Assert.Equal(-4004, service.DaoZhenDSMHD(Json(ScanPayment("300001", "168.65", "DZ-DD3", "31000000000000001"))).ErrorCode);
+            Assert.Equal(-4004, service.ZhiZHuJiSMHD(Json(ScanPayment("300001", "168.65", "ZZ-DD3", "31000000000000001"))).ErrorCode);
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM (SELECT JIAOYILSH FROM MZ_CHUFANG1 WHERE GUAHAOID=300001 UNION ALL SELECT JIAOYILSH FROM MZ_YIJI1 WHERE GUAHAOID=300001) t WHERE JIAOYILSH IS NOT NULL"));
+
+            var result = service.DaoZhenDSMHD(Json(ScanPayment("300007", "12.35", "DZ-DD1")));
 
             Assert.Equal(1, result.ErrorCode);
             string shouFeiID = Scalar("SELECT SHOUFEIID FROM MZ_YIJI1 WHERE YIJIID='600007'");
-            Assert.Equal("DZ-DD1|SH-DZ-DD1", Scalar("SELECT ZIFU1 || '|' || ZIFU2 FROM GY_ZHANGHUJYMX WHERE SHOUFEIID=:p0", shouFeiID));
+            Assert.Equal("DZ-DD1|SH-DZ-DD1|12.35", Scalar("SELECT ZIFU1 || '|' || ZIFU2 || '|' || JIAOYIJE FROM GY_ZHANGHUJYMX WHERE SHOUFEIID=:p0", shouFeiID));
+            Assert.Equal("0", Scalar("SELECT COUNT(*) FROM MZ_CHUFANG1 WHERE SHOUFEIID=:p0", shouFeiID));
             Assert.Equal(string.Empty, Refunds("DZ-DD1"));
         }
 

@@ -63,6 +63,10 @@ namespace Backend.Tests
             Assert.Equal("XY-LS|6222000000000002|ZFB|代扣|0", Scalar("SELECT XIEYIHM || '|' || BINGRENSB || '|' || CAOZUOGH || '|' || BEIZHUXX || '|' || ZUOFEIPB FROM GY_BANGDINGGX WHERE JIUZHENKH='20000002'"));
             Assert.Equal(1, service.DaiKouBD(request).ErrorCode);
             Assert.Equal("1", Scalar("SELECT COUNT(*) FROM GY_BANGDINGGX WHERE JIUZHENKH='20000002'"));
+
+            // By insurance card the patient is answered as well.
+            var byInsuranceCard = Out(service.DaiKouBD(Json(new { JiuZhenKH = "31000000000000001", BingRenXM = "张三", BangDingXYHM = "XY-ZS2", BangDingYHHM = "6222000000000001", ShouJiHM = "13800000001", LaiYuan = 2 })));
+            Assert.Equal("20000001", (string)byInsuranceCard.Single()["JiuZhenKH"]);
         }
 
         [Fact]

@@ -9,5 +9,6 @@ namespace Brivivia.CSPAdapter.Entity.DBEntity_MenZhen
         public string GUAHAOXH { get; set; }
         public string GUAHAOYSGH { get; set; }
         public string PAIBANID { get; set; }
+        public DateTime JIUZHENSJ { get; set; }
     }
 }
