@@ -168,7 +168,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             DBAccessor db = new DBAccessor("ZJHIS");
             StringBuilder strSql = new StringBuilder();
             strSql.Append(" SELECT  * from V_GUAHAOYSYHYXX_MCP A ");
-            strSql.Append(" WHERE TO_DATE(HAOYUANSYRQ,'yyyy-mm-dd hh24:mi:ss') BETWEEN TO_DATE(:PARM_HAOYUANSYRQSt, 'yyyy-mm-dd hh24:mi:ss') ");
+            strSql.Append(" WHERE HAOYUANSYRQ BETWEEN TO_DATE(:PARM_HAOYUANSYRQSt, 'yyyy-mm-dd hh24:mi:ss') ");
             strSql.Append(" AND TO_DATE(:PARM_HAOYUANSYRQEn, 'yyyy-mm-dd hh24:mi:ss')");
             List<System.Data.Common.DbParameter> dpm = new List<System.Data.Common.DbParameter>()
             {

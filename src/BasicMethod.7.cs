@@ -27,7 +27,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 // Rows whose visit number is null or "-1" borrow the first real visit number, so
                 // added fee lines and orders share one visit; with no real visit number anywhere
                 // they get an empty string.
-                DBEntity.Db_BingRenYJXX yj = dbListYj.FirstOrDefault(w => w.JIUZHENXH != "-1");
+                DBEntity.Db_BingRenYJXX yj = dbListYj.FirstOrDefault(w => w.JIUZHENXH != null && w.JIUZHENXH != "-1");
                 bingRenYjxx = dbListYj.Select(s => new I_MenZhenYJ
                 {
                     JiuZhenKH = s.JIUZHENKH,
@@ -91,7 +91,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             dbListYj = DAL.ExecuteList<DBEntity_JiaXingSDRYY.Db_BingRenYJXX>(dynamicSql, DbPara.ToArray());
             if (dbListYj.Count > 0)
             {
-                DBEntity_JiaXingSDRYY.Db_BingRenYJXX yj = dbListYj.FirstOrDefault(w => w.JIUZHENXH != "-1");
+                DBEntity_JiaXingSDRYY.Db_BingRenYJXX yj = dbListYj.FirstOrDefault(w => w.JIUZHENXH != null && w.JIUZHENXH != "-1");
                 bingRenYjxx = dbListYj.Select(s => new I_MenZhenYJ
                 {
                     JiuZhenKH = s.JIUZHENKH,
@@ -211,11 +211,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 int bloodsum = 0;
                 foreach (var one in data)
                 {
-                    // int.Parse of the decimal's text throws on any fractional quantity, e.g. 1.5,
-                    // so quantities are expected to be whole numbers.
-                    vacuumNumSum += int.Parse(one.sum.ToString());
+                    // The decimal totals are converted as numbers, so a stored scale such as 2.00
+                    // still counts as 2.
+                    vacuumNumSum += Convert.ToInt32(one.sum);
                     if (bloodsum < one.bloodSum)
-                        bloodsum = int.Parse(one.bloodSum.ToString());
+                        bloodsum = Convert.ToInt32(one.bloodSum);
                 }
                 // The venous draw count is capped at the total tube count. For groups with sums 2
                 // and 3 and maxima 1 and 2, vacuumNumSum is 5 and bloodsum is 2.

@@ -100,7 +100,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
         {
             // The first row with a real visit number supplies the visit id for rows whose own
             // number is null or "-1".
-            var yj = dbList_Yj.FirstOrDefault(w => w.JIUZHENXH != "-1");
+            var yj = dbList_Yj.FirstOrDefault(w => w.JIUZHENXH != null && w.JIUZHENXH != "-1");
             bingRenYjxx = dbList_Yj.Select(s => new I_MenZhenYJ
             {
                 JiuZhenKH = s.JIUZHENKH,
@@ -245,11 +245,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 int sum = 0, bloodSum = 0;
                 foreach (var iChargeDetail in chargeCount)
                 {
-                    // int.Parse on the decimal text throws unless the total prints as a plain
-                    // integer.
-                    sum += int.Parse(iChargeDetail.sum.ToString());
+                    // The decimal totals are converted as numbers, so a stored scale such as 2.00
+                    // still counts as 2.
+                    sum += Convert.ToInt32(iChargeDetail.sum);
                     if (bloodSum < iChargeDetail.bloodSum)
-                        bloodSum = int.Parse(iChargeDetail.bloodSum.ToString());
+                        bloodSum = Convert.ToInt32(iChargeDetail.bloodSum);
                 }
                 if (sum < bloodSum)
                     bloodSum = sum;

@@ -230,7 +230,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             byte[] bytes = null;
             try
             {
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 FileInfo fi = new FileInfo(fileName);
                 // The cast to int limits this to files under 2 GB.
                 int iLen = (int)fs.Length;
@@ -525,24 +525,22 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 request.ContentLength = dataBytes.Length;
 
 
-                Stream requestStream = request.GetRequestStream();
-                requestStream.Write(dataBytes, 0, dataBytes.Length);
-                requestStream.Close();
+                using (Stream requestStream = request.GetRequestStream())
+                    requestStream.Write(dataBytes, 0, dataBytes.Length);
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(responseStream, encoding);
-
-                StringBuilder sbBuilder = new StringBuilder();
-                string line;
-                // Line breaks in the response are dropped, and the lines are joined directly.
-                while ((line = reader.ReadLine()) != null)
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
                 {
-                    sbBuilder.Append(line);
-                }
-                responseStream.Close();
+                    StringBuilder sbBuilder = new StringBuilder();
+                    string line;
+                    // Line breaks in the response are dropped, and the lines are joined directly.
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        sbBuilder.Append(line);
+                    }
 
-                result = sbBuilder.ToString();
+                    result = sbBuilder.ToString();
+                }
             }
             catch (Exception ex)
             {

@@ -161,6 +161,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     {
                                         string errMsg = "更新处方批次库存信息失败，处方ID=[" + chufangId + "]，原因：" + returnMsg;
                                         LogUtils.Error(errMsg);
+                                        ts.Rollback();
+                                        ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + tranEntity.ShangHuDDH + "#" + tranEntity.DingDanHao
+                                            + "#" + "1" + "#" + tranEntity.JinE + "#" + tranEntity.LaiYuan.ToString() + "#" + errMsg);
                                         return ToolMethod.PackResult(-4004, null, errMsg);
                                     }
                                 }
@@ -168,6 +171,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 {
                                     string errMsg = string.Format("更新处方批次库存信息失败，处方ID=[{0}]，异常：{1}", chufangId, ex);
                                     LogUtils.Error(errMsg);
+                                    ts.Rollback();
+                                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + tranEntity.ShangHuDDH + "#" + tranEntity.DingDanHao
+                                        + "#" + "1" + "#" + tranEntity.JinE + "#" + tranEntity.LaiYuan.ToString() + "#" + errMsg);
                                     return ToolMethod.PackResult(-4004, null, errMsg);
                                 }
                             }

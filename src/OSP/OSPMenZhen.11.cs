@@ -336,7 +336,7 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
 :PARM_ZIFU1,:PARM_ZIFU2,:PARM_ZIFU6,:PARM_ZHIFUFS,'12',0,'消费',0,0)";
                 List<System.Data.Common.DbParameter> insertParams = new List<System.Data.Common.DbParameter>();
                 insertParams.Add(dba.CreateParameter(":PARM_JIAOYIJE", DbType.Decimal, jiaofeixx.ZongJinE, ParameterDirection.Input));
-                insertParams.Add(dba.CreateParameter(":PARM_CAOZUOSJ", DbType.AnsiString, System.DateTime.Now.ToString(), ParameterDirection.Input));
+                insertParams.Add(dba.CreateParameter(":PARM_CAOZUOSJ", DbType.AnsiString, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), ParameterDirection.Input));
                 insertParams.Add(dba.CreateParameter(":PARM_ZIFU1", DbType.AnsiString, jiaofeixx.DingDanHao, ParameterDirection.Input));
                 insertParams.Add(dba.CreateParameter(":PARM_ZIFU2", DbType.AnsiString, jiaofeixx.ShangHuDDH, ParameterDirection.Input));
                 insertParams.Add(dba.CreateParameter(":PARM_ZIFU6", DbType.AnsiString, jiaofeixx.JiuZhenXLH, ParameterDirection.Input));
@@ -344,7 +344,7 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 int count = dba.ExecuteSql(sql, insertParams.ToArray());
                 if (count <= 0)
                 {
-                    return ToolMethod.PackResult(-1002, "his交易明细写入失败!", null);
+                    return ToolMethod.PackResult(-1002, null, "his交易明细写入失败!");
                 }
 
             }

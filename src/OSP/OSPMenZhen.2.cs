@@ -148,6 +148,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 listPrm.Clear();
                 listPrm.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, tJiuZhenKH, ParameterDirection.Input));
                 var renXX = DbAccess.ExecuteList<Db_BingRenXX>(sql, listPrm.ToArray()).FirstOrDefault();
+                if (renXX == null)
+                    return ToolMethod.PackResult(-3002, null, "退号操作：根据传入的就诊卡号未找到相关病人信息");
 
                 //医生处方主表
                 sql = " SELECT * FROM V_BINGRENYIJIK1_MCP  WHERE GUAHAOID=:PARM_GUAHAOID AND  BINGRENID=:PARM_BINGRENID ";
@@ -189,7 +191,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 try
                 {
                     #region 明细处理
-                    var pMsg = req.GuaHaoID + "|" + string.Empty + "|DBA|超级用户" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "|";
+                    var pMsg = req.GuaHaoID + "|" + string.Empty + "|DBA|超级用户" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "|";
                     DbParameter pMsg_in = db.CreateParameter(db, "@PRM_MSG", DbType.AnsiString, pMsg, ParameterDirection.Input);
                     DbParameter pAppCode = db.CreateParameter(db, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output);
                     DbParameter pOutBuffer = db.CreateParameter(db, "@PRM_OUTBUFFER", DbType.AnsiString, "".PadRight(200), ParameterDirection.Output);
@@ -230,8 +232,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             #region 取挂号费
             var gh = list.Where(o =>
                                 o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC &&
-                                o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) ==
-                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
+                                o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(req.YiShengDM) ||
+                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
 
             if (gh != null)
             {
@@ -280,8 +282,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             #region 取挂号费
             var gh = list.Where(o =>
                                 o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC &&
-                                o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) ==
-                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
+                                o.PAIBANID == req.YiZhouPBID && (string.IsNullOrEmpty(req.YiShengDM) ||
+                                (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM) && o.JIUZHENSJ.Date == DateTime.Today).FirstOrDefault();
 
             if (gh != null)
             {

@@ -32,6 +32,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             using (AdapterContext_HisDb db = new AdapterContext_HisDb())
             {
                 var Trans = db.Database.BeginTransaction();
+                // Once committed, the registration stands: it is neither rolled back nor refunded.
+                bool committed = false;
                 try
                 {
                     double days = 0;
@@ -81,7 +83,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     if (req.GuaHaoBC != "1" && req.GuaHaoBC != "2")
                     {
                         Trans.Rollback();
-                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
+                        if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
+                            ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                         return ToolMethod.PackResult(-1004, null, "挂号操作：上下午有误,传入非指定值1或2");
                     }
                     List<DbParameter> Params = new List<DbParameter>();
@@ -93,13 +96,15 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     if (listBinREn.Count == 0)
                     {
                         //根据传进来的就诊卡号，但是院内没有该就诊卡号的病人信息
-                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
+                        if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
+                            ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                         return ToolMethod.PackResult(-3002, null, "挂号操作：根据传入的就诊卡号未找到相关病人信息");
                     }
                     if (listBinREn.FirstOrDefault().XINGMING != req.BingRenXM)
                     {
                         // 收入就诊卡病人姓名与医院病人姓名不一致
-                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
+                        if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
+                            ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                         return ToolMethod.PackResult(-2002, null, "挂号操作：根据传入的病人姓名与医院病人姓名不一致");
                     }
 
@@ -226,6 +231,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     if (num > 0)
                     {
                         Trans.Commit();
+                        committed = true;
                     }
                     else
                     {
@@ -276,6 +282,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 catch (Exception exp)
                 {
                     LogUtils.Error("挂号支付失败！", exp);
+                    if (committed)
+                        return ToolMethod.PackResult(-4004, null, exp.Message);
                     Trans.Rollback();
                     if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
                     {

@@ -60,6 +60,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 // returns below leave it to the context's disposal rather than an explicit
                 // rollback.
                 var trans = d.Database.BeginTransaction();
+                // Once committed, the registration stands and is not rolled back.
+                bool committed = false;
                 var paramsList = new List<DbParameter>();
                 paramsList.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, HospID_ChangeJK, ParameterDirection.Input));
                 string SQL_BingRen = "SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
@@ -85,9 +87,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 }
 
                 IList<Db_YiYuanDTPBXX> TianPB;
-                // Days truncates toward zero, so a visit time later today counts as the same day;
-                // only a date at least 24 hours ahead triggers the weekly schedule check.
-                if (jiuzhenrq.Subtract(DateTime.Now).Days > 0)//不是当天
+                // Dates are compared, so any later day, however near, triggers the weekly schedule
+                // check.
+                if (jiuzhenrq.Date.Subtract(DateTime.Today).Days > 0)//不是当天
                 {
                     paramsList.Clear();
                     paramsList.Add(DbAccess.CreateParameter(":PARM_YIZHOUPBID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
@@ -100,15 +102,15 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                 //当天排班日期信息
                 paramsList.Clear();
-                paramsList.Add(DbAccess.CreateParameter(":PARM_YIZHOUPBID", DbType.AnsiString, req.YiZhouPBID, ParameterDirection.Input));
+                paramsList.Add(DbAccess.CreateParameter(":PARM_DANGTIANPBID", DbType.AnsiString, req.DangTianPBID, ParameterDirection.Input));
 
-                string SQL_TianPB = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE YIZHOUPBID=:PARM_YIZHOUPBID ";
+                string SQL_TianPB = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANPBID=:PARM_DANGTIANPBID ";
 
                 TianPB = DbAccess.ExecuteList<Db_YiYuanDTPBXX>(SQL_TianPB, paramsList.ToArray());
                 if (TianPB.Count == 0)
                     return result = ToolMethod.PackResult(-3005, null, "挂号操作：根据当天Id未找到当天排班数据");
-                // Only the first day-schedule row is checked; -1 in the morning or afternoon slot
-                // means that session is closed.
+                // The given day schedule is checked; -1 in the morning or afternoon slot means
+                // that session is closed.
                 if (req.GuaHaoBC == "1" && TianPB.FirstOrDefault().DANGTIANSWXH == (-1))
                     return result = ToolMethod.PackResult(-2022, null, "挂号操作：该日期上午已停诊");
                 if (req.GuaHaoBC == "2" && TianPB.FirstOrDefault().DANGTIANXWXH == (-1))
@@ -119,9 +121,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                        // The stored procedure takes one '|'-delimited message; field order is
                        // positional, so inserting or reordering fields shifts every later value.
                        // The session flag maps GuaHaoBC "1" (morning) to "0" and "2" (afternoon)
-                       // to "1". Note "hh" is the 12-hour clock, so 1 PM and 1 AM give the same
-                       // digits.
-                       string Parameter = BingRen.BINGRENID + "|" + req.DangTianPBID + "|" + CAOZUOYDM + "|" + CAOZUOYXM + "|" + (req.GuaHaoBC == "1"?"0":"1")  + "|" + DateTime.Now.ToString() + "|" + DateTime.Now.ToString("yyyyMMddhhmmss") + "|" + HospID_ChangeJK+ "|1|10|" + string.Empty + "|16|";
+                       // to "1".
+                       string Parameter = BingRen.BINGRENID + "|" + req.DangTianPBID + "|" + CAOZUOYDM + "|" + CAOZUOYXM + "|" + (req.GuaHaoBC == "1"?"0":"1")  + "|" + DateTime.Now.ToString() + "|" + DateTime.Now.ToString("yyyyMMddHHmmss") + "|" + HospID_ChangeJK+ "|1|10|" + string.Empty + "|16|";
                     DbParameter msgParam = d.CreateParameter(d, "@PRM_MSG", DbType.AnsiString, Parameter, ParameterDirection.Input);
                     DbParameter resultCode = d.CreateParameter(d, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output);
                     // The output buffer is pre-filled to 200 characters so the provider allocates
@@ -137,13 +138,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         return result = ToolMethod.PackResult(-4004, null, StrResult.Value.ToString());
                     }
                     trans.Commit();
+                    committed = true;
 
                     I_TranGuaHaoFK_Rep Rep = new I_TranGuaHaoFK_Rep();
                     string[] arry = StrResult.Value.ToString().Split('|');
                     // The reply buffer is also '|'-delimited; index 8 is the registration ID and
                     // index 5 the fee item IDs. A reply with fewer than nine fields throws here,
-                    // after the commit, and the catch then calls Rollback on a committed
-                    // transaction.
+                    // after the commit, and the catch then leaves the committed registration as
+                    // it is.
                     string GUAHAOID = arry[8];
                     #region 组装医保挂号信息
                     paramsList.Clear();
@@ -218,7 +220,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 catch (Exception ex)
                 {
                     LogUtils.Error("医保扣款异常：" +ex.ToString());
-                    trans.Rollback();
+                    if (!committed)
+                        trans.Rollback();
                   return  result = ToolMethod.PackResult(-4004, null, ex.Message);
                 }
             }

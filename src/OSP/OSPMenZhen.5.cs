@@ -99,7 +99,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     string updateSql = "update mz_chufang2 set zilije = jiesuanje,zifeije = 0.0000 where chufangmxid in (SELECT chufangmxid FROM mz_chufang1 a, mz_chufang2 b, gy_bingrenxx c WHERE a.chufangid = b.chufangid AND a.bingrenid = c.bingrenid AND c.jiuzhenkh = '" + JiuZhenKH.Replace("'", "''") + "' AND nvl(a.shoufeiid, 'x') = 'x' )";
                     LogUtils.Info("更新费用类别为现金执行SQL:[" + updateSql + "]");
                     int updateResult = dbAccessor.ExecuteSql(updateSql);
-                    string ifsuccess = updateResult == 1 ? "成功" : "失败";
+                    string ifsuccess = updateResult > 0 ? "成功" : "失败";
                     LogUtils.Info("更新医保患者开立的处方数据结果:[" + ifsuccess + "]");
                 }
 
@@ -197,6 +197,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                         {
                                             string mStr = "更新处方批次库存信息失败，处方ID=[" + str + "]，原因：" + updatePCKCXXResult;
                                             LogUtils.Error(mStr);
+                                            hisTransaction.Rollback();
+                                            if (i_in.MenZhenJYLS != null)
+                                                ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + i_in.MenZhenJYLS.ShangHuDDH + "#" + i_in.DingDanHao + "#1#" + i_in.MenZhenJYLS.JinE + "#" + i_in.MenZhenJYLS.LaiYuan);
                                             return ToolMethod.PackResult(-4004, null, mStr);
                                         }
                                     }
@@ -204,6 +207,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     {
                                         string mStr = string.Format("更新处方批次库存信息失败，处方ID=[{0}]，异常：{1}", str, ex);
                                         LogUtils.Error(mStr);
+                                        hisTransaction.Rollback();
+                                        if (i_in.MenZhenJYLS != null)
+                                            ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + i_in.MenZhenJYLS.ShangHuDDH + "#" + i_in.DingDanHao + "#1#" + i_in.MenZhenJYLS.JinE + "#" + i_in.MenZhenJYLS.LaiYuan);
                                         return ToolMethod.PackResult(-4004, null, mStr);
                                     }
                                 }

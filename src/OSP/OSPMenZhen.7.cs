@@ -204,7 +204,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 string cmdText = string.Empty;
                 List<DbParameter> list = new List<DbParameter>();
                 string sql = string.Empty;
-                DBAccessor accessor = new DBAccessor("ZJHIS");
+                using DBAccessor accessor = new DBAccessor("ZJHIS");
                 if (!string.IsNullOrEmpty(req.ShenFenZH))
                 {
                     sql = "SELECT TO_CHAR(NVL(LXDH,'0')) ShouJiHM,TO_CHAR(JZKH) JiuZhenKH,TO_CHAR(FEIYONGXZ) JiuZhenKLX,XIUGAISJ CaoZuoSJ FROM GY_BRJBXXK where SFZH =:PARM_SFZH AND NVL(ZFPB, 0) = 0 and xingming =:PARM_XM";
@@ -250,7 +250,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             try
             {
                 I_TranBingRenXXBD_Req req = ToolMethod.ToEntity<I_TranBingRenXXBD_Req>(inData);
-                DBAccessor accessor = new DBAccessor("ZJHIS");
+                using DBAccessor accessor = new DBAccessor("ZJHIS");
                 try
                 {
                     ToolMethod.VerifyNullValue("ZhengJianHM", req.ZhengJianHM);

@@ -23,7 +23,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             // Flow: pre-settle the visit, check the paid amount against it, then take a
             // transaction number, stamp it on the charges, settle and record the payment order
             // numbers in one database transaction. Every failure before commit refunds the
-            // patient, except the batch stock update.
+            // patient.
             I_TranDaoZhenDSMHD_Req InOSPRes = inData.ToEntity<I_TranDaoZhenDSMHD_Req>();
             string msg = "";
             I_TranYuJieSuan_Req yujiesuan = new I_TranYuJieSuan_Req();
@@ -192,9 +192,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     {
                                         var errmsg = $"更新处方批次库存信息失败，处方ID=[{item}]，原因：{msg1}";
                                         LogUtils.Error(errmsg);
-                                        // This return and the one in the catch below leave the
-                                        // transaction uncommitted, and no refund call is made on
-                                        // this path.
+                                        // This return and the one in the catch below roll back
+                                        // and refund, as every other failure before commit.
+                                        ts.Rollback();
+                                        ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + errmsg);
                                         return ToolMethod.PackResult(-4004, null, errmsg);
                                     }
                                 }
@@ -202,6 +203,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 {
                                     var errmsg = $"更新处方批次库存信息失败，处方ID=[{item}]，异常：{err}";
                                     LogUtils.Error(errmsg);
+                                    ts.Rollback();
+                                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + errmsg);
                                     return ToolMethod.PackResult(-4004, null, errmsg);
                                 }
 }

@@ -144,19 +144,20 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             // date all match; an empty doctor code on the row is read as "*", the same default
             // applied to the request above, so unassigned-doctor slots compare equal.
             var entity = datayl.Where(o => o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC && o.PAIBANID == req.YiZhouPBID
-            && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM && o.JIUZHENSJ.Date == Convert.ToDateTime(req.JiuZhenRQ).Date).FirstOrDefault();
+            && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM && o.JIUZHENSJ.Date == req.YuYueRQ.Date).FirstOrDefault();
             if (entity != null) //验证是否已有记录,返回错误了
             {
                 return ToolMethod.PackResult(-1008, null, string.Format("预约操作：挂号序号{0}已被预约,请重新选择", req.GuaHaoXH));
             }
 
             ///查询患者信息
-            string bingRenSQL = "SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH or  A.YIBAOKH=:PARM_JIUZHENKH ";
+            string bingRenSQL = "SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH or  A.YIBAOKH=:PARM_JIUZHENKH or A.ZHENGJIANHM=:PARM_ZHENGJIANHM ";
             List<DbParameter> bingrenParamL = new List<DbParameter>();
-            // The same card number is matched against both JIUZHENKH and YIBAOKH, so a request
-            // carrying only ZhengJianHM binds an empty value here and will usually fall into the
-            // new-patient branch.
+            // The same card number is matched against both JIUZHENKH and YIBAOKH, and the ID
+            // number against ZHENGJIANHM, so a request carrying only ZhengJianHM finds the
+            // patient it names.
             bingrenParamL.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, req.JiuZhenKH, ParameterDirection.Input));
+            bingrenParamL.Add(DbAccess.CreateParameter(":PARM_ZHENGJIANHM", DbType.AnsiString, req.ZhengJianHM, ParameterDirection.Input));
             IList<Db_BingRenXX> bingrenD = DbAccess.ExecuteList<Db_BingRenXX>(bingRenSQL, bingrenParamL.ToArray());
             if (bingrenD.Count == 0)
             {
@@ -187,9 +188,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 // id, e.g. "S" + "1234" gives "S1234".
                 sqlWhere += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;//场次/时段
                 sqlWhere += "|2"; //号源类型为2表示预约号源
-                // JiuZhenRQ, not YuYueRQ, supplies the visit date; Convert.ToDateTime throws on an
-                // unparsable value, and that throw is outside the try below.
-                sqlWhere += "|" + Convert.ToDateTime(req.JiuZhenRQ).ToString("yyyy-MM-dd");//日期
+                // The validated booking date YuYueRQ is the visit date.
+                sqlWhere += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");//日期
                 sqlWhere += "|1";//时间,预约挂号默认为1-普通，赋值1
                 sqlWhere += "|" + req.LaiYuan.ToString();//挂号途径
                 sqlWhere += "|" + req.GuaHaoXH;//挂号序号
@@ -226,7 +226,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 sqlWhere += "|" + req.DianHua;
                 sqlWhere += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;
                 sqlWhere += "|2";//NiaoYuanLB,2预约挂号
-                sqlWhere += "|" + Convert.ToDateTime(req.JiuZhenRQ).ToString("yyyy-MM-dd");
+                sqlWhere += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");
                 // Unlike the new-patient branch, this field comes from YUYUEGHLX config,
                 // defaulting to "1".
                 sqlWhere += "|" + ToolMethod.ConfigValue("YUYUEGHLX", "1");//时间,预约挂号默认为1-普通，赋值1
@@ -241,6 +241,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             using (AdapterContext_HisDb dbContext = new AdapterContext_HisDb())
             {
                 var dbContextTransaction = dbContext.Database.BeginTransaction();
+                // Once committed, the booking stands and is not rolled back.
+                bool committed = false;
                 try
                 {
                     LogUtils.Debug("@PRM_JIAOYIZFC" + sqlWhere);
@@ -259,9 +261,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     else
                     {
                         // Commit before reading the reply; if the buffer has no second field the
-                        // index below throws and the catch tries to roll back an already committed
-                        // transaction.
+                        // index below throws and the catch leaves the committed booking as it is.
                         dbContextTransaction.Commit();
+                        committed = true;
                         I_TranYuYueGH_Rep rep = new I_TranYuYueGH_Rep();
                         // QuHaoMM is the second "|" field of the procedure reply.
                         rep.QuHaoMM = para_DataBuffer.Value.ToString().Split('|')[1];
@@ -270,7 +272,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 }
                 catch (Exception ex)
                 {
-                    dbContextTransaction.Rollback();
+                    if (!committed)
+                        dbContextTransaction.Rollback();
                     return ToolMethod.PackResult(-4004, null, ex.Message);
                 }
             }

@@ -85,16 +85,16 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 List<string> resControl = ToolMethod.ConfigValue("ResControlType").Split('#').ToList();
 
                 if (resControl.Contains(resChanel.ToString()) && ghyyxx.FirstOrDefault().YUYUELB == "1"
-                    && DateTime.Now > Convert.ToDateTime(ToolMethod.ConfigValue("ResAMDeadline", "08:00")))
+                    && DateTime.Now > Convert.ToDateTime(ghyyxx.FirstOrDefault().YUYUERQ1).Date.Add(Convert.ToDateTime(ToolMethod.ConfigValue("ResAMDeadline", "08:00")).TimeOfDay))
                 {
                     ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
-                    return ToolMethod.PackResult(-2010, null, string.Format("取号操作：该预约信息在就诊日上午{0}已截止取号", ToolMethod.ConfigValue("ResAMDeadlineTime", "08:00")));
+                    return ToolMethod.PackResult(-2010, null, string.Format("取号操作：该预约信息在就诊日上午{0}已截止取号", ToolMethod.ConfigValue("ResAMDeadline", "08:00")));
                 }
                 if (resControl.Contains(resChanel.ToString()) && ghyyxx.FirstOrDefault().YUYUELB == "2"
-                    && DateTime.Now > Convert.ToDateTime(ToolMethod.ConfigValue("ResPMDeadline", "14:00")))
+                    && DateTime.Now > Convert.ToDateTime(ghyyxx.FirstOrDefault().YUYUERQ1).Date.Add(Convert.ToDateTime(ToolMethod.ConfigValue("ResPMDeadline", "14:00")).TimeOfDay))
                 {
                     ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
-                    return ToolMethod.PackResult(-2011, null, string.Format("取号操作：该预约信息在就诊日下午{0}已截止取号", ToolMethod.ConfigValue("ResPMDeadlineTime", "14:00")));
+                    return ToolMethod.PackResult(-2011, null, string.Format("取号操作：该预约信息在就诊日下午{0}已截止取号", ToolMethod.ConfigValue("ResPMDeadline", "14:00")));
                 }
                 LogUnitOSP.Info("取号操作：取一周排班记录");
                 IList<Db_YiYuanYZPBXX> yyyzpbxx = ModelConvertHelper<Db_YiYuanYZPBXX>.ConvertToModel("SELECT * FROM V_YIYUANYZPBXX_MCP WHERE YIZHOUPBID='"+ Convert.ToString(ghyyxx.FirstOrDefault().PAIBANXH).Replace("'", "''") + "'");

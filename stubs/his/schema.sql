@@ -32,9 +32,6 @@ CREATE FUNCTION oracompat.nvl(anycompatible, anycompatible) RETURNS anycompatibl
 -- TO_DATE keeps the time of day, as Oracle's does.
 CREATE FUNCTION oracompat.to_date(text, text) RETURNS timestamp
     LANGUAGE sql STABLE STRICT AS 'SELECT pg_catalog.to_timestamp($1, $2)::timestamp';
--- TO_DATE applied to a value that already is a date.
-CREATE FUNCTION oracompat.to_date(timestamp, text) RETURNS timestamp
-    LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';
 
 CREATE FUNCTION oracompat.to_char(text) RETURNS text
     LANGUAGE sql IMMUTABLE STRICT AS 'SELECT $1';

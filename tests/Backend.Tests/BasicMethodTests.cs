@@ -25,6 +25,8 @@ namespace Backend.Tests
 
         private static Db_YiYuanDTPBXX DaySchedule(string clinic) => Db.ExecuteList<Db_YiYuanDTPBXX>("SELECT * FROM V_YIYUANDTPBXX_MCP WHERE DANGTIANPBID=:p0", Parameters(Db, "9" + Week(clinic, 0))).Single();
 
+        private static readonly JiaXing.Db_YiYuanDTPBXX JiaXingSchedule = new JiaXing.Db_YiYuanDTPBXX { ZHENLIAOFEIDM = "2005", ZHENLIAOFEI = 5, ZHENLIAOJSFDM = "2003", ZHENLIAOJSF = 1, DANGTIANPBLBDM = 1 };
+
         private static readonly MivaNia.Db_YiYuanDTPBXX ExpertSchedule = new MivaNia.Db_YiYuanDTPBXX { ZHENLIAOFEIDM = "2001", ZHENLIAOFEI = 10.5m, ZHENLIAOJSFDM = "2002", ZHENLIAOJSFGLDM = "21", ZHENLIAOJSF = 15, DANGTIANPBLBDM = 2 };
 
         [Fact]
@@ -39,8 +41,12 @@ namespace Backend.Tests
                 Assert.Equal(15m, fees.ZHENLIAOJSFJE);
 
                 Assert.Equal(10.5m, BasicMethod.GetRegFeesGH(new I_TranGuaHaoFK_Req { JiuZhenRQ = DateTime.Today.AddDays(1), YiShengDM = "1001" }, ac, Patient("20000001"), ExpertSchedule, none).ZHENLIAOFEIJE);
-                var jiaXing = new JiaXing.Db_YiYuanDTPBXX { ZHENLIAOFEIDM = "2005", ZHENLIAOFEI = 5, ZHENLIAOJSFDM = "2003", ZHENLIAOJSF = 1, DANGTIANPBLBDM = 1 };
-                Assert.Equal(1m, BasicMethod.GetRegFees_JiaXingSDRYY(new I_TranYuYueQH_Req { JiuZhenRQ = DateTime.Today.AddDays(1), GuaHaoLB = "1" }, ac, Patient("20000001"), jiaXing, none).ZHENLIAOJSFJE);
+                Assert.Equal(1m, BasicMethod.GetRegFees_JiaXingSDRYY(new I_TranYuYueQH_Req { JiuZhenRQ = DateTime.Today.AddDays(1), GuaHaoLB = "1" }, ac, Patient("20000001"), JiaXingSchedule, none).ZHENLIAOJSFJE);
+
+                // A fee with a fraction, in the list form.
+                Db_YiYuanDTPBXX scaled = DaySchedule("51");
+                scaled.ZHENLIAOFEI = 10.50m;
+                Assert.Equal(10.5m, BasicMethod.GetRegFees(new I_MenZhenGH { JiuZhenRQ = DateTime.Today, GuaHaoLB = "2" }, ac, new List<Db_BingRenXX> { Patient("20000001") }, new List<Db_YiYuanDTPBXX> { scaled }).ZHENLIAOFEIJE);
             }
         }
 
@@ -60,6 +66,7 @@ namespace Backend.Tests
                     Assert.Equal(5m, holiday.ZHENLIAOFEIJE);
                     Assert.Equal(1m, holiday.ZHENLIAOJSFJE);
                     Assert.Equal(21, holiday.ZHENLIAOJSFGLDM);
+                    Assert.Equal(21, BasicMethod.GetRegFees_JiaXingSDRYY(new I_TranYuYueQH_Req { JiuZhenRQ = DateTime.Today, GuaHaoLB = "1" }, ac, Patient("20000001"), JiaXingSchedule, none).ZHENLIAOJSFGLDM);
                     Assert.Equal(5m, BasicMethod.GetRegFees(general, ac, new List<Db_BingRenXX> { Patient("20000001") }, new List<Db_YiYuanDTPBXX> { DaySchedule("51") }).ZHENLIAOFEIJE);
                 }
                 finally
@@ -217,6 +224,21 @@ namespace Backend.Tests
 
             Assert.Equal(new[] { "6001", "3001", "3002", "3003" }, details.Select(d => d.ZhenLiaoDM));
             Assert.Equal(1.60m + 3.00m + 2.40m, details.Skip(1).Sum(d => d.JinE));
+
+            // Quantities stored with a scale count as whole numbers.
+            var unbilled = new List<Db_BingRenMZYJXX> { new Db_BingRenMZYJXX { ZHENLIAOGLDM = "11", ZHENLIAODM = "6001", DANJIA = 20, SHULIANG = 2.00m, YANGBENLX = "O", ZHIXINGKSDM = "204", HUAYANFL = "1", HUAYANDBH = "H1" } };
+            Assert.Equal(new[] { 2, 2, 2 }, new BasicMethod().BindChargeCount(unbilled).Select(m => m.MedicalAmount));
+        }
+
+        [Fact]
+        public void Exam_rows_without_a_visit_number_take_the_visits_number()
+        {
+            // Visit 300002's first exam row comes back without its visit number.
+            string sql = "SELECT CASE WHEN v.YIJIMXID=(SELECT MIN(YIJIMXID) FROM V_BINGRENMZYJXX_MCP WHERE JIUZHENXH=:p0) THEN NULL ELSE v.JIUZHENXH END JIUZHENXH, v.* FROM V_BINGRENMZYJXX_MCP v WHERE v.JIUZHENXH=:p0 ORDER BY v.YIJIMXID";
+            IList<Brivivia.CSPAdapter.BizMenZhen.DBEntity.Db_BingRenYJXX> rows = null;
+            Assert.All(BasicMethod.PackMenZhenYjxx(null, sql, Parameters(Db, "300002").ToList(), ref rows), y => Assert.Equal("300002", y.JiuZhenJLID));
+            IList<JiaXing.Db_BingRenYJXX> jiaXingRows = null;
+            Assert.All(BasicMethod.PackMenZhenYjxx_JiaXingSDRYY(null, sql, Parameters(Db, "300002").ToList(), ref jiaXingRows), y => Assert.Equal("300002", y.JiuZhenJLID));
         }
 
         [Fact]
