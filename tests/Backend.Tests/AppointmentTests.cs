@@ -85,6 +85,13 @@ namespace Backend.Tests
             Assert.Equal("1", Scalar("SELECT ZHUANGTAI FROM V_BINGRENMZGHYYXX_MCP WHERE YUYUEHAO='880001'"));
             Assert.Equal("QH-DD1", Scalar("SELECT ZIFU1 FROM GY_ZHANGHUJYMX WHERE MENZHENID=:p0", guaHaoID));
             Assert.Equal(string.Empty, Refunds("QH-DD1"));
+
+            // The morning pick-up deadline is on the visit day: today's has passed, a later visit's has not.
+            var service = new OSPMenZhen();
+            string later = (string)Out(service.YuYueGH(Json(Booking("20000001", "张三", "51", 3, "1", "7"))))["QuHaoMM"];
+            using (Setting("ResControlType", "0"))
+            using (Setting("ResAMDeadline", "00:00"))
+                Out(service.YuYueQH(Json(new { JiuZhenKH = "20000001", QuHaoMM = later, BingRenXM = "张三", GuaHaoBC = "1", JiuZhenRQ = Day(3), DingDanHao = "QH-DD2", MenZhenJYLS = Payment("QH-DD2", 25) })));
         }
 
         [Fact]
@@ -168,6 +175,25 @@ namespace Backend.Tests
             }));
             Assert.Equal(-1008, taken.ErrorCode);
             Assert.Contains("#CL-DD2#1#25.0#2", Refunds("CL-DD2"));
+        }
+
+        [Fact]
+        public void GUAHAOCL_checks_the_session_of_the_requested_day()
+        {
+            // The general clinic's afternoon is closed today and open on the same weekday next week.
+            string nextWeek = "8" + Week("53", 0);
+            Execute("INSERT INTO MZ_DANGTIANPB (DANGTIANPBID, YIZHOUPBID, DANGTIANPBRQ, SWXH, XWXH) VALUES (:p0, :p1, TO_DATE(:p2, 'yyyy-mm-dd'), 20, 10)", nextWeek, Week("53", 0), Day(7));
+            try
+            {
+                var service = new OSPMenZhen();
+                object Registration(int day, string dayPlan) => new { JiuZhenKH = "20000002", BingRenXM = "李四", JiuZhenRQ = Day(day), GuaHaoBC = "2", YiZhouPBID = Week("53", 0), DangTianPBID = dayPlan, KeShiDM = "101", JiuZhenKLX = "02" };
+                Assert.Equal(-2022, service.GUAHAOCL(Json(Registration(0, "9" + Week("53", 0)))).ErrorCode);
+                Out(service.GUAHAOCL(Json(Registration(7, nextWeek))));
+            }
+            finally
+            {
+                Execute("DELETE FROM MZ_DANGTIANPB WHERE DANGTIANPBID=:p0", nextWeek);
+            }
         }
 
         [Fact]

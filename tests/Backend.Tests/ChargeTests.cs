@@ -157,6 +157,12 @@ namespace Backend.Tests
 
             Assert.Equal(-4004, result.ErrorCode);
             Assert.Contains("400003", result.ErrorMsg);
+            Assert.Contains("#JS-DD3#1#145.60#1", Refunds("JS-DD3"));
+            // The scanned payments are refunded the same way.
+            Assert.Equal(-4004, With("UpdatePCKCXX").DaoZhenDSMHD(Json(ScanPayment("300002", "145.60", "DZ-DD4"))).ErrorCode);
+            Assert.Contains("#DZ-DD4#1#145.60#1", Refunds("DZ-DD4"));
+            Assert.Equal(-4004, With("UpdatePCKCXX").ZhiZHuJiSMHD(Json(ScanPayment("300002", "145.60", "ZZ-DD4"))).ErrorCode);
+            Assert.Contains("#ZZ-DD4#1#145.60#1", Refunds("ZZ-DD4"));
             Assert.Null(Scalar("SELECT SHOUFEIID FROM MZ_CHUFANG1 WHERE CHUFANGID='400003'"));
         }
     }
