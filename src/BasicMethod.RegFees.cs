@@ -36,7 +36,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     ? 0
                     : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = dbYiYuanDtpbxx.ZHENLIAOFEI,
                 ZHENLIAOFEIMC = dbYiYuanDtpbxx.ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
                 ZHENLIAOJSFDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOJSFDM)
@@ -46,7 +46,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     ? 0
                     : int.Parse(dbYiYuanDtpbxx.ZHENLIAOJSFGLDM),
                 ZHENLIAOJSFGLMC="诊疗费",
-                ZHENLIAOJSFJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOJSF.ToString()),
+                ZHENLIAOJSFJE = dbYiYuanDtpbxx.ZHENLIAOJSF,
                 ZHENLIAOJSFMC = dbYiYuanDtpbxx.ZHENLIAOJSFMC,
                 ZHENLIAOJSFZFBL = 1
             };
@@ -68,12 +68,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
             // The patient's own discount category is the default. It may be replaced for elderly
             // patients below.
-            var gspCategroy = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
+            var gspCategory = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
             // Holiday schedule pricing applies only to registration types "1" and "3". Other types
             // keep the base fees.
             if (GetHoliday(reg.JiuZhenRQ.Value) && (reg.GuaHaoLB == "1" || reg.GuaHaoLB == "3"))
             {
-                var regCategroy = Convert.ToInt32(reg.GuaHaoLB);
+                var regCategory = Convert.ToInt32(reg.GuaHaoLB);
                 var beginDateTime = reg.JiuZhenRQ.Value.Date;
                 // This builds the last second of the visit day, so the range below covers the
                 // whole date, inclusive at both ends.
@@ -82,7 +82,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 // DateTime.Parse cannot be translated by Entity Framework, so the view is loaded
                 // with ToList first and filtered in memory. A DANGTIANPBRQ that does not parse
                 // throws here.
-                var detail = Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == (decimal?)regCategroy &&
+                var detail = Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == regCategory &&
                                                                                          DateTime.Parse(w.DANGTIANPBRQ) >= beginDateTime &&
                                                                                          DateTime.Parse(w.DANGTIANPBRQ) <= endDateTime)
                                          .FirstOrDefault();
@@ -93,13 +93,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                         ? 0
                         : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM);
                     regFees.ZHENLIAOFEIGLMC = "诊疗费";
-                    regFees.ZHENLIAOFEIJE = decimal.Parse(detail.ZHENLIAOFEI.ToString());
+                    regFees.ZHENLIAOFEIJE = detail.ZHENLIAOFEI;
                     regFees.ZHENLIAOFEIMC = detail.ZHENLIAOFEIMC;
                     regFees.ZHENLIAOFEIZFBL = 1;
                     regFees.ZHENLIAOJSFDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
                     regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFGLDM) ? 0 : int.Parse(detail.ZHENLIAOJSFGLDM);
                     regFees.ZHENLIAOJSFGLMC = "诊疗费";
-                    regFees.ZHENLIAOJSFJE = decimal.Parse(detail.ZHENLIAOJSF.ToString());
+                    regFees.ZHENLIAOJSFJE = detail.ZHENLIAOJSF;
                     regFees.ZHENLIAOJSFMC = detail.ZHENLIAOJSFMC;
                 }
 
@@ -108,23 +108,23 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
 
             //老年人判断
-            var elderly = Convert.ToInt32(ToolMethod.ConfigValue("RegOlderAge", "60"));
+            var elderlyAge = Convert.ToInt32(ToolMethod.ConfigValue("RegOlderAge", "60"));
             var age = GetAge(patientInfo.CHUSHENRQ);
             // GetAge yields text such as "65岁", which gives 65. Text without 岁 counts as 0, so
             // that patient is never treated as elderly.
             var ageint = Convert.ToInt32(age.Contains("岁") ? age.Substring(0, age.IndexOf("岁", StringComparison.Ordinal)) : "0");
-            if (ageint >= elderly)
+            if (ageint >= elderlyAge)
             {
                 // Wrapping the code in # on both sides means "#3#" matches only code 3 and not,
                 // for example, 13. The configured list must therefore start and end with #.
                 if (ToolMethod.ConfigValue("RegGSPCategory").Contains("#" + dbYiYuanDtpbxx.DANGTIANPBLBDM.ToString() + "#"))
                 {
                     if (patientInfo.FEIYONGLB == "1")
-                        gspCategroy =
+                        gspCategory =
                             Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy",
                                 "0"));
                     if (patientInfo.FEIYONGLB == "84")
-                        gspCategroy =
+                        gspCategory =
                             Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
                 }
             }
@@ -138,7 +138,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             {
                 // If no row matches the category and registration type, the ratios stay 1 and no
                 // discount applies.
-                var detail = Ac.Db_V_YIYUANGHYHLBXX_MCP.Where(w => w.YOUHUILBDM == gspCategroy && w.GUAHAOLBDM == dbYiYuanDtpbxx.DANGTIANPBLBDM).AsNoTracking().ToList().FirstOrDefault();
+                var detail = Ac.Db_V_YIYUANGHYHLBXX_MCP.Where(w => w.YOUHUILBDM == gspCategory && w.GUAHAOLBDM == dbYiYuanDtpbxx.DANGTIANPBLBDM).AsNoTracking().ToList().FirstOrDefault();
                 if (detail != null)
                 {
                     zhenliaofzfbl = detail.ZHENLIAOFZFBL;
@@ -148,16 +148,16 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
             // A category of 0 or below leaves the fees at full price and the discount fields
             // unset.
-            if (gspCategroy > 0)
+            if (gspCategory > 0)
             {
-                regFees.ZHENLIAOFEIYHLB = gspCategroy;
+                regFees.ZHENLIAOFEIYHLB = gspCategory;
                 // The discount is computed from the fee before the fee is overwritten. With a fee
                 // of 10 and a pay ratio of 0.8, the discount is 10 × 0.2 = 2 and the patient pays
                 // 8. Swapping these lines would take the discount from 8 instead.
                 regFees.ZHENLIAOFEIYHJE = regFees.ZHENLIAOFEIJE * (1 - zhenliaofzfbl);
                 regFees.ZHENLIAOFEIZFBL = zhenliaofzfbl;
                 regFees.ZHENLIAOFEIJE = regFees.ZHENLIAOFEIJE * zhenliaofzfbl;
-                regFees.ZHENLIAOJSFYHLB = gspCategroy;
+                regFees.ZHENLIAOJSFYHLB = gspCategory;
                 regFees.ZHENLIAOJSFYHJE = regFees.ZHENLIAOJSFJE * (1 - guahaofeizfbl);
                 regFees.ZHENLIAOJSFZFBL = guahaofeizfbl;
                 regFees.ZHENLIAOJSFJE = regFees.ZHENLIAOJSFJE * guahaofeizfbl;
@@ -187,7 +187,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     ? 0
                     : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = dbYiYuanDtpbxx.ZHENLIAOFEI,
                 ZHENLIAOFEIMC = dbYiYuanDtpbxx.ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
                 ZHENLIAOJSFDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOJSFDM)
@@ -197,7 +197,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                     ? 0
                     : int.Parse(dbYiYuanDtpbxx.ZHENLIAOJSFGLDM),
                 ZHENLIAOJSFGLMC = "诊疗费",
-                ZHENLIAOJSFJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOJSF.ToString()),
+                ZHENLIAOJSFJE = dbYiYuanDtpbxx.ZHENLIAOJSF,
                 ZHENLIAOJSFMC = dbYiYuanDtpbxx.ZHENLIAOJSFMC,
                 ZHENLIAOJSFZFBL = 1
             };
@@ -216,18 +216,18 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
 
             // This category may be overridden by the elderly rules before the ratio lookup.
-            var gspCategroy = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
+            var gspCategory = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
             // Only registration types "1" and "3" take the holiday schedule's fees.
             if (GetHoliday(reg.JiuZhenRQ.Value) && (reg.GuaHaoLB == "1" || reg.GuaHaoLB == "3"))
             {
-                var regCategroy = Convert.ToInt32(reg.GuaHaoLB);
+                var regCategory = Convert.ToInt32(reg.GuaHaoLB);
                 var beginDateTime = reg.JiuZhenRQ.Value.Date;
                 // The end of the range is 23:59:59 on the same day as beginDateTime.
                 var endDateTime = Convert.ToDateTime(beginDateTime.ToString("yyyy-MM-dd HH:mm:ss").Replace("00:00:00", "23:59:59"));
 
                 // The view is loaded into memory before filtering because DateTime.Parse on
                 // DANGTIANPBRQ only runs in memory. An unparseable date throws.
-                var detail = Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == (decimal?)regCategroy &&
+                var detail = Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == regCategory &&
                                                                                          DateTime.Parse(w.DANGTIANPBRQ) >= beginDateTime &&
                                                                                          DateTime.Parse(w.DANGTIANPBRQ) <= endDateTime)
                                          .FirstOrDefault();
@@ -238,13 +238,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                         ? 0
                         : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM);
                     regFees.ZHENLIAOFEIGLMC = "诊疗费";
-                    regFees.ZHENLIAOFEIJE = decimal.Parse(detail.ZHENLIAOFEI.ToString());
+                    regFees.ZHENLIAOFEIJE = detail.ZHENLIAOFEI;
                     regFees.ZHENLIAOFEIMC = detail.ZHENLIAOFEIMC;
                     regFees.ZHENLIAOFEIZFBL = 1;
                     regFees.ZHENLIAOJSFDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFDM) ? 0 : int.Parse(detail.ZHENLIAOJSFDM);
                     regFees.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(detail.ZHENLIAOJSFGLDM) ? 0 : int.Parse(detail.ZHENLIAOJSFGLDM);
                     regFees.ZHENLIAOJSFGLMC = "诊疗费";
-                    regFees.ZHENLIAOJSFJE = decimal.Parse(detail.ZHENLIAOJSF.ToString());
+                    regFees.ZHENLIAOJSFJE = detail.ZHENLIAOJSF;
                     regFees.ZHENLIAOJSFMC = detail.ZHENLIAOJSFMC;
                 }
 
@@ -252,23 +252,23 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
 
             //老年人判断
-            var elderly = Convert.ToInt32(ToolMethod.ConfigValue("RegOlderAge", "60"));
+            var elderlyAge = Convert.ToInt32(ToolMethod.ConfigValue("RegOlderAge", "60"));
             var age = GetAge(patientInfo.CHUSHENRQ);
             // Only the number before 岁 is used, so "72岁" gives 72. Any other form gives 0 and
             // skips the elderly override.
             var ageint = Convert.ToInt32(age.Contains("岁") ? age.Substring(0, age.IndexOf("岁", StringComparison.Ordinal)) : "0");
-            if (ageint >= elderly)
+            if (ageint >= elderlyAge)
             {
                 // The category list is matched as #code#, so the setting needs a # on each side of
                 // every code.
                 if (ToolMethod.ConfigValue("RegGSPCategory").Contains("#" + dbYiYuanDtpbxx.DANGTIANPBLBDM.ToString() + "#"))
                 {
                     if (patientInfo.FEIYONGLB == "1")
-                        gspCategroy =
+                        gspCategory =
                             Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy",
                                 "0"));
                     if (patientInfo.FEIYONGLB == "84")
-                        gspCategroy =
+                        gspCategory =
                             Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
                 }
             }
@@ -281,7 +281,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             {
                 var parms = new List<System.Data.Common.DbParameter>();
                 var dbAccessor = new DBAccessor("ZJHIS");
-                parms.Add(dbAccessor.CreateParameter(":PARM_YOUHUILBDM", System.Data.DbType.AnsiString, gspCategroy, System.Data.ParameterDirection.Input));
+                parms.Add(dbAccessor.CreateParameter(":PARM_YOUHUILBDM", System.Data.DbType.AnsiString, gspCategory, System.Data.ParameterDirection.Input));
                 parms.Add(dbAccessor.CreateParameter(":PARM_GUAHAOLBDM", System.Data.DbType.AnsiString, dbYiYuanDtpbxx.DANGTIANPBLBDM, System.Data.ParameterDirection.Input));
 
                 // If no row matches, the ratios stay 1. Parameters are bound by name, and their
@@ -295,16 +295,16 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
 
             // Only a positive category splits each fee into a payable part and a discount.
-            if (gspCategroy > 0)
+            if (gspCategory > 0)
             {
-                regFees.ZHENLIAOFEIYHLB = gspCategroy;
+                regFees.ZHENLIAOFEIYHLB = gspCategory;
                 // The discount must be taken from the unreduced fee, so it stays ahead of the
                 // reassignment of ZHENLIAOFEIJE below. A fee of 10 at ratio 0.8 splits into a
                 // discount of 2 and a payable amount of 8.
                 regFees.ZHENLIAOFEIYHJE = regFees.ZHENLIAOFEIJE * (1 - zhenliaofzfbl);
                 regFees.ZHENLIAOFEIZFBL = zhenliaofzfbl;
                 regFees.ZHENLIAOFEIJE = regFees.ZHENLIAOFEIJE * zhenliaofzfbl;
-                regFees.ZHENLIAOJSFYHLB = gspCategroy;
+                regFees.ZHENLIAOJSFYHLB = gspCategory;
                 regFees.ZHENLIAOJSFYHJE = regFees.ZHENLIAOJSFJE * (1 - guahaofeizfbl);
                 regFees.ZHENLIAOJSFZFBL = guahaofeizfbl;
                 regFees.ZHENLIAOJSFJE = regFees.ZHENLIAOJSFJE * guahaofeizfbl;

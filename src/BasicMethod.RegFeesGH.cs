@@ -34,14 +34,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 ZHENLIAOFEIDM = int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIDM),
                 ZHENLIAOFEIGLDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM) ? 0 : int.Parse(dbYiYuanDtpbxx.ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = dbYiYuanDtpbxx.ZHENLIAOFEI,
                 ZHENLIAOFEIMC = dbYiYuanDtpbxx.ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
 
                 ZHENLIAOJSFDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOJSFDM) ? 0 : int.Parse(dbYiYuanDtpbxx.ZHENLIAOJSFDM),
                 ZHENLIAOJSFGLDM = string.IsNullOrEmpty(dbYiYuanDtpbxx.ZHENLIAOJSFGLDM) ? 0 : int.Parse(dbYiYuanDtpbxx.ZHENLIAOJSFGLDM),
                 ZHENLIAOJSFGLMC = "诊疗费",
-                ZHENLIAOJSFJE = decimal.Parse(dbYiYuanDtpbxx.ZHENLIAOJSF.ToString()),
+                ZHENLIAOJSFJE = dbYiYuanDtpbxx.ZHENLIAOJSF,
                 ZHENLIAOJSFMC = dbYiYuanDtpbxx.ZHENLIAOJSFMC,
                 ZHENLIAOJSFZFBL = 1
             };
@@ -64,7 +64,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
             // A category of 0 or below skips the discount block at the end, even when a ratio was
             // found.
-            var regCategroy = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
+            var gspCategory = int.Parse(patientInfo.BINGRENYHLBDM.ToString());
             #region 节假日挂号处理
 
             var holiday = GetHoliday((DateTime)reg.JiuZhenRQ);
@@ -77,21 +77,21 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 if (string.IsNullOrEmpty(reg.YiShengDM) || reg.YiShengDM == "*")
                 {
                     const string sql1 = "Select  GHF_YLXH as clum1  From Gh_Mzlbk Where Mzlbxh = :PARM_MZLBXH";
-                    var dbAccessor1 = new DBAccessor("ZJHIS");
+                    var dbAccessor = new DBAccessor("ZJHIS");
                     var pars = new List<System.Data.Common.DbParameter>();
-                    pars.Add(dbAccessor1.CreateParameter(
+                    pars.Add(dbAccessor.CreateParameter(
                             ":PARM_MZLBXH", System.Data.DbType.AnsiString, "2",
                             System.Data.ParameterDirection.Input));
-                    var publics = dbAccessor1.ExecuteList<DB_PUBLIC>(sql1, pars.ToArray());
+                    var publics = dbAccessor.ExecuteList<DB_PUBLIC>(sql1, pars.ToArray());
                     if (publics.Any())
                     {
                         // 查询医疗项目对象
                         const string sql2 = " Select sfxm as clum2,ylxh as  clum3,dj as clum4,ylmc as clum5 From Gy_Ylsf Where Ylxh = :PARM_YLXH";
                         pars.Clear();
-                        pars.Add(dbAccessor1.CreateParameter(
+                        pars.Add(dbAccessor.CreateParameter(
                                 ":PARM_YLXH", System.Data.DbType.AnsiString, publics.FirstOrDefault().clum1,
                                 System.Data.ParameterDirection.Input));
-                        var publics2 = dbAccessor1.ExecuteList<DB_PUBLIC>(sql2, pars.ToArray());
+                        var publics2 = dbAccessor.ExecuteList<DB_PUBLIC>(sql2, pars.ToArray());
 
                         // The fee item comes from the first row of each query. If the item lookup
                         // returns no row, this line throws.
@@ -119,8 +119,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 {
                     // When a patient matches neither fee class, the category from the patient
                     // record is kept. A config value of 0 turns the discount off for that class.
-                    if (patientInfo.FEIYONGLB == "1") regCategroy = Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy", "0"));
-                    if (patientInfo.FEIYONGLB == "84") regCategroy = Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
+                    if (patientInfo.FEIYONGLB == "1") gspCategory = Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy", "0"));
+                    if (patientInfo.FEIYONGLB == "84") gspCategory = Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
                 }
             }
 
@@ -139,7 +139,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 List<System.Data.Common.DbParameter> pars = new List<System.Data.Common.DbParameter>();
                 DBAccessor dbAccessor = new DBAccessor("ZJHIS");
                 pars.Add(dbAccessor.CreateParameter(":PARM_YOUHUILBDM", System.Data.DbType.AnsiString,
-                    regCategroy,
+                    gspCategory,
                     System.Data.ParameterDirection.Input));
                 pars.Add(dbAccessor.CreateParameter(":PARM_GUAHAOLBDM", System.Data.DbType.AnsiString,
                     dbYiYuanDtpbxx.DANGTIANPBLBDM,
@@ -156,10 +156,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
 
             //享受优惠的减免处理
-            if (regCategroy > 0)
+            if (gspCategory > 0)
             {
                 //诊疗费
-                feesEntity.ZHENLIAOFEIYHLB = regCategroy;
+                feesEntity.ZHENLIAOFEIYHLB = gspCategory;
                 // The discount amount must be worked out before ZHENLIAOFEIJE is overwritten on
                 // the next lines. For example, a fee of 10 with ratio 0.8 gives a discount of 2
                 // and leaves 8 to pay. Reversing the order would base the discount on 8 instead.
@@ -168,7 +168,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 feesEntity.ZHENLIAOFEIJE = feesEntity.ZHENLIAOFEIJE * youhuiBlZhenLiao;
 
                 //挂号费（专家、专科）
-                feesEntity.ZHENLIAOJSFYHLB = regCategroy;
+                feesEntity.ZHENLIAOJSFYHLB = gspCategory;
                 // Same order rule as for the treatment fee. The discount uses the amount before
                 // the ratio is applied.
                 feesEntity.ZHENLIAOJSFYHJE = feesEntity.ZHENLIAOJSFJE * (1 - youhuiBlGuaHao);
@@ -188,49 +188,49 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 ZHENLIAOFEIDM = int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIDM),
                 ZHENLIAOFEIGLDM = int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIGLDM),
                 ZHENLIAOFEIGLMC = "诊疗费",
-                ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEI.ToString()),
+                ZHENLIAOFEIJE = dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEI,
                 ZHENLIAOFEIMC = dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOFEIMC,
                 ZHENLIAOFEIZFBL = 1,
 
                 ZHENLIAOJSFDM = string.IsNullOrEmpty(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSFDM) ? 0 : int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSFDM),
                 ZHENLIAOJSFGLDM = string.IsNullOrEmpty(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSFGLDM) ? 0 : int.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSFGLDM),
                 ZHENLIAOJSFGLMC = "诊疗费",
-                ZHENLIAOJSFJE = decimal.Parse(dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSF.ToString()),
+                ZHENLIAOJSFJE = dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSF,
                 ZHENLIAOJSFMC = dbYiYuanDTPBXX.FirstOrDefault().ZHENLIAOJSFMC,
                 ZHENLIAOJSFZFBL = 1
             };
 
             // Only the first patient and the first schedule entry are used throughout this method.
-            var GSPCategroy = int.Parse(patientInfo.FirstOrDefault().BINGRENYHLBDM.ToString());
+            var gspCategory = int.Parse(patientInfo.FirstOrDefault().BINGRENYHLBDM.ToString());
         #region 节假日挂号处理
         // Only registration categories "1" and "3" have their fees reloaded on a holiday. The
         // reloaded fees come from that category's schedule for the visit date.
         if (GetHoliday((DateTime)reg.JiuZhenRQ) && (reg.GuaHaoLB == "1" || reg.GuaHaoLB == "3"))
         {
-            var regCategroy = Convert.ToInt32(reg.GuaHaoLB);
+            var regCategory = Convert.ToInt32(reg.GuaHaoLB);
             var beginDateTime = ((DateTime)reg.JiuZhenRQ).Date;
             // This builds the last second of the visit day. A midnight time of 00:00:00 becomes
             // 23:59:59 on the same date, so the range covers the whole day.
             var endDateTime = Convert.ToDateTime(beginDateTime.ToString("yyyy-MM-dd HH:mm:ss").Replace("00:00:00", "23:59:59"));
-            var dbYiYuanDTPBXX1 =
-            Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == regCategroy &&
+            var holidayDtpbxx =
+            Ac.Db_V_YIYUANDTPBXX_MCP.AsNoTracking().ToList().Where(w => w.DANGTIANPBLBDM == regCategory &&
                                         DateTime.Parse(w.DANGTIANPBRQ) >= beginDateTime &&
                                         DateTime.Parse(w.DANGTIANPBRQ) <= endDateTime).
                 FirstOrDefault();
             // The holiday schedule row must exist. If none is found for the category and date,
             // this line throws.
-            feesEntity.ZHENLIAOFEIDM = int.Parse(dbYiYuanDTPBXX1.ZHENLIAOFEIDM);
-            feesEntity.ZHENLIAOFEIGLDM = int.Parse(dbYiYuanDTPBXX1.ZHENLIAOFEIGLDM);
+            feesEntity.ZHENLIAOFEIDM = int.Parse(holidayDtpbxx.ZHENLIAOFEIDM);
+            feesEntity.ZHENLIAOFEIGLDM = int.Parse(holidayDtpbxx.ZHENLIAOFEIGLDM);
             feesEntity.ZHENLIAOFEIGLMC = "诊疗费";
-            feesEntity.ZHENLIAOFEIJE = decimal.Parse(dbYiYuanDTPBXX1.ZHENLIAOFEI.ToString());
-            feesEntity.ZHENLIAOFEIMC = dbYiYuanDTPBXX1.ZHENLIAOFEIMC;
+            feesEntity.ZHENLIAOFEIJE = holidayDtpbxx.ZHENLIAOFEI;
+            feesEntity.ZHENLIAOFEIMC = holidayDtpbxx.ZHENLIAOFEIMC;
             feesEntity.ZHENLIAOFEIZFBL = 1;
 
-            feesEntity.ZHENLIAOJSFDM = string.IsNullOrEmpty(dbYiYuanDTPBXX1.ZHENLIAOJSFDM) ? 0 : int.Parse(dbYiYuanDTPBXX1.ZHENLIAOJSFDM);
-            feesEntity.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(dbYiYuanDTPBXX1.ZHENLIAOJSFGLDM) ? 0 : int.Parse(dbYiYuanDTPBXX1.ZHENLIAOJSFGLDM);
+            feesEntity.ZHENLIAOJSFDM = string.IsNullOrEmpty(holidayDtpbxx.ZHENLIAOJSFDM) ? 0 : int.Parse(holidayDtpbxx.ZHENLIAOJSFDM);
+            feesEntity.ZHENLIAOJSFGLDM = string.IsNullOrEmpty(holidayDtpbxx.ZHENLIAOJSFGLDM) ? 0 : int.Parse(holidayDtpbxx.ZHENLIAOJSFGLDM);
             feesEntity.ZHENLIAOJSFGLMC = "诊疗费";
-            feesEntity.ZHENLIAOJSFJE = decimal.Parse(dbYiYuanDTPBXX1.ZHENLIAOJSF.ToString());
-            feesEntity.ZHENLIAOJSFMC = dbYiYuanDTPBXX1.ZHENLIAOJSFMC;
+            feesEntity.ZHENLIAOJSFJE = holidayDtpbxx.ZHENLIAOJSF;
+            feesEntity.ZHENLIAOJSFMC = holidayDtpbxx.ZHENLIAOJSFMC;
             feesEntity.ZHENLIAOJSFZFBL = 1;
         }
         #endregion
@@ -244,8 +244,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 // reloaded holiday category.
                 if (ToolMethod.ConfigValue("RegGSPCategory").Contains("#" + dbYiYuanDTPBXX.FirstOrDefault().DANGTIANPBLBDM + "#"))
                 {
-                    if (patientInfo.FirstOrDefault().FEIYONGLB == "1") GSPCategroy = Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy", "0"));
-                    if (patientInfo.FirstOrDefault().FEIYONGLB == "84") GSPCategroy = Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
+                    if (patientInfo.FirstOrDefault().FEIYONGLB == "1") gspCategory = Convert.ToInt32(ToolMethod.ConfigValue("OwnRegGSPCategroy", "0"));
+                    if (patientInfo.FirstOrDefault().FEIYONGLB == "84") gspCategory = Convert.ToInt32(ToolMethod.ConfigValue("MedicareRegGSPCategroy", "0"));
                 }
             }
 
@@ -259,7 +259,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             else
             {
                 //按查表获取减免比例
-                var ghyhlbxx = Ac.Db_V_YIYUANGHYHLBXX_MCP.AsNoTracking().ToList().Where(w => w.YOUHUILBDM == GSPCategroy && w.GUAHAOLBDM == dbYiYuanDTPBXX.FirstOrDefault().DANGTIANPBLBDM).FirstOrDefault();
+                var ghyhlbxx = Ac.Db_V_YIYUANGHYHLBXX_MCP.AsNoTracking().ToList().Where(w => w.YOUHUILBDM == gspCategory && w.GUAHAOLBDM == dbYiYuanDTPBXX.FirstOrDefault().DANGTIANPBLBDM).FirstOrDefault();
                 if (ghyhlbxx != null)
                 {
                     youhuiBlZhenLiao = ghyhlbxx.ZHENLIAOFZFBL;
@@ -268,16 +268,16 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             }
 
             //享受优惠的减免处理
-            if (GSPCategroy > 0)
+            if (gspCategory > 0)
             {
                 //诊疗费
-                feesEntity.ZHENLIAOFEIYHLB = GSPCategroy;
+                feesEntity.ZHENLIAOFEIYHLB = gspCategory;
                 feesEntity.ZHENLIAOFEIYHJE = feesEntity.ZHENLIAOFEIJE * (1 - youhuiBlZhenLiao);
                 feesEntity.ZHENLIAOFEIZFBL = youhuiBlZhenLiao;
                 feesEntity.ZHENLIAOFEIJE = feesEntity.ZHENLIAOFEIJE * youhuiBlZhenLiao;
 
                 //挂号费（专家、专科）
-                feesEntity.ZHENLIAOJSFYHLB = GSPCategroy;
+                feesEntity.ZHENLIAOJSFYHLB = gspCategory;
                 feesEntity.ZHENLIAOJSFYHJE = feesEntity.ZHENLIAOJSFJE * (1 - youhuiBlGuaHao);
                 feesEntity.ZHENLIAOJSFZFBL = youhuiBlGuaHao;
                 feesEntity.ZHENLIAOJSFJE = feesEntity.ZHENLIAOJSFJE * youhuiBlGuaHao;

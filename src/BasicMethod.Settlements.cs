@@ -87,7 +87,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                         // flags from the row as stored.
                         oneMenZhenSF.JiaoYiLX = oneInfo.First().JIAOYILX;//1为收费，5为退费
                         oneMenZhenSF.TuiFeiBZ = oneInfo.First().TUIFEIBZ;//1为退费
-                        oneMenZhenSF.ChongXiaoBZ = (int)oneInfo.First().ZUOFEIGH;//冲销标志
+                        oneMenZhenSF.ChongXiaoBZ = oneInfo.First().ZUOFEIGH;//冲销标志
                     }
 
                     oneMenZhenSF.ZhiFuZT = GetChargeStatus(arrayElements[0]);//1、为已支付，2、未支付，4、退款
@@ -135,7 +135,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
            {
                // Stand-alone lab items become one request each, keyed by their own ShenQingDID;
                // only DanJuLXDM 5 items are taken.
-               var noList = (from s in bingRenYjxx where s.ZhenLiaoGLDM == bm.LabClass && s.DanJuLXDM == 5 where (s.TaoCanYLXH == "0" || string.IsNullOrEmpty(s.TaoCanYLXH)) select new I_JianYanSQD
+               var standaloneList = (from s in bingRenYjxx where s.ZhenLiaoGLDM == bm.LabClass && s.DanJuLXDM == 5 where (s.TaoCanYLXH == "0" || string.IsNullOrEmpty(s.TaoCanYLXH)) select new I_JianYanSQD
                                 {
                                     YeWuLX = "1",
                                     JiuZhenKH = s.JiuZhenKH,
@@ -178,7 +178,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
                // Union drops duplicates using the type's own equality; without an override only
                // the same instance counts, so both lists are kept whole.
-               bingRenJysqd = noList.Union(groupYjxx).ToList();
+               bingRenJysqd = standaloneList.Union(groupYjxx).ToList();
            }
            
             // When there are lab items but none with DanJuLXDM 5, this returns an empty list

@@ -106,34 +106,34 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             var listYyxx = db.ExecuteList<Db_YiYuanGHHYXX>(yyxxSql, ListDbParm.ToArray());
             var listPbxx = db.ExecuteList<Db_YiYuanDTPBXX>(pbxxSql, ListDbParm.ToArray());
 
-            foreach (var o in listPbxx)
+            foreach (var pbxx in listPbxx)
             {
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = 2,
-                    YiZhouPBID = o.YIZHOUPBID.ToString(),
-                    GuaHaoLB = o.DANGTIANPBLBDM.ToString(),
-                    JiuZhenDD = o.GUAHAOKSWZMC,
-                    KeShiDM = o.DANGTIANKSDM,
-                    KeShiMC = o.DANGTIANKSMC,
-                    PaiBanRQ = Convert.ToDateTime(o.DANGTIANPBRQ).Date,
-                    ShangWuHYZS = o.DANGTIANSWXH,
-                    ShangWuHYSYS = o.DANGTIANSWXH,
-                    ShangWuTZZT = o.DANGTIANSWXH == -1 ? 1 : 0,
-                    XiaWuHYZS = o.DANGTIANXWXH,
-                    XiaWuHYSYS = o.DANGTIANXWXH,
-                    XiaWuTZZT = o.DANGTIANXWXH == -1 ? 1 : 0,
-                    YiShengDM = o.DANGTIANYSDM,
-                    YiShengXM = o.DANGTIANYSXM,
-                    ZhenLiaoFei = (o.ZHENLIAOFEI + o.ZHENLIAOJSF),
-                    ZhenLiaoJSF = o.ZHENLIAOJSF,
-                    DangTianPBID = o.DANGTIANPBID.ToString(),
-                    HaoYuans = listYyxx.Where(w => w.YIZHOUPBID == o.YIZHOUPBID).Select(s => new V_HaoYuan()
+                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Day,
+                    YiZhouPBID = pbxx.YIZHOUPBID.ToString(),
+                    GuaHaoLB = pbxx.DANGTIANPBLBDM.ToString(),
+                    JiuZhenDD = pbxx.GUAHAOKSWZMC,
+                    KeShiDM = pbxx.DANGTIANKSDM,
+                    KeShiMC = pbxx.DANGTIANKSMC,
+                    PaiBanRQ = Convert.ToDateTime(pbxx.DANGTIANPBRQ).Date,
+                    ShangWuHYZS = pbxx.DANGTIANSWXH,
+                    ShangWuHYSYS = pbxx.DANGTIANSWXH,
+                    ShangWuTZZT = pbxx.DANGTIANSWXH == -1 ? 1 : 0,
+                    XiaWuHYZS = pbxx.DANGTIANXWXH,
+                    XiaWuHYSYS = pbxx.DANGTIANXWXH,
+                    XiaWuTZZT = pbxx.DANGTIANXWXH == -1 ? 1 : 0,
+                    YiShengDM = pbxx.DANGTIANYSDM,
+                    YiShengXM = pbxx.DANGTIANYSXM,
+                    ZhenLiaoFei = pbxx.ZHENLIAOFEI + pbxx.ZHENLIAOJSF,
+                    ZhenLiaoJSF = pbxx.ZHENLIAOJSF,
+                    DangTianPBID = pbxx.DANGTIANPBID.ToString(),
+                    HaoYuans = listYyxx.Where(w => w.YIZHOUPBID == pbxx.YIZHOUPBID).Select(s => new V_HaoYuan()
                     {
                         GuaHaoBC = s.GUAHAOBC,
                         GuaHaoXH = s.GUAHAOXH.ToString(),
-                        JiuZhenRQ = Convert.ToDateTime(o.DANGTIANPBRQ).Date,
-                        RiQi = Convert.ToDateTime(o.DANGTIANPBRQ).Date,
+                        JiuZhenRQ = Convert.ToDateTime(pbxx.DANGTIANPBRQ).Date,
+                        RiQi = Convert.ToDateTime(pbxx.DANGTIANPBRQ).Date,
                         JiuZhenSJFW = string.IsNullOrEmpty(s.JIUZHENSJD) ? (s.GUAHAOBC == "1" ? "08:00-12:00" : "14:00-17:30") : s.JIUZHENSJD,
                     }).ToList()
                 });
@@ -216,7 +216,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 int xiaWuHYS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length;
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = 1,
+                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Week,
                     YiZhouPBID = item.YIZHOUPBID.ToString(),
                     XingQi = int.Parse(item.YIZHOUXQ.ToString()),
                     GuaHaoLB = item.YIZHOUPBLBDM.ToString(),
@@ -417,7 +417,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = 1,
+                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Week,
                     YiZhouPBID = item["YIZHOUPBID"].ToString(),
                     XingQi = int.Parse(item["YIZHOUXQ"].ToString()),
                     GuaHaoLB = item["YIZHOUPBLBDM"].ToString(),
