@@ -191,11 +191,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 // count seen in any group. For groups with counts {1,1} and {2}, sum is 4 and
                 // bloodSum is 2.
                 int sum = 0, bloodSum = 0;
-                foreach (var iChargeDetail in chargeCount)
+                foreach (var sampleGroup in chargeCount)
                 {
-                    sum += int.Parse(iChargeDetail.sum.ToString());
-                    if (bloodSum < iChargeDetail.bloodSum)
-                        bloodSum = int.Parse(iChargeDetail.bloodSum.ToString());
+                    sum += int.Parse(sampleGroup.sum.ToString());
+                    if (bloodSum < sampleGroup.bloodSum)
+                        bloodSum = int.Parse(sampleGroup.bloodSum.ToString());
                 }
                 // The venous draw count may never exceed the tube count, and any tubes imply at
                 // least one draw.
@@ -227,7 +227,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             // already charged add no further tubes.
             var chargeCount = hisChargeDetails.Where(w =>
                  w.ZHENLIAOGLDM == LabClass &&
-                 (w.SHOUFEIID == null) &&
+                 w.SHOUFEIID == null &&
                  w.ZHENLIAODM != "0" &&
                  w.DANJIA != 0 &&
                  !string.IsNullOrEmpty(w.YANGBENLX) &&
@@ -243,13 +243,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             if (chargeCount != null && chargeCount.Count() > 0)
             {
                 int sum = 0, bloodSum = 0;
-                foreach (var iChargeDetail in chargeCount)
+                foreach (var sampleGroup in chargeCount)
                 {
                     // The decimal totals are converted as numbers, so a stored scale such as 2.00
                     // still counts as 2.
-                    sum += Convert.ToInt32(iChargeDetail.sum);
-                    if (bloodSum < iChargeDetail.bloodSum)
-                        bloodSum = Convert.ToInt32(iChargeDetail.bloodSum);
+                    sum += Convert.ToInt32(sampleGroup.sum);
+                    if (bloodSum < sampleGroup.bloodSum)
+                        bloodSum = Convert.ToInt32(sampleGroup.bloodSum);
                 }
                 if (sum < bloodSum)
                     bloodSum = sum;

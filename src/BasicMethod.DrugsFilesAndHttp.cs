@@ -252,10 +252,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             // in it are removed.
             if (dir.Exists)
             {
-                System.IO.DirectoryInfo[] d = dir.GetDirectories();
-                foreach (DirectoryInfo d1 in d)
+                System.IO.DirectoryInfo[] subDirectories = dir.GetDirectories();
+                foreach (DirectoryInfo subDirectory in subDirectories)
                 {
-                    d1.Delete(true);
+                    subDirectory.Delete(true);
                 }
 
                 dir.Delete(true);
@@ -459,31 +459,31 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             // scale.
             if (day == 0)//由于国际上把星期一作为第一天，所以要把星期天的Day换为七。
                 day = 7;
-            var needDay = weekdays[day - 1];
-            int ss = 0;
+            var todayWeekday = weekdays[day - 1];
+            int daysAhead = 0;
             // xq is expected as "1" to "7", Monday to Sunday, and it is parsed again in every
             // branch. Non-numeric text throws. For example, if today is Wednesday (3) and xq is
             // "1", 7-2 = 5 days ahead lands on Monday. An xq of "5" gives 2 days ahead.
-            if (int.Parse(xq) - needDay < 0)
+            if (int.Parse(xq) - todayWeekday < 0)
             {
-                ss = 7 - Math.Abs(needDay - int.Parse(xq));
+                daysAhead = 7 - Math.Abs(todayWeekday - int.Parse(xq));
 
             }
-            else if (int.Parse(xq) - needDay > 0)
+            else if (int.Parse(xq) - todayWeekday > 0)
             {
-                ss = Math.Abs(needDay - int.Parse(xq));
+                daysAhead = Math.Abs(todayWeekday - int.Parse(xq));
             }
-            else if (int.Parse(xq) - needDay == 0)
+            else if (int.Parse(xq) - todayWeekday == 0)
             {
                 // Asking for today's weekday returns the same weekday next week, never today.
-                ss = 7;
+                daysAhead = 7;
             }
             else
             {
                 return DateTime.Now;
             }
             // The current time of day is kept. Only the date moves.
-            return DateTime.Now.AddDays(ss);
+            return DateTime.Now.AddDays(daysAhead);
         }
 
         public static void SetParms(Dictionary<string, object> dic)

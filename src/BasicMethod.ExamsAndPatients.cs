@@ -202,8 +202,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                                // present), otherwise the row quantity; bloodSum takes the largest
                                // such quantity in the group.
                                g.Key.ZHIXINGKSDM,
-                               sum = g.Sum(w => (w.TAOCANYLXH != "0") && (w.TAOCANYLXH != null) && (w.TAOCANYLSL != null) ? Convert.ToDecimal(w.TAOCANYLSL) : Convert.ToDecimal(w.SHULIANG)),
-                               bloodSum = g.Max(w => (w.TAOCANYLXH != "0") && (w.TAOCANYLXH != null) && (w.TAOCANYLSL != null) ? Convert.ToInt32(w.TAOCANYLSL) : Convert.ToDecimal(w.SHULIANG))
+                               sum = g.Sum(w => w.TAOCANYLXH != "0" && w.TAOCANYLXH != null && w.TAOCANYLSL != null ? Convert.ToDecimal(w.TAOCANYLSL) : Convert.ToDecimal(w.SHULIANG)),
+                               bloodSum = g.Max(w => w.TAOCANYLXH != "0" && w.TAOCANYLXH != null && w.TAOCANYLSL != null ? Convert.ToInt32(w.TAOCANYLSL) : Convert.ToDecimal(w.SHULIANG))
                            };
             if (data != null && data.Count() > 0)
             {
@@ -334,7 +334,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 }
                 // Newest records come first, ordered by file-creation date. An empty result gives
                 // an empty string, not an empty JSON array.
-                data = data.OrderByDescending(O => O.JianDangRQ).ToList(); //按建档时间ID倒叙 
+                data = data.OrderByDescending(patient => patient.JianDangRQ).ToList(); //按建档时间ID倒叙 
                 return ToolMethod.ToJson(data);
             }
             return string.Empty;
@@ -392,7 +392,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             FanHui.YiBaoBRXX = item.YIBAOBRXX;
             FanHui.JianDangRQ = item.JIANDANGRQ;
             // Convert.ToInt16 throws on non-numeric text and on values outside the Int16 range.
-            FanHui.ZuoFeiBZ = (int)Convert.ToInt16(item.ZUOFEIBZ);
+            FanHui.ZuoFeiBZ = Convert.ToInt16(item.ZUOFEIBZ);
             return FanHui;
         }
         /// <summary>
