@@ -92,15 +92,15 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     // 查询单条
                     string Sql = "SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
                     LogUnitOSP.Info("挂号付款 ------取病人信息 " + Sql.Replace(":PARM_JIUZHENKH", JiuZhenKH_t));
-                    IList<Db_BingRenXX> listBinREn = DbAccess.ExecuteList<Brivivia.CSPAdapter.ORM.Db_BingRenXX>(Sql, Params.ToArray());
-                    if (listBinREn.Count == 0)
+                    IList<Db_BingRenXX> listBingRen = DbAccess.ExecuteList<Brivivia.CSPAdapter.ORM.Db_BingRenXX>(Sql, Params.ToArray());
+                    if (listBingRen.Count == 0)
                     {
                         //根据传进来的就诊卡号，但是院内没有该就诊卡号的病人信息
                         if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
                             ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                         return ToolMethod.PackResult(-3002, null, "挂号操作：根据传入的就诊卡号未找到相关病人信息");
                     }
-                    if (listBinREn.FirstOrDefault().XINGMING != req.BingRenXM)
+                    if (listBingRen.FirstOrDefault().XINGMING != req.BingRenXM)
                     {
                         // 收入就诊卡病人姓名与医院病人姓名不一致
                         if (req.MenZhenJYLS != null && req.MenZhenJYLS.JinE > 0)
@@ -109,7 +109,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     }
 
 
-                    int number = Convert.ToInt32(ToolMethod.ConfigValue("RegControlNums", "3"));
+                    int regControlNums = Convert.ToInt32(ToolMethod.ConfigValue("RegControlNums", "3"));
 
                     DateTime dateTime = DateTime.Now;
                     if (req.JiuZhenRQ.HasValue)
@@ -182,17 +182,17 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     string jiaoyilx = req.MenZhenJYLS.LaiYuan == 1 ? WEIXINJYLX : ZHIFUBAOJYLX;
                     int shangxiawbz = req.GuaHaoBC == "1" ? 0 : 1;
                     LogUnitOSP.Info(string.Format(@"PKG_GY_WEBJK.PRC_MZ_WEBGH入参:PRM_YUANQUID【1】，PRM_YINGYONGID【2301】，PRM_BINGRENID【{0}】，PRM_FEIYONGLB【{1}】，",
-                                  listBinREn.FirstOrDefault().BINGRENID, listBinREn.FirstOrDefault().FEIYONGLB)
+                                  listBingRen.FirstOrDefault().BINGRENID, listBingRen.FirstOrDefault().FEIYONGLB)
                                  + string.Format(@"PRM_FEIYONGXZ【{0}】，PRM_SHOUFEIREN【{1}】，PRM_ZHIFUFSID【{2}】，PRM_JINE【{3}】，PRM_GONGZUOZID【{4}】，"
-                                                 , listBinREn.FirstOrDefault().FEIYONGXZ, CAOZUOYDM, jiaoyilx, req.MenZhenJYLS.JinE, 13)
+                                                 , listBingRen.FirstOrDefault().FEIYONGXZ, CAOZUOYDM, jiaoyilx, req.MenZhenJYLS.JinE, 13)
                                  + string.Format(@"PRM_PAIBANID【{0}】，PRM_SHANGXIAWBZ【{1}】，PRM_YUYUEID【】，PRM_YUYUELX【】，PRM_GUAHAOXH【】，PRM_JIAOYILIUSHUIHAO【】"
                                                  , req.DangTianPBID, shangxiawbz));
                     Params.Clear();
                     Params.Add(db.CreateParameter(db, "@PRM_YUANQUID", DbType.AnsiString, "1", ParameterDirection.Input));
                     Params.Add(db.CreateParameter(db, "@PRM_YINGYONGID", DbType.AnsiString, "2301", ParameterDirection.Input));
-                    Params.Add(db.CreateParameter(db, "@PRM_BINGRENID", DbType.AnsiString, listBinREn.FirstOrDefault().BINGRENID, ParameterDirection.Input));
-                    Params.Add(db.CreateParameter(db, "@PRM_FEIYONGLB", DbType.AnsiString, listBinREn.FirstOrDefault().FEIYONGLB, ParameterDirection.Input));
-                    Params.Add(db.CreateParameter(db, "@PRM_FEIYONGXZ", DbType.AnsiString, listBinREn.FirstOrDefault().FEIYONGXZ, ParameterDirection.Input));
+                    Params.Add(db.CreateParameter(db, "@PRM_BINGRENID", DbType.AnsiString, listBingRen.FirstOrDefault().BINGRENID, ParameterDirection.Input));
+                    Params.Add(db.CreateParameter(db, "@PRM_FEIYONGLB", DbType.AnsiString, listBingRen.FirstOrDefault().FEIYONGLB, ParameterDirection.Input));
+                    Params.Add(db.CreateParameter(db, "@PRM_FEIYONGXZ", DbType.AnsiString, listBingRen.FirstOrDefault().FEIYONGXZ, ParameterDirection.Input));
                     Params.Add(db.CreateParameter(db, "@PRM_SHOUFEIREN", DbType.AnsiString, CAOZUOYDM, ParameterDirection.Input));
                     Params.Add(db.CreateParameter(db, "@PRM_ZHIFUFSID", DbType.AnsiString, req.MenZhenJYLS.LaiYuan == 1 ? WEIXINJYLX : ZHIFUBAOJYLX, ParameterDirection.Input));
                     Params.Add(db.CreateParameter(db, "@PRM_JINE", DbType.Decimal, req.MenZhenJYLS.JinE, ParameterDirection.Input));
@@ -226,9 +226,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     Params.Add(db.CreateParameter(db, ":PARM_DDH", DbType.AnsiString, req.MenZhenJYLS.DingDanHao, ParameterDirection.Input));
                     Params.Add(db.CreateParameter(db, ":PARM_GUAHAOID", DbType.AnsiString, GUAHAOID, ParameterDirection.Input));
                     // 写入缴费信息到记录表，用于退费
-                    var num = db.ExecuteSql(db, @"UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE MENZHENID=:PARM_GUAHAOID", Params.ToArray());
+                    var updatedRows = db.ExecuteSql(db, @"UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE MENZHENID=:PARM_GUAHAOID", Params.ToArray());
                     LogUnitOSP.Info("挂号付款 ------更新收费1 ");
-                    if (num > 0)
+                    if (updatedRows > 0)
                     {
                         Trans.Commit();
                         committed = true;
@@ -237,8 +237,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     {
                         Trans.Rollback();
                         ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
-                        var obj1 = ToolMethod.PackResult(-4004, null, "更新支付宝商户订单号出错!");
-                        return obj1;
+                        return ToolMethod.PackResult(-4004, null, "更新支付宝商户订单号出错!");
                     }
 
                     I_TranGuaHaoFK_Rep result = new I_TranGuaHaoFK_Rep();
@@ -253,7 +252,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     List<I_MenZhenYJ> zhenYLst = listMenZhenYJ == null ? null :
                         listMenZhenYJ.Select(s =>
                         {
-                            int num1 = 1;
+                            int one = 1;
                             return new I_MenZhenYJ
                             {
                                 GuaHaoID = GUAHAOID,
@@ -264,13 +263,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 ZiFeiJE = 0.00m, //、必填
                                 ZiFuJE = 0.00m, //、必填
                                 ZiLiJE = 0.00m,  //、必填
-                                ShuLiang = num1,
+                                ShuLiang = one,
                                 QiangZhiZFBZ = "0",
                                 ZhenLiaoGLDM = s.XIANGMUGLDM,
                                 ZhenLiaoGLMC = s.XIANGMUGLMC,
                                 ZhenLiaoDM = s.XIANGMUDM,
                                 ZhenLiaoMC = s.XIANGMUMC,
-                                ZiFuBL = num1
+                                ZiFuBL = one
                             };
                         }).ToList();
                     result.MenZhenYJList = zhenYLst;//组装诊疗医嘱

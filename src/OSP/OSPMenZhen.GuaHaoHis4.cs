@@ -54,12 +54,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
 
 
-            using (AdapterContext_HisDb d = new AdapterContext_HisDb())
+            using (AdapterContext_HisDb db = new AdapterContext_HisDb())
             {
                 // The transaction is begun before the patient and schedule lookups, and the early
                 // returns below leave it to the context's disposal rather than an explicit
                 // rollback.
-                var trans = d.Database.BeginTransaction();
+                var trans = db.Database.BeginTransaction();
                 // Once committed, the registration stands and is not rolled back.
                 bool committed = false;
                 var paramsList = new List<DbParameter>();
@@ -111,9 +111,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     return result = ToolMethod.PackResult(-3005, null, "挂号操作：根据当天Id未找到当天排班数据");
                 // The given day schedule is checked; -1 in the morning or afternoon slot means
                 // that session is closed.
-                if (req.GuaHaoBC == "1" && TianPB.FirstOrDefault().DANGTIANSWXH == (-1))
+                if (req.GuaHaoBC == "1" && TianPB.FirstOrDefault().DANGTIANSWXH == -1)
                     return result = ToolMethod.PackResult(-2022, null, "挂号操作：该日期上午已停诊");
-                if (req.GuaHaoBC == "2" && TianPB.FirstOrDefault().DANGTIANXWXH == (-1))
+                if (req.GuaHaoBC == "2" && TianPB.FirstOrDefault().DANGTIANXWXH == -1)
                     return result = ToolMethod.PackResult(-2022, null, "挂号操作：该日期下午已停诊");
 
                 try
@@ -122,14 +122,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                        // positional, so inserting or reordering fields shifts every later value.
                        // The session flag maps GuaHaoBC "1" (morning) to "0" and "2" (afternoon)
                        // to "1".
-                       string Parameter = BingRen.BINGRENID + "|" + req.DangTianPBID + "|" + CAOZUOYDM + "|" + CAOZUOYXM + "|" + (req.GuaHaoBC == "1"?"0":"1")  + "|" + DateTime.Now.ToString() + "|" + DateTime.Now.ToString("yyyyMMddHHmmss") + "|" + HospID_ChangeJK+ "|1|10|" + string.Empty + "|16|";
-                    DbParameter msgParam = d.CreateParameter(d, "@PRM_MSG", DbType.AnsiString, Parameter, ParameterDirection.Input);
-                    DbParameter resultCode = d.CreateParameter(d, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output);
+                       string msg = BingRen.BINGRENID + "|" + req.DangTianPBID + "|" + CAOZUOYDM + "|" + CAOZUOYXM + "|" + (req.GuaHaoBC == "1"?"0":"1")  + "|" + DateTime.Now.ToString() + "|" + DateTime.Now.ToString("yyyyMMddHHmmss") + "|" + HospID_ChangeJK+ "|1|10|" + string.Empty + "|16|";
+                    DbParameter msgParam = db.CreateParameter(db, "@PRM_MSG", DbType.AnsiString, msg, ParameterDirection.Input);
+                    DbParameter resultCode = db.CreateParameter(db, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output);
                     // The output buffer is pre-filled to 200 characters so the provider allocates
                     // room for the reply.
-                    DbParameter StrResult = d.CreateParameter(d, "@PRM_OUTBUFFER", DbType.AnsiString, String.Empty.PadRight(200), ParameterDirection.Output);
+                    DbParameter StrResult = db.CreateParameter(db, "@PRM_OUTBUFFER", DbType.AnsiString, String.Empty.PadRight(200), ParameterDirection.Output);
 
-                    DbCommand cmd = d.ExeProcedure(d, "PKG_GY_YINYIJK.PRC_GUAHAOZFDS", msgParam, resultCode, StrResult);
+                    DbCommand cmd = db.ExeProcedure(db, "PKG_GY_YINYIJK.PRC_GUAHAOZFDS", msgParam, resultCode, StrResult);
                     // Only -1 is treated as failure; any other code, including the initial -1
                     // default being overwritten by another value, falls through to commit.
                     if (resultCode.Value.ToString() == "-1")

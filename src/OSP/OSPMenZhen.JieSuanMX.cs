@@ -80,8 +80,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 int i_mcpAfter = 0;
 
                 DateTime m_datetime = deliverTime;
-                DateTime m_dtBegin = m_datetime.AddDays((0 - i_mcpBefore)).Date;
-                DateTime m_dtEnd = m_datetime.AddDays((0 - i_mcpAfter)).Date;
+                DateTime m_dtBegin = m_datetime.AddDays(-i_mcpBefore).Date;
+                DateTime m_dtEnd = m_datetime.AddDays(-i_mcpAfter).Date;
 
                 //取医技明细
 
@@ -198,14 +198,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 {
                     // Exam items are grouped by the code and name pair. Items with the same code
                     // but different names therefore form separate categories.
-                    var t1 = //按核算大类分组（替代汇总，执行还有效率）
+                    var yiJiGroups = //按核算大类分组（替代汇总，执行还有效率）
                     (from p in Rep.MenZhenYJList
                      group p by new { p.ZhenLiaoGLDM, p.ZhenLiaoGLMC } into r
                      select new { clinicLargeProCode = r.Key.ZhenLiaoGLDM, clinicLargeProName = r.Key.ZhenLiaoGLMC, clinicAmount = r.Sum(x => x.JinE) });
 
                     Brivivia.CSPAdapter.ORM.LogUtils.Info("汇总出核算项目金额：flag6");
 
-                    Rep.MenZhenSFMXList = t1.Select(s => new I_MenZhenSFMX
+                    Rep.MenZhenSFMXList = yiJiGroups.Select(s => new I_MenZhenSFMX
                     {
                         JiuZhenKH = patientInfo.JIUZHENKH, //采用his自己的就诊卡号，确保显示的是wjzkh
                         JiuZhenJLID = Rep.MenZhenYJList.FirstOrDefault().JiuZhenJLID,
@@ -218,12 +218,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                 if (Rep.MenZhenCFList != null && Rep.MenZhenCFList.Count > 0)
                 {
-                    var t2 = //按核算大类分组(替代汇总，执行还有效率)
+                    var chuFangGroups = //按核算大类分组(替代汇总，执行还有效率)
                                (from p in Rep.MenZhenCFList
                                 group p by new { p.YaoPinGLDM, p.YaoPinGLMC } into r
                                 select new { drugsLargeProCode = r.Key.YaoPinGLDM, drugsLargeProName = r.Key.YaoPinGLMC, drugsAmount = r.Sum(x => x.JinE) });
 
-                    Rep.MenZhenSFMXList = (Rep.MenZhenSFMXList ?? new List<I_MenZhenSFMX>()).Concat(t2.Select(s => new I_MenZhenSFMX
+                    Rep.MenZhenSFMXList = (Rep.MenZhenSFMXList ?? new List<I_MenZhenSFMX>()).Concat(chuFangGroups.Select(s => new I_MenZhenSFMX
                     {
                         JiuZhenKH = patientInfo.JIUZHENKH, //采用his自己的就诊卡号，确保显示的是wjzkh
                         JiuZhenJLID = Rep.MenZhenCFList.FirstOrDefault().JiuZhenJLID,

@@ -131,7 +131,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                         StringBuilder sb_chufangid = new StringBuilder(), sb_yijiid = new StringBuilder();
 
-                        int Jushuzhu = 0;
+                        int rowCount = 0;
 
                         //更新处方
                         if (out_jiesuan.MenZhenCFList != null)
@@ -142,7 +142,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     sb_chufangid.Append("'" + (chufang.ChuFangID + "").Replace("'", "''") + "'");
                                 else
                                     sb_chufangid.Append(",'" + (chufang.ChuFangID + "").Replace("'", "''") + "'");
-                                Jushuzhu++;
+                                rowCount++;
                             }
                         }
                         if (out_jiesuan.MenZhenYJList != null)
@@ -153,7 +153,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     sb_yijiid.Append("'" + (yiji.YiJiID + "").Replace("'", "''") + "'");
                                 else
                                     sb_yijiid.Append(",'" + (yiji.YiJiID + "").Replace("'", "''") + "'");
-                                Jushuzhu++;
+                                rowCount++;
                             }
                         }
 
@@ -183,34 +183,34 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 LogUtils.Info("更新处方批次库存信息...");
                                 string[] arrCFID = allCFID.ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                                 LogUtils.Info(string.Format("处方条数:{0}", arrCFID.Length));
-                                foreach (string str in arrCFID)
+                                foreach (string chuFangID in arrCFID)
                                 {
                                     try
                                     {
                                         list_param_ok.Clear();
-                                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_CHUFANGID", DbType.AnsiString, str, ParameterDirection.Input));
+                                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_CHUFANGID", DbType.AnsiString, chuFangID, ParameterDirection.Input));
                                         list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_DATABUFFER", DbType.AnsiString, string.Empty.PadRight(2000), ParameterDirection.Output));
                                         his_db.ExeProcedure(his_db, "PRC_DDJY_YAOPINPCKCXX", list_param_ok.ToArray());
 
                                         string updatePCKCXXResult = Convert.ToString(list_param_ok.Where(e => e.ParameterName == "@PRM_DATABUFFER").ToList()[0].Value);
                                         if (!string.IsNullOrWhiteSpace(updatePCKCXXResult))
                                         {
-                                            string mStr = "更新处方批次库存信息失败，处方ID=[" + str + "]，原因：" + updatePCKCXXResult;
-                                            LogUtils.Error(mStr);
+                                            string errMsg = "更新处方批次库存信息失败，处方ID=[" + chuFangID + "]，原因：" + updatePCKCXXResult;
+                                            LogUtils.Error(errMsg);
                                             hisTransaction.Rollback();
                                             if (i_in.MenZhenJYLS != null)
                                                 ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + i_in.MenZhenJYLS.ShangHuDDH + "#" + i_in.DingDanHao + "#1#" + i_in.MenZhenJYLS.JinE + "#" + i_in.MenZhenJYLS.LaiYuan);
-                                            return ToolMethod.PackResult(-4004, null, mStr);
+                                            return ToolMethod.PackResult(-4004, null, errMsg);
                                         }
                                     }
                                     catch (Exception ex)
                                     {
-                                        string mStr = string.Format("更新处方批次库存信息失败，处方ID=[{0}]，异常：{1}", str, ex);
-                                        LogUtils.Error(mStr);
+                                        string errMsg = string.Format("更新处方批次库存信息失败，处方ID=[{0}]，异常：{1}", chuFangID, ex);
+                                        LogUtils.Error(errMsg);
                                         hisTransaction.Rollback();
                                         if (i_in.MenZhenJYLS != null)
                                             ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + i_in.MenZhenJYLS.ShangHuDDH + "#" + i_in.DingDanHao + "#1#" + i_in.MenZhenJYLS.JinE + "#" + i_in.MenZhenJYLS.LaiYuan);
-                                        return ToolMethod.PackResult(-4004, null, mStr);
+                                        return ToolMethod.PackResult(-4004, null, errMsg);
                                     }
                                 }
                             }
@@ -266,7 +266,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                         //支付方式
                         string zhifufs = string.Empty;
-                        decimal dztprice = default(decimal);
+                        decimal zhiFuJE = default(decimal);
                         if (i_in.MenZhenJYLS != null)
                         {
                             switch (i_in.MenZhenJYLS.LaiYuan)
@@ -278,7 +278,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     zhifufs = ZHIFUBAOJYLX;
                                     break;
                             }
-                            dztprice = i_in.MenZhenJYLS.JinE.Value;
+                            zhiFuJE = i_in.MenZhenJYLS.JinE.Value;
                         }
                         else
                         {
@@ -286,13 +286,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         }
 
                         list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_ZHIFUFSID", DbType.AnsiString, zhifufs, ParameterDirection.Input));
-                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_JINE", DbType.Decimal, dztprice, ParameterDirection.Input));
+                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_JINE", DbType.Decimal, zhiFuJE, ParameterDirection.Input));
                         list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_GONGZUOZID", DbType.AnsiString, "13", ParameterDirection.Input));
-                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_ROWCOUNT", DbType.Int32, Jushuzhu, ParameterDirection.Input));
+                        list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_ROWCOUNT", DbType.Int32, rowCount, ParameterDirection.Input));
                         list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output));
                         list_param_ok.Add(his_db.CreateParameter(his_db, "@PRM_DATABUFFER", DbType.AnsiString, string.Empty.PadRight(2000), ParameterDirection.Output));
 
-                        LogUtils.Debug(string.Format("门诊缴费调用存储过程:PKG_GY_WEBJK.PRC_MZ_WEBJS\r\nPRM_YUANQUID:'1';PRM_YINGYONGID:'0101';PRM_BINGRENID:'{0}';PRM_FEIYONGLB:'{1}';PRM_FEIYONGXZ:'{2}';PRM_SHOUFEIREN:'{3}';PRM_JIAOYILSH:'{4}';PRM_ZHIFUFSID:'{5}';PRM_GONGZUOZID:'{6}';PRM_ROWCOUNT:'{7}';", brjbxx_dbmodel.BINGRENID, brjbxx_dbmodel.FEIYONGLB, brjbxx_dbmodel.FEIYONGXZ, CAOZUOYDM, new_jysh, zhifufs, 13, Jushuzhu));
+                        LogUtils.Debug(string.Format("门诊缴费调用存储过程:PKG_GY_WEBJK.PRC_MZ_WEBJS\r\nPRM_YUANQUID:'1';PRM_YINGYONGID:'0101';PRM_BINGRENID:'{0}';PRM_FEIYONGLB:'{1}';PRM_FEIYONGXZ:'{2}';PRM_SHOUFEIREN:'{3}';PRM_JIAOYILSH:'{4}';PRM_ZHIFUFSID:'{5}';PRM_GONGZUOZID:'{6}';PRM_ROWCOUNT:'{7}';", brjbxx_dbmodel.BINGRENID, brjbxx_dbmodel.FEIYONGLB, brjbxx_dbmodel.FEIYONGXZ, CAOZUOYDM, new_jysh, zhifufs, 13, rowCount));
                         var pro_result_js = his_db.ExeProcedure(his_db, "PKG_GY_WEBJK.PRC_MZ_WEBJS", list_param_ok.ToArray());
 
                         if (list_param_ok.Where(e => e.ParameterName == "@PRM_APPCODE").ToList()[0].Value.ToString() != "1")

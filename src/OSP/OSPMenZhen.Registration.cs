@@ -68,15 +68,15 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 try
                 {
                     #region 调用存储过程
-                    DbParameter param1 = db.CreateParameter(db, "@Prm_YuYueHao", DbType.AnsiString, req.QuHaoMM, ParameterDirection.Input);
-                    DbParameter param2 = db.CreateParameter(db, "@Prm_AppCode", DbType.Int32, -1, ParameterDirection.Output);
-                    DbParameter param3 = db.CreateParameter(db, "@Prm_DataBuffer", DbType.AnsiString, "".PadRight(8000), ParameterDirection.Output);
+                    DbParameter pYuYueHao = db.CreateParameter(db, "@Prm_YuYueHao", DbType.AnsiString, req.QuHaoMM, ParameterDirection.Input);
+                    DbParameter pAppCode = db.CreateParameter(db, "@Prm_AppCode", DbType.Int32, -1, ParameterDirection.Output);
+                    DbParameter pDataBuffer = db.CreateParameter(db, "@Prm_DataBuffer", DbType.AnsiString, "".PadRight(8000), ParameterDirection.Output);
                     //调用退号
-                    DbCommand cmd = db.ExeProcedure(db, "PKG_MZ_YUYUE.PRC_GY_QUXIAOYY", param1, param2, param3);
-                    if (param2.Value.ToString() == "-1")
+                    DbCommand cmd = db.ExeProcedure(db, "PKG_MZ_YUYUE.PRC_GY_QUXIAOYY", pYuYueHao, pAppCode, pDataBuffer);
+                    if (pAppCode.Value.ToString() == "-1")
                     {
                         tran.Rollback();
-                        return ToolMethod.PackResult(-4004, null, param3.Value.ToString());
+                        return ToolMethod.PackResult(-4004, null, pDataBuffer.Value.ToString());
                     }
                     #endregion
 
@@ -98,7 +98,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
         public virtual OSPResult GuaHaoTH(string inData)
         {
-            int 减1 = 1;
+            int yiJiuZhenBZ = 1;
 
             I_TranGuaHaoTH_Req req = inData.ToEntity<I_TranGuaHaoTH_Req>();
             #region 参数校验
@@ -114,13 +114,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             }
             #endregion
 
-            string tJiuZhenKH = string.Empty;
+            string realJiuZhenKH = string.Empty;
             if (!string.IsNullOrEmpty(req.JiuZhenKH))
             {
-                tJiuZhenKH = ChangeJiuZhenKH(req.JiuZhenKH, "0");
-                if (string.IsNullOrEmpty(tJiuZhenKH))
+                realJiuZhenKH = ChangeJiuZhenKH(req.JiuZhenKH, "0");
+                if (string.IsNullOrEmpty(realJiuZhenKH))
                 {
-                    tJiuZhenKH = req.JiuZhenKH;
+                    realJiuZhenKH = req.JiuZhenKH;
                 }
             }
             using (AdapterContext_HisDb db = new AdapterContext_HisDb())
@@ -141,12 +141,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 if (renGHXX.BINGRENXM != req.BingRenXM)
                     return ToolMethod.PackResult(-2014, null, "退号操作：病人姓名不符，不允许退号");
 
-                if (renGHXX.JIUZHENBZ == 减1)
+                if (renGHXX.JIUZHENBZ == yiJiuZhenBZ)
                     return ToolMethod.PackResult(-2015, null, "退号操作：此挂号记录已就诊，不允许退号");
                 //病人数据
                 sql = @"SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
                 listPrm.Clear();
-                listPrm.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, tJiuZhenKH, ParameterDirection.Input));
+                listPrm.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, realJiuZhenKH, ParameterDirection.Input));
                 var renXX = DbAccess.ExecuteList<Db_BingRenXX>(sql, listPrm.ToArray()).FirstOrDefault();
                 if (renXX == null)
                     return ToolMethod.PackResult(-3002, null, "退号操作：根据传入的就诊卡号未找到相关病人信息");
@@ -161,14 +161,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     return ToolMethod.PackResult(-3005, null, "退号操作：未找到明细费用1数据");
                 string yijiIDList = string.Empty;
                 List<DbParameter> yijiPrm = new List<DbParameter>();
-                foreach (var tmp in yijiK1List)
+                foreach (var yijiK1 in yijiK1List)
                 {
-                    if (!string.IsNullOrEmpty(tmp.SHOUFEIID))
+                    if (!string.IsNullOrEmpty(yijiK1.SHOUFEIID))
                     {
                         return ToolMethod.PackResult(-2022, null, "退号操作：已收费的挂号代收记录必须先退费后再退号");
                     }
                     string prmName = ":PARM_YIJIID" + yijiPrm.Count;
-                    yijiPrm.Add(DbAccess.CreateParameter(prmName, DbType.AnsiString, Convert.ToString(tmp.YIJIID), ParameterDirection.Input));
+                    yijiPrm.Add(DbAccess.CreateParameter(prmName, DbType.AnsiString, Convert.ToString(yijiK1.YIJIID), ParameterDirection.Input));
                     if (string.IsNullOrEmpty(yijiIDList))
                         yijiIDList = prmName;
                     else
@@ -254,8 +254,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
         public virtual OSPResult GUAHAOYCL(string inData)
         {
-            int 减1 = 1;
-            DBAccessor LogAccess = new DBAccessor("ZJHIS");
+            int one = 1;
+            DBAccessor zjHisAccess = new DBAccessor("ZJHIS");
             LogUtils.Debug("GUAHAOYCL-->1 :" + inData);
             I_TranGuaHaoPrePay_Req req = inData.ToEntity<I_TranGuaHaoPrePay_Req>();
             LogUtils.Debug("GUAHAOYCL-->2 :");
@@ -293,46 +293,46 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             #endregion
             LogUtils.Debug("GUAHAOYCL-->4 :");
             #region 挂号预处理
-            string sql1 = string.Empty;
+            string paiBanSql = string.Empty;
 
             listPrm = new List<DbParameter>();
 
-            listPrm.Add(LogAccess.CreateParameter(":PARM_KESHIID", DbType.AnsiString, req.KeShiDM, ParameterDirection.Input));
+            listPrm.Add(zjHisAccess.CreateParameter(":PARM_KESHIID", DbType.AnsiString, req.KeShiDM, ParameterDirection.Input));
 
 
-            listPrm.Add(LogAccess.CreateParameter(":PARM_DANGTIANPBID", DbType.AnsiString, req.DangTianPBID, ParameterDirection.Input));
+            listPrm.Add(zjHisAccess.CreateParameter(":PARM_DANGTIANPBID", DbType.AnsiString, req.DangTianPBID, ParameterDirection.Input));
             if (string.IsNullOrEmpty(req.YiShengDM) || req.YiShengDM == "*")
             {
-                sql1 = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANKSDM=:PARM_KESHIID and DANGTIANPBID=:PARM_DANGTIANPBID";
+                paiBanSql = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANKSDM=:PARM_KESHIID and DANGTIANPBID=:PARM_DANGTIANPBID";
             }
             else
             {
-                listPrm.Add(LogAccess.CreateParameter(":PARM_YISHENGID", DbType.AnsiString, req.YiShengDM, ParameterDirection.Input));
-                sql1 = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANKSDM=:PARM_KESHIID and DANGTIANPBID=:PARM_DANGTIANPBID AND DANGTIANYSDM=:PARM_YISHENGID ";
+                listPrm.Add(zjHisAccess.CreateParameter(":PARM_YISHENGID", DbType.AnsiString, req.YiShengDM, ParameterDirection.Input));
+                paiBanSql = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE DANGTIANKSDM=:PARM_KESHIID and DANGTIANPBID=:PARM_DANGTIANPBID AND DANGTIANYSDM=:PARM_YISHENGID ";
             }
-            LogUtils.Debug("GUAHAOYCL-->5 :" + sql1);
-            var list1 = LogAccess.ExecuteList<Db_YiYuanDTPBXX>(sql1, listPrm.ToArray());
-            if (list1.Count == 0)
+            LogUtils.Debug("GUAHAOYCL-->5 :" + paiBanSql);
+            var paiBanList = zjHisAccess.ExecuteList<Db_YiYuanDTPBXX>(paiBanSql, listPrm.ToArray());
+            if (paiBanList.Count == 0)
             {
-                return ToolMethod.PackResult(-1001, null, "找不到排班信息" + sql1);
+                return ToolMethod.PackResult(-1001, null, "找不到排班信息" + paiBanSql);
             }
             I_TranGuaHaoPrePay_Rep rep = new I_TranGuaHaoPrePay_Rep();
             var listYj = new List<I_MenZhenYJ>();
-            decimal? zongjianE = 0;
+            decimal? zongJinE = 0;
             LogUtils.Debug("GUAHAOYCL-->6 :");
-            foreach (var item in list1)
+            foreach (var item in paiBanList)
             {
-                zongjianE = zongjianE + item.ZHENLIAOFEI;
-                I_MenZhenYJ yj = new I_MenZhenYJ { JiuZhenKH = req.JiuZhenKH, DanJia = item.ZHENLIAOFEI, JinE = item.ZHENLIAOFEI, ShuLiang = 减1, QiangZhiZFBZ = "0", ZhenLiaoGLDM = item.ZHENLIAOFEIGLDM, ZhenLiaoGLMC = item.ZHENLIAOFEIGLMC, ZhenLiaoDM = item.ZHENLIAOFEIDM, ZhenLiaoMC = item.ZHENLIAOFEIMC, ZiFuBL = 减1, ZiFeiJE = 0, ZiFuJE = 0, ZiLiJE = 0 };
+                zongJinE = zongJinE + item.ZHENLIAOFEI;
+                I_MenZhenYJ yj = new I_MenZhenYJ { JiuZhenKH = req.JiuZhenKH, DanJia = item.ZHENLIAOFEI, JinE = item.ZHENLIAOFEI, ShuLiang = one, QiangZhiZFBZ = "0", ZhenLiaoGLDM = item.ZHENLIAOFEIGLDM, ZhenLiaoGLMC = item.ZHENLIAOFEIGLMC, ZhenLiaoDM = item.ZHENLIAOFEIDM, ZhenLiaoMC = item.ZHENLIAOFEIMC, ZiFuBL = one, ZiFeiJE = 0, ZiFuJE = 0, ZiLiJE = 0 };
                 listYj.Add(yj);
             }
-            foreach (var c in list1)
+            foreach (var c in paiBanList)
             {
-                zongjianE = zongjianE + c.ZHENLIAOJSF;
-                I_MenZhenYJ yj = new I_MenZhenYJ { JiuZhenKH = req.JiuZhenKH, DanJia = c.ZHENLIAOJSF, JinE = c.ZHENLIAOJSF, ShuLiang = 减1, QiangZhiZFBZ = "0", ZhenLiaoGLDM = c.ZHENLIAOJSFGLDM, ZhenLiaoGLMC = c.ZHENLIAOJSFGLMC, ZhenLiaoDM = c.ZHENLIAOJSFDM, ZhenLiaoMC = c.ZHENLIAOJSFMC, ZiFuBL = 减1, ZiFeiJE = 0, ZiFuJE = 0, ZiLiJE = 0 };
+                zongJinE = zongJinE + c.ZHENLIAOJSF;
+                I_MenZhenYJ yj = new I_MenZhenYJ { JiuZhenKH = req.JiuZhenKH, DanJia = c.ZHENLIAOJSF, JinE = c.ZHENLIAOJSF, ShuLiang = one, QiangZhiZFBZ = "0", ZhenLiaoGLDM = c.ZHENLIAOJSFGLDM, ZhenLiaoGLMC = c.ZHENLIAOJSFGLMC, ZhenLiaoDM = c.ZHENLIAOJSFDM, ZhenLiaoMC = c.ZHENLIAOJSFMC, ZiFuBL = one, ZiFeiJE = 0, ZiFuJE = 0, ZiLiJE = 0 };
                 listYj.Add(yj);
             }
-            rep.ZongJinE = zongjianE;
+            rep.ZongJinE = zongJinE;
             rep.MenZhenYJList = listYj;
             return ToolMethod.PackResult(1, rep.ToJson(), null);
             #endregion

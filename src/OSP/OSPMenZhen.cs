@@ -131,19 +131,19 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 return ToolMethod.PackResult(-1007, null, string.Format("预约操作：只能预约{0}天之内的号源", resDays));
             }
 
-            string sqlWhere = "";
+            string jiaoYiZFC = "";
             List<DbParameter> paramL = new List<DbParameter>();
 
             //1.7(当前时间往前推1天及之后)已预约的预约号不提交，避免重复预约或多人预约一个号源
             string data_sql = " select * from v_YGUAHAOHYXX_mcp where JIUZHENSJ>sysdate-1";
             // Loads every booking with JIUZHENSJ after sysdate-1 and filters in memory; paramL is
             // empty because the query has no bind variables.
-            var datayl = DbAccess.ExecuteList<DB_YGHHYXX>(data_sql, paramL.ToArray());
+            var yuYueList = DbAccess.ExecuteList<DB_YGHHYXX>(data_sql, paramL.ToArray());
 
             // A slot counts as taken when sequence number, session, schedule id, doctor and visit
             // date all match; an empty doctor code on the row is read as "*", the same default
             // applied to the request above, so unassigned-doctor slots compare equal.
-            var entity = datayl.Where(o => o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC && o.PAIBANID == req.YiZhouPBID
+            var entity = yuYueList.Where(o => o.GUAHAOXH == req.GuaHaoXH && o.GUAHAOBC.ToString() == req.GuaHaoBC && o.PAIBANID == req.YiZhouPBID
             && (string.IsNullOrEmpty(o.GUAHAOYSGH) ? "*" : o.GUAHAOYSGH) == req.YiShengDM && o.JIUZHENSJ.Date == req.YuYueRQ.Date).FirstOrDefault();
             if (entity != null) //验证是否已有记录,返回错误了
             {
@@ -162,81 +162,81 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             if (bingrenD.Count == 0)
             {
                 //创建患者信息
-                sqlWhere = "";
+                jiaoYiZFC = "";
                 // New-patient string: empty leading fields leave the patient id and card numbers
                 // blank for the procedure; field order is positional and must match what
                 // PKG_MZ_YUYUE.PRC_GY_TIJIAOYUYUEXX splits on "|", so no field may be added,
                 // removed or reordered.
-                sqlWhere += "|";//17位医保卡编号
-                sqlWhere += "|";//14位社保卡号
-                sqlWhere += "|" + req.BingRenXM;//姓名
-                sqlWhere += "|";//性别
-                sqlWhere += "|" + req.ZhengJianHM;//身份证
-                sqlWhere += "|";//出生日期
-                sqlWhere += "|";//婚姻状况
-                sqlWhere += "|";//职业代码
-                sqlWhere += "|";//国籍
-                sqlWhere += "|";//民族
-                sqlWhere += "|";//既往史
-                sqlWhere += "|";//过敏史
-                sqlWhere += "|";//家庭地址
-                sqlWhere += "|";//联系电话
-                sqlWhere += "|" + req.DianHua;//联系人
-                sqlWhere += "|";//关系代码
-                sqlWhere += "|" + req.DianHua;//联系人电话
+                jiaoYiZFC += "|";//17位医保卡编号
+                jiaoYiZFC += "|";//14位社保卡号
+                jiaoYiZFC += "|" + req.BingRenXM;//姓名
+                jiaoYiZFC += "|";//性别
+                jiaoYiZFC += "|" + req.ZhengJianHM;//身份证
+                jiaoYiZFC += "|";//出生日期
+                jiaoYiZFC += "|";//婚姻状况
+                jiaoYiZFC += "|";//职业代码
+                jiaoYiZFC += "|";//国籍
+                jiaoYiZFC += "|";//民族
+                jiaoYiZFC += "|";//既往史
+                jiaoYiZFC += "|";//过敏史
+                jiaoYiZFC += "|";//家庭地址
+                jiaoYiZFC += "|";//联系电话
+                jiaoYiZFC += "|" + req.DianHua;//联系人
+                jiaoYiZFC += "|";//关系代码
+                jiaoYiZFC += "|" + req.DianHua;//联系人电话
                 // Session field is "S" for GuaHaoBC "1" and "X" for "2" followed by the schedule
                 // id, e.g. "S" + "1234" gives "S1234".
-                sqlWhere += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;//场次/时段
-                sqlWhere += "|2"; //号源类型为2表示预约号源
+                jiaoYiZFC += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;//场次/时段
+                jiaoYiZFC += "|2"; //号源类型为2表示预约号源
                 // The validated booking date YuYueRQ is the visit date.
-                sqlWhere += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");//日期
-                sqlWhere += "|1";//时间,预约挂号默认为1-普通，赋值1
-                sqlWhere += "|" + req.LaiYuan.ToString();//挂号途径
-                sqlWhere += "|" + req.GuaHaoXH;//挂号序号
-                sqlWhere += "|";//保留
-                sqlWhere += "|";//保留
-                sqlWhere += "|" + CAOZUOYDM;//操作员-控制参数
-                sqlWhere += "|" + string.Empty;//预存金额
-                sqlWhere += "|" + req.DianHua;//手机号码
+                jiaoYiZFC += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");//日期
+                jiaoYiZFC += "|1";//时间,预约挂号默认为1-普通，赋值1
+                jiaoYiZFC += "|" + req.LaiYuan.ToString();//挂号途径
+                jiaoYiZFC += "|" + req.GuaHaoXH;//挂号序号
+                jiaoYiZFC += "|";//保留
+                jiaoYiZFC += "|";//保留
+                jiaoYiZFC += "|" + CAOZUOYDM;//操作员-控制参数
+                jiaoYiZFC += "|" + string.Empty;//预存金额
+                jiaoYiZFC += "|" + req.DianHua;//手机号码
             }
             else //存在患者信息(根据查询患者信息字符串)
             {
                 // Existing patient: the first match is used when several rows share the card
                 // number; values stored on the patient record are sent back, while name and phone
                 // come from the request.
-                sqlWhere = bingrenD.FirstOrDefault().BINGRENID;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().JIUZHENKH;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().YIBAOKH;
-                sqlWhere += "|" + req.BingRenXM;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().XINGBIE;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().ZHENGJIANHM;
+                jiaoYiZFC = bingrenD.FirstOrDefault().BINGRENID;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().JIUZHENKH;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().YIBAOKH;
+                jiaoYiZFC += "|" + req.BingRenXM;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().XINGBIE;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().ZHENGJIANHM;
                 // A null CHUSHENRQ converts to DateTime.MinValue, giving "0001-01-01" rather than
                 // an empty field.
-                sqlWhere += "|" + Convert.ToDateTime(bingrenD.FirstOrDefault().CHUSHENRQ).ToString("yyyy-MM-dd");
-                sqlWhere += "|";//民族
-                sqlWhere += "|" + bingrenD.FirstOrDefault().HUNYIN;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().ZHIYE;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().GUOJI;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().MINZU;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().JIWANGSHI;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().GUOMINSHI;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().JIATINGDZ;
-                sqlWhere += "|" + req.DianHua;
-                sqlWhere += "|" + bingrenD.FirstOrDefault().LIANXIREN;
-                sqlWhere += "|" + req.DianHua;
-                sqlWhere += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;
-                sqlWhere += "|2";//NiaoYuanLB,2预约挂号
-                sqlWhere += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");
+                jiaoYiZFC += "|" + Convert.ToDateTime(bingrenD.FirstOrDefault().CHUSHENRQ).ToString("yyyy-MM-dd");
+                jiaoYiZFC += "|";//民族
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().HUNYIN;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().ZHIYE;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().GUOJI;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().MINZU;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().JIWANGSHI;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().GUOMINSHI;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().JIATINGDZ;
+                jiaoYiZFC += "|" + req.DianHua;
+                jiaoYiZFC += "|" + bingrenD.FirstOrDefault().LIANXIREN;
+                jiaoYiZFC += "|" + req.DianHua;
+                jiaoYiZFC += "|" + (req.GuaHaoBC == "1" ? "S" : "X") + req.YiZhouPBID;
+                jiaoYiZFC += "|2";//NiaoYuanLB,2预约挂号
+                jiaoYiZFC += "|" + req.YuYueRQ.ToString("yyyy-MM-dd");
                 // Unlike the new-patient branch, this field comes from YUYUEGHLX config,
                 // defaulting to "1".
-                sqlWhere += "|" + ToolMethod.ConfigValue("YUYUEGHLX", "1");//时间,预约挂号默认为1-普通，赋值1
-                sqlWhere += "|" + req.LaiYuan.ToString();//挂号途径
-                sqlWhere += "|" + req.GuaHaoXH;//挂号序号
-                sqlWhere += "|";//保留
-                sqlWhere += "|";//保留
-                sqlWhere += "|" + CAOZUOYDM;//操作员-控制参数
-                sqlWhere += "|" + string.Empty;//预存金额
-                sqlWhere += "|" + req.DianHua;//手机号码
+                jiaoYiZFC += "|" + ToolMethod.ConfigValue("YUYUEGHLX", "1");//时间,预约挂号默认为1-普通，赋值1
+                jiaoYiZFC += "|" + req.LaiYuan.ToString();//挂号途径
+                jiaoYiZFC += "|" + req.GuaHaoXH;//挂号序号
+                jiaoYiZFC += "|";//保留
+                jiaoYiZFC += "|";//保留
+                jiaoYiZFC += "|" + CAOZUOYDM;//操作员-控制参数
+                jiaoYiZFC += "|" + string.Empty;//预存金额
+                jiaoYiZFC += "|" + req.DianHua;//手机号码
             }
             using (AdapterContext_HisDb dbContext = new AdapterContext_HisDb())
             {
@@ -245,8 +245,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 bool committed = false;
                 try
                 {
-                    LogUtils.Debug("@PRM_JIAOYIZFC" + sqlWhere);
-                    var para_JiaoYiZFC = dbContext.CreateParameter(dbContext, "@PRM_JIAOYIZFC", DbType.AnsiString, sqlWhere, ParameterDirection.Input);
+                    LogUtils.Debug("@PRM_JIAOYIZFC" + jiaoYiZFC);
+                    var para_JiaoYiZFC = dbContext.CreateParameter(dbContext, "@PRM_JIAOYIZFC", DbType.AnsiString, jiaoYiZFC, ParameterDirection.Input);
                     var para_AppCode = dbContext.CreateParameter(dbContext, "@PRM_APPCODE", DbType.Int32, -1, ParameterDirection.Output);
                     // The output buffer is pre-sized to 200 characters so the provider allocates
                     // room for the procedure's reply.
@@ -332,7 +332,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         JiuZhenKLX = dr["JiuZhenKLX"].ToString(),
                         JiuZhenSJ = dr["JiuZhenSJ"].ToString().Trim(),
                         JiuZhenDD = dr["JiuZhenDD"].ToString(),
-                        ZhuangTai = Convert.ToInt16((BasicMethod.GetNull(dr["ZhuangTai"], "4"))),
+                        ZhuangTai = Convert.ToInt16(BasicMethod.GetNull(dr["ZhuangTai"], "4")),
                     };
                     list.Add(entity);
                 }

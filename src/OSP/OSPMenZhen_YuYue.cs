@@ -28,20 +28,20 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.MenZhenJYLS.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.MenZhenJYLS.JinE + "#" + req.MenZhenJYLS.LaiYuan);
                 return ToolMethod.PackResult(-1001, null, ex.Message);
             }
-            string chuLiJiudZhenKH = string.Empty;
+            string chuLiJiuZhenKH = string.Empty;
             if (!string.IsNullOrEmpty(req.JiuZhenKH))
             {
-                chuLiJiudZhenKH = ChangeJiuZhenKH(req.JiuZhenKH, "0");
-                if (string.IsNullOrEmpty(chuLiJiudZhenKH))
+                chuLiJiuZhenKH = ChangeJiuZhenKH(req.JiuZhenKH, "0");
+                if (string.IsNullOrEmpty(chuLiJiuZhenKH))
                 {
-                    chuLiJiudZhenKH = req.JiuZhenKH;
+                    chuLiJiuZhenKH = req.JiuZhenKH;
                 }
             }
             try
             {
                 string sql = " SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
                 List<System.Data.Common.DbParameter> parms = new List<System.Data.Common.DbParameter>();
-                parms.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", System.Data.DbType.AnsiString, chuLiJiudZhenKH, System.Data.ParameterDirection.Input));
+                parms.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", System.Data.DbType.AnsiString, chuLiJiuZhenKH, System.Data.ParameterDirection.Input));
 
 
                 IList<Db_BingRenXX> brxx = DbAccess.ExecuteList<Db_BingRenXX>(sql, parms.ToArray());
@@ -106,15 +106,15 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                 if (!(ghyyxx.FirstOrDefault().YUYUERQ1 > DateTime.Now))
                 {
-                    DateTime starTime = req.JiuZhenRQ.Value.Date;
-                    DateTime endTime = Convert.ToDateTime(starTime.ToString("yyyy-MM-dd HH:mm:ss").Replace("00:00:00", "23:59:59"));
+                    DateTime startTime = req.JiuZhenRQ.Value.Date;
+                    DateTime endTime = Convert.ToDateTime(startTime.ToString("yyyy-MM-dd HH:mm:ss").Replace("00:00:00", "23:59:59"));
                     sql = " SELECT * FROM V_YIYUANDTPBXX_MCP  WHERE YIZHOUPBID=:PARM_YIZHOUPBID AND TO_DATE(DANGTIANPBRQ,'yyyy-mm-dd hh24:mi:ss') BETWEEN TO_DATE(:PARM_STARTDATE,'yyyy-mm-dd hh24:mi:ss') AND TO_DATE(:PARM_ENDDATE,'yyyy-mm-dd hh24:mi:ss')";
                     parms.Clear();
                     parms.Add(DbAccess.CreateParameter(":PARM_YIZHOUPBID", System.Data.DbType.AnsiString, ghyyxx.FirstOrDefault().PAIBANXH, System.Data.ParameterDirection.Input));
-                    parms.Add(DbAccess.CreateParameter(":PARM_STARTDATE", System.Data.DbType.AnsiString, starTime, System.Data.ParameterDirection.Input));
+                    parms.Add(DbAccess.CreateParameter(":PARM_STARTDATE", System.Data.DbType.AnsiString, startTime, System.Data.ParameterDirection.Input));
                     parms.Add(DbAccess.CreateParameter(":PARM_ENDDATE", System.Data.DbType.AnsiString, endTime, System.Data.ParameterDirection.Input));
 
-                    LogUnitOSP.Info("取号操作：取当天排班记录" + sql + " 入参：" + ghyyxx.FirstOrDefault().PAIBANXH + "、" + starTime.ToString() + "、" + endTime.ToString());
+                    LogUnitOSP.Info("取号操作：取当天排班记录" + sql + " 入参：" + ghyyxx.FirstOrDefault().PAIBANXH + "、" + startTime.ToString() + "、" + endTime.ToString());
 
                     IList<Db_YiYuanDTPBXX> dtpbxx = DbAccess.ExecuteList<Db_YiYuanDTPBXX>(sql, parms.ToArray());
                     if (dtpbxx.Count == 0)
@@ -134,8 +134,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     }
                     string age = BasicMethod.GetAge(brxx.FirstOrDefault().CHUSHENRQ);
                     int keshiTeSuPB = Convert.ToInt32(dtpbxx.FirstOrDefault().KEISHITSPB);
-                    int year = age.Contains("岁") ? Convert.ToInt32(age.Substring(0, age.IndexOf("岁"))) : 0;
-                    if (year <= Convert.ToInt32(ToolMethod.ConfigValue("ChildAge", "14")))
+                    int ageYears = age.Contains("岁") ? Convert.ToInt32(age.Substring(0, age.IndexOf("岁"))) : 0;
+                    if (ageYears <= Convert.ToInt32(ToolMethod.ConfigValue("ChildAge", "14")))
                     {
                         if (keshiTeSuPB == 0)
                         {
@@ -196,7 +196,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         parms.Clear();
                         parms.Add(db.CreateParameter(db, "@PARM_ZFB_SHDH", System.Data.DbType.AnsiString, req.MenZhenJYLS.ShangHuDDH, System.Data.ParameterDirection.Input));
                         parms.Add(db.CreateParameter(db, "@PARM_DDH", System.Data.DbType.AnsiString, req.MenZhenJYLS.DingDanHao, System.Data.ParameterDirection.Input));
-                        int result = db.ExecuteSql(db, string.Format("UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE SHOUFEIID IN (select shoufeiid from mz_guahao1 b where b.guahaoid in ({0}) )", GUAHAOID), parms.ToArray());
+                        int updatedRows = db.ExecuteSql(db, string.Format("UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE SHOUFEIID IN (select shoufeiid from mz_guahao1 b where b.guahaoid in ({0}) )", GUAHAOID), parms.ToArray());
 
 
                         I_TranYuYueQH_Rep rep = new I_TranYuYueQH_Rep();
@@ -232,7 +232,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                 ZiLiJE = 0,
                             }).ToList();
                         rep.MenZhenYJList = yjList;
-                        if (result > 0)
+                        if (updatedRows > 0)
                         {
                             dbTran.Commit();
                         }
