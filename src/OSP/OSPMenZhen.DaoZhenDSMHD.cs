@@ -24,11 +24,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             // transaction number, stamp it on the charges, settle and record the payment order
             // numbers in one database transaction. Every failure before commit refunds the
             // patient.
-            I_TranDaoZhenDSMHD_Req InOSPRes = inData.ToEntity<I_TranDaoZhenDSMHD_Req>();
+            I_TranDaoZhenDSMHD_Req req = inData.ToEntity<I_TranDaoZhenDSMHD_Req>();
             string msg = "";
             I_TranYuJieSuan_Req yujiesuan = new I_TranYuJieSuan_Req();
-            yujiesuan.JiuZhenJLID = InOSPRes.LiuShuiHao;
-            yujiesuan.JiuZhenKH = InOSPRes.JiuZhenKH;
+            yujiesuan.JiuZhenJLID = req.LiuShuiHao;
+            yujiesuan.JiuZhenKH = req.JiuZhenKH;
             LogUtils.Info($"导诊单扫码 ------开始预结算 ");
             OSPResult yjresult = null;
             try
@@ -40,14 +40,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     // Refund request fields are joined by '#': timestamp (yyyyMMddHHmmss),
                     // merchant order number, order number, the literal 1, amount, source, then a
                     // reason. TuiFEiYY carries the reason; TuiFEi below is called without it.
-                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + "预结算失败");
+                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + "预结算失败");
                     return yjresult;
                 }
             }
             catch (Exception e)
             {
 
-                ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + e.Message);
+                ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + e.Message);
                 // An exception during pre-settlement also refunds, because the patient has already
                 // paid and no settlement will follow.
                 return ToolMethod.PackResult(-1010, null, e.Message);
@@ -60,13 +60,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             LogUtils.Info($"导诊单扫码 ------开始结算 ");
 
             //金额不相等时不发起支付
-            if ((Math.Round(decimal.Parse(jiesuanresult.ShouFeiJE.ToString()), 2) != Math.Round(decimal.Parse(InOSPRes.JinE), 2)))
+            if (Math.Round(decimal.Parse(jiesuanresult.ShouFeiJE.ToString()), 2) != Math.Round(decimal.Parse(req.JinE), 2))
             {
                 // Both sides are rounded to 2 decimals before comparing, so 12.341 and 12.34 count
                 // as equal. Math.Round rounds half to even, so 12.345 becomes 12.34. On a mismatch
                 // the money is returned and nothing is written.
-                msg = "门诊支付操作：传入支付金额[" + InOSPRes.JinE.ToString() + "]与实际计算金额[" + jiesuanresult.ShouFeiJE.ToString() + "]不符，无法继续交易";
-                ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + msg);
+                msg = "门诊支付操作：传入支付金额[" + req.JinE.ToString() + "]与实际计算金额[" + jiesuanresult.ShouFeiJE.ToString() + "]不符，无法继续交易";
+                ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + msg);
 
                 return ToolMethod.PackResult(-1010, null, msg);
             }
@@ -99,7 +99,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     {
                         LogUtils.Info("导诊单扫码 ------flag0.2");
                         ts.Rollback();
-                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString());
+                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString());
 
                         return ToolMethod.PackResult(-4004, null, ParamList[3].Value.ToString());
                     }
@@ -154,7 +154,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         // Stamping jylsh on the prescriptions before PRC_MZ_WEBJS runs is what
                         // ties these rows to this settlement.
                         sql = string.Format("UPDATE MZ_CHUFANG1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE CHUFANGID IN ({0}) ", chufangids_list.ToString());
-                        var j = _db.ExecuteSql(_db, sql, ParamList.ToArray());
+                        var updatedRows = _db.ExecuteSql(_db, sql, ParamList.ToArray());
                     }
 
                     if (!string.IsNullOrEmpty(yijiids_list.ToString()))
@@ -162,7 +162,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         ParamList.Clear();
                         ParamList.Add(_db.CreateParameter(_db, ":PARM_JIAOYILSH", System.Data.DbType.AnsiString,jylsh, System.Data.ParameterDirection.Input));
                         sql = string.Format("UPDATE MZ_YIJI1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE YIJIID IN ({0}) ", yijiids_list.ToString());
-                        var j = _db.ExecuteSql(_db, sql, ParamList.ToArray());
+                        var updatedRows = _db.ExecuteSql(_db, sql, ParamList.ToArray());
                     }
                     LogUtils.Info("导诊单扫码 ------开始执行结算事务");
 
@@ -185,17 +185,17 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     ParamList.Add(_db.CreateParameter(_db, "@PRM_CHUFANGID", System.Data.DbType.AnsiString, item, System.Data.ParameterDirection.Input));
                                     ParamList.Add(_db.CreateParameter(_db, "@PRM_DATABUFFER", System.Data.DbType.AnsiString, string.Empty.PadRight(2000), System.Data.ParameterDirection.Output));
                                     var ret = _db.ExeProcedure(_db, "PRC_DDJY_YAOPINPCKCXX", ParamList.ToArray());
-                                    var msg1 = Convert.ToString(ParamList.Where(e => e.ParameterName == "@PRM_DATABUFFER").ToList()[0].Value);
+                                    var returnMsg = Convert.ToString(ParamList.Where(e => e.ParameterName == "@PRM_DATABUFFER").ToList()[0].Value);
                                     // Any non-blank text in the output buffer counts as failure
                                     // for that prescription. The first failure stops the loop.
-                                    if (!string.IsNullOrWhiteSpace(msg1))
+                                    if (!string.IsNullOrWhiteSpace(returnMsg))
                                     {
-                                        var errmsg = $"更新处方批次库存信息失败，处方ID=[{item}]，原因：{msg1}";
+                                        var errmsg = $"更新处方批次库存信息失败，处方ID=[{item}]，原因：{returnMsg}";
                                         LogUtils.Error(errmsg);
                                         // This return and the one in the catch below roll back
                                         // and refund, as every other failure before commit.
                                         ts.Rollback();
-                                        ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + errmsg);
+                                        ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + errmsg);
                                         return ToolMethod.PackResult(-4004, null, errmsg);
                                     }
                                 }
@@ -204,7 +204,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                     var errmsg = $"更新处方批次库存信息失败，处方ID=[{item}]，异常：{err}";
                                     LogUtils.Error(errmsg);
                                     ts.Rollback();
-                                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + errmsg);
+                                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + errmsg);
                                     return ToolMethod.PackResult(-4004, null, errmsg);
                                 }
 }
@@ -213,7 +213,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
 
                     //根据传入的就诊ID获取病人ID
                     ParamList.Clear();
-                    ParamList.Add(_db.CreateParameter(_db, "@PARM_JIUZHENKH", System.Data.DbType.AnsiString, InOSPRes.JiuZhenKH, System.Data.ParameterDirection.Input));
+                    ParamList.Add(_db.CreateParameter(_db, "@PARM_JIUZHENKH", System.Data.DbType.AnsiString, req.JiuZhenKH, System.Data.ParameterDirection.Input));
                     sql = "SELECT * FROM V_BINGRENXX_MCP A WHERE A.JIUZHENKH=:PARM_JIUZHENKH ";
                     // FirstOrDefault gives null when the card number matches no patient.
                     // zhanghu.BINGRENID then throws, and the outer catch rolls back and refunds.
@@ -230,10 +230,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     ParamList.Add(_db.CreateParameter(_db, "@PARM_SHOUFEIREN", System.Data.DbType.AnsiString, CAOZUOYDM, System.Data.ParameterDirection.Input));
                     ParamList.Add(_db.CreateParameter(_db, "@PARM_JIAOYILSH", System.Data.DbType.AnsiString, jylsh, System.Data.ParameterDirection.Input));
                     // Source "1" selects WEIXINJYLX; any other source selects ZHIFUBAOJYLX.
-                    ParamList.Add(_db.CreateParameter(_db, "@PARM_ZHIFUFSID", System.Data.DbType.AnsiString, (InOSPRes.LaiYuan.ToString() == "1" ? WEIXINJYLX : ZHIFUBAOJYLX), System.Data.ParameterDirection.Input));
+                    ParamList.Add(_db.CreateParameter(_db, "@PARM_ZHIFUFSID", System.Data.DbType.AnsiString, (req.LaiYuan.ToString() == "1" ? WEIXINJYLX : ZHIFUBAOJYLX), System.Data.ParameterDirection.Input));
                     // The settled amount is the amount the patient paid. It has already been
                     // checked against ShouFeiJE, so it matches the computed charge.
-                    ParamList.Add(_db.CreateParameter(_db, "@PARM_JINE", System.Data.DbType.Decimal,InOSPRes.JinE, System.Data.ParameterDirection.Input));
+                    ParamList.Add(_db.CreateParameter(_db, "@PARM_JINE", System.Data.DbType.Decimal,req.JinE, System.Data.ParameterDirection.Input));
                     ParamList.Add(_db.CreateParameter(_db, "@PARM_GONGZUOZID", System.Data.DbType.AnsiString, "13", System.Data.ParameterDirection.Input));
                     ParamList.Add(_db.CreateParameter(_db, "@PARM_ROWCOUNT", System.Data.DbType.Int32, rowcount, System.Data.ParameterDirection.Input));
 
@@ -250,7 +250,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     {
 
                         ts.Rollback();
-                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString());
+                        ToolMethod.TuiFEi(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString());
 
                         return ToolMethod.PackResult(-4004, null, ParamList.Where(e => e.ParameterName == "@PRM_DATABUFFER").ToList()[0].Value.ToString());
                        
@@ -283,11 +283,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     // zifu2 receives the merchant order number and zifu1 the order number, on
                     // every account-detail row whose SHOUFEIID came from the settled prescriptions
                     // or items.
-                    ParamList.Add(_db.CreateParameter(_db, ":PARM_ZFB_SHDH", System.Data.DbType.AnsiString, InOSPRes.ShangHuDDH, System.Data.ParameterDirection.Input));
-                    ParamList.Add(_db.CreateParameter(_db, ":PARM_DDH", System.Data.DbType.AnsiString, InOSPRes.DingDanHao, System.Data.ParameterDirection.Input));
+                    ParamList.Add(_db.CreateParameter(_db, ":PARM_ZFB_SHDH", System.Data.DbType.AnsiString, req.ShangHuDDH, System.Data.ParameterDirection.Input));
+                    ParamList.Add(_db.CreateParameter(_db, ":PARM_DDH", System.Data.DbType.AnsiString, req.DingDanHao, System.Data.ParameterDirection.Input));
                     // The logged SQL is a fixed template with a literal {0}, not the statement
                     // that actually runs.
-                    LogUtils.Info("导诊单扫码 ------gy_zhanghujymx更新sql:UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE SHOUFEIID IN (select shoufeiid from mz_chufang1 b where b.chufangid in ({0}) ):" + InOSPRes.ShangHuDDH + ":" + InOSPRes.DingDanHao);
+                    LogUtils.Info("导诊单扫码 ------gy_zhanghujymx更新sql:UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  WHERE SHOUFEIID IN (select shoufeiid from mz_chufang1 b where b.chufangid in ({0}) ):" + req.ShangHuDDH + ":" + req.DingDanHao);
                     _db.ExecuteSql(_db, sql, ParamList.ToArray());
 
                     LogUtils.Info("导诊单扫码 ------mz_shoufei1更新结束");
@@ -301,7 +301,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 {
                     LogUtils.Info($"导诊单扫码 ------异常调用回滚");
                     ts.Rollback();
-                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + InOSPRes.ShangHuDDH + "#" + InOSPRes.DingDanHao + "#1#" + InOSPRes.JinE + "#" + InOSPRes.LaiYuan.ToString() + "#" + e.Message);
+                    ToolMethod.TuiFEiYY(DateTime.Now.ToString("yyyyMMddHHmmss") + "#" + req.ShangHuDDH + "#" + req.DingDanHao + "#1#" + req.JinE + "#" + req.LaiYuan.ToString() + "#" + e.Message);
 
                     return ToolMethod.PackResult(-4004, null, e.Message);
                 }

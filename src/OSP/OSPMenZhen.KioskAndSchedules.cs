@@ -93,9 +93,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     LogUtils.Info("自助机扫码 ------获取门诊流水号：" + tradeNo);
                     string strSql = string.Empty;
                     StringBuilder chufang = new StringBuilder();
-                    StringBuilder yiZhu = new StringBuilder();
+                    StringBuilder yiJi = new StringBuilder();
                     List<string> chufangIdList = new List<string>();
-                    List<string> yiZhuIdList = new List<string>();
+                    List<string> yiJiIdList = new List<string>();
 
                     int rowCount = 0;//已成功预结算的单据数
                     if (tranJieSuanEntity.MenZhenCFList != null)
@@ -111,11 +111,11 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     if (tranJieSuanEntity.MenZhenYJList != null)
                         foreach (var item in tranJieSuanEntity.MenZhenYJList)
                         {
-                            if (string.IsNullOrEmpty(yiZhu.ToString()))
-                                yiZhu.Append(":PARM_YIJIID" + yiZhuIdList.Count);
+                            if (string.IsNullOrEmpty(yiJi.ToString()))
+                                yiJi.Append(":PARM_YIJIID" + yiJiIdList.Count);
                             else
-                                yiZhu.Append(",:PARM_YIJIID" + yiZhuIdList.Count);
-                            yiZhuIdList.Add(Convert.ToString(item.YiJiID));
+                                yiJi.Append(",:PARM_YIJIID" + yiJiIdList.Count);
+                            yiJiIdList.Add(Convert.ToString(item.YiJiID));
                             rowCount++;
                         }
                     /*更新处方表交易流水号信息*/
@@ -128,13 +128,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         strSql = string.Format("UPDATE MZ_CHUFANG1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE CHUFANGID IN ({0}) ", chufang.ToString());
                         var row = dbContext.ExecuteSql(dbContext, strSql, parameterList.ToArray());
                     }
-                    if (!string.IsNullOrEmpty(yiZhu.ToString()))
+                    if (!string.IsNullOrEmpty(yiJi.ToString()))
                     {
                         parameterList.Clear();
                         parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_JIAOYILSH", DbType.AnsiString, tradeNo, ParameterDirection.Input));
-                        for (int i = 0; i < yiZhuIdList.Count; i++)
-                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_YIJIID" + i, DbType.AnsiString, yiZhuIdList[i], ParameterDirection.Input));
-                        strSql = string.Format("UPDATE MZ_YIJI1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE YIJIID IN ({0}) ", yiZhu.ToString());
+                        for (int i = 0; i < yiJiIdList.Count; i++)
+                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_YIJIID" + i, DbType.AnsiString, yiJiIdList[i], ParameterDirection.Input));
+                        strSql = string.Format("UPDATE MZ_YIJI1 SET JIAOYILSH = :PARM_JIAOYILSH WHERE YIJIID IN ({0}) ", yiJi.ToString());
                         var row = dbContext.ExecuteSql(dbContext, strSql, parameterList.ToArray());
                     }
 
@@ -143,12 +143,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     //更新处方批次库存信息
                     if (UpdatePCKCXX)
                     {
-                        string[] chufanIdArry = chufangIdList.Where(e => !string.IsNullOrEmpty(e)).ToArray();
-                        if (chufanIdArry.Length > 0)
+                        string[] chufangIdArry = chufangIdList.Where(e => !string.IsNullOrEmpty(e)).ToArray();
+                        if (chufangIdArry.Length > 0)
                         {
                             LogUtils.Info("更新处方批次库存信息...");
-                            LogUtils.Info(string.Format("处方条数:{0}", chufanIdArry.Length));
-                            foreach (string chufangId in chufanIdArry)
+                            LogUtils.Info(string.Format("处方条数:{0}", chufangIdArry.Length));
+                            foreach (string chufangId in chufangIdArry)
                             {
                                 try
                                 {
@@ -211,27 +211,27 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     LogUtils.Info("自助机扫码 ------结算事务执行结束");
                     //更新gy_zhanghujymx，将流水号交易订单号写入zifu1和zifu2
                     LogUtils.Info("自助机扫码 ------开始更新mz_shoufei1");
-                    if (!string.IsNullOrEmpty(chufang.ToString()) && !string.IsNullOrEmpty(yiZhu.ToString()))
+                    if (!string.IsNullOrEmpty(chufang.ToString()) && !string.IsNullOrEmpty(yiJi.ToString()))
                     {
                         strSql = string.Format("UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH WHERE SHOUFEIID IN " +
                                                                                             "(select shoufeiid from mz_chufang1 b where b.chufangid in ({0}) " +
                                                                                             "union select shoufeiid from mz_yiji1 c where c.yijiid in ({1}) )",
-                                                                                            chufang, yiZhu);
+                                                                                            chufang, yiJi);
                     }
-                    else if (!string.IsNullOrEmpty(chufang.ToString()) && string.IsNullOrEmpty(yiZhu.ToString()))
+                    else if (!string.IsNullOrEmpty(chufang.ToString()) && string.IsNullOrEmpty(yiJi.ToString()))
                     {
                         strSql = string.Format("UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  " +
                                                                                             " WHERE SHOUFEIID IN " +
                                                                                             "(select shoufeiid from mz_chufang1 b where b.chufangid in ({0}) )",
                                                                                             chufang.ToString());
                     }
-                    else if (string.IsNullOrEmpty(chufang.ToString()) && !string.IsNullOrEmpty(yiZhu.ToString()))
+                    else if (string.IsNullOrEmpty(chufang.ToString()) && !string.IsNullOrEmpty(yiJi.ToString()))
                     {
                         strSql = string.Format("UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  " +
                                                                                             " WHERE SHOUFEIID IN " +
                                                                                             " ( " +
                                                                                             " select shoufeiid from mz_yiji1 c where c.yijiid in ({0}) )",
-                                                                                            yiZhu.ToString());
+                                                                                            yiJi.ToString());
                     }
                     if (!string.IsNullOrWhiteSpace(tranEntity.ShangHuDDH) || !string.IsNullOrWhiteSpace(tranEntity.DingDanHao))
                     {
@@ -240,8 +240,8 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_DDH", DbType.AnsiString, tranEntity.DingDanHao, ParameterDirection.Input));
                         for (int i = 0; i < chufangIdList.Count; i++)
                             parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_CHUFANGID" + i, DbType.AnsiString, chufangIdList[i], ParameterDirection.Input));
-                        for (int i = 0; i < yiZhuIdList.Count; i++)
-                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_YIJIID" + i, DbType.AnsiString, yiZhuIdList[i], ParameterDirection.Input));
+                        for (int i = 0; i < yiJiIdList.Count; i++)
+                            parameterList.Add(dbContext.CreateParameter(dbContext, ":PARM_YIJIID" + i, DbType.AnsiString, yiJiIdList[i], ParameterDirection.Input));
                         LogUtils.Info("自助机扫码 ------gy_zhanghujymx更新sql:UPDATE gy_zhanghujymx SET zifu2 = :PARM_ZFB_SHDH,zifu1=:PARM_DDH  " +
                                                                                             " WHERE SHOUFEIID IN " +
                                                                                             "(select shoufeiid from mz_chufang1 b where b.chufangid in ({0}) ):"
@@ -290,7 +290,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     {
 
                         I_PaiBan p = new I_PaiBan();
-                        DateTime right = BasicMethod.RQToXQ(r["YIZHOUXQ"].ToString());
+                        DateTime paiBanRQ = BasicMethod.RQToXQ(r["YIZHOUXQ"].ToString());
                         p.PaiBanLX = 1;
                         p.YiZhouPBID = r["YIZHOUPBID"].ToString();
                         p.XingQi = int.Parse(r["YIZHOUXQ"].ToString());
@@ -298,7 +298,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                         p.JiuZhenDD = r["GUAHAOKSWZMC"].ToString();
                         p.KeShiDM = r["YIZHOUKSDM"].ToString();
                         p.KeShiMC = r["YIZHOUKSMC"].ToString();
-                        p.PaiBanRQ = right;
+                        p.PaiBanRQ = paiBanRQ;
                         p.PaiBanSJFW = string.Empty;
                         p.ShangWuHYZS = int.Parse(r["YIZHOUSWZGXH"].ToString());
                         p.ShangWuHYSYS = int.Parse(r["ShangWuHYSYS"].ToString());

@@ -32,7 +32,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             }
             catch (Exception exception)
             {
-                return ToolMethod.PackResult(-1001, (string) null, exception.Message);
+                return ToolMethod.PackResult(-1001, null, exception.Message);
             }
             LogUtils.Info("预结算明细");
             string jiuZhenKH = string.Empty;
@@ -54,13 +54,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 Db_BingRenXX bingRenXX = DbAccess.ExecuteList<Db_BingRenXX>(sql, list.ToArray()).FirstOrDefault<Db_BingRenXX>();
                 if (bingRenXX == null)
                 {
-                    return ToolMethod.PackResult(-3002, (string) null, "门诊预结算操作：根据传入的就诊卡号未找到相关病人信息");
+                    return ToolMethod.PackResult(-3002, null, "门诊预结算操作：根据传入的就诊卡号未找到相关病人信息");
                 }
                 // The patient's fee category must appear wrapped in '#' within the configured
                 // list, e.g. "#01#02#". An unset key falls back to "#01#".
                 if (!ToolMethod.ConfigValue("McpSupportPatientCategorys", "#01#").Contains("#" + bingRenXX.FEIYONGLB + "#"))
                 {
-                    return ToolMethod.PackResult(-2002, (string) null, $"门诊预结算操作：暂不支持[{bingRenXX.FEIYONGLBMC}]此类病人的结算");
+                    return ToolMethod.PackResult(-2002, null, $"门诊预结算操作：暂不支持[{bingRenXX.FEIYONGLBMC}]此类病人的结算");
                 }
                 decimal material = new decimal();
                 // {0} is filled by string.Format below, so this text must contain no other braces.
@@ -70,9 +70,9 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 list.Add(db.CreateParameter(db, ":PARM_JIUZHENXH", DbType.AnsiString, req.JiuZhenJLID, ParameterDirection.Input));
                 // With CFIDPD set to "1" a fee key is required. Otherwise an empty ChuFangID
                 // prices every unpaid item of the visit.
-                if (string.IsNullOrWhiteSpace(req.ChuFangID) && (ToolMethod.ConfigValue("CFIDPD", "0") == "1"))
+                if (string.IsNullOrWhiteSpace(req.ChuFangID) && ToolMethod.ConfigValue("CFIDPD", "0") == "1")
                 {
-                    return ToolMethod.PackResult(-2002, (string) null, "门诊预结算操作：结算操作中费用主键为空，无法结算！");
+                    return ToolMethod.PackResult(-2002, null, "门诊预结算操作：结算操作中费用主键为空，无法结算！");
                 }
                 LogUtils.Info("取结算医技明细1：flag0");
                 LogUtils.Info("取结算医技明细：" + ToolMethod.ToJson(list));
@@ -105,7 +105,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 LogUtils.Info("取结算医技明细：flag0.1");
                 LogUtils.Info(string.Concat(new object[] { "取结算医技明细：sql = ", sql, "执行Sql条件：\r\n", jiuZhenKH, "#", req.JiuZhenJLID, " 取出数量：", medicalRows.Count.ToString() }));
                 List<V_ShouFeiGLJE> listIYU_Medicals = new List<V_ShouFeiGLJE>();
-                if ((medicalRows != null) && (medicalRows.Count > 0))
+                if (medicalRows != null && medicalRows.Count > 0)
                 {
                     listIYU_Medicals = BasicMethod.DbToIYU_Details_Medicals(listIYU_Medicals, medicalRows);
                 }
@@ -132,7 +132,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 List<Db_BingRenMZCFXX> drugRows = DbAccess.ExecuteList<Db_BingRenMZCFXX>(sql, list.ToArray()).ToList<Db_BingRenMZCFXX>();
                 LogUtils.Info(string.Concat(new object[] { "取结算处方明细：sql = ", sql, "执行Sql条件：\r\n", jiuZhenKH, "#", req.JiuZhenJLID, " 取出数量：", drugRows.Count.ToString() }));
                 List<V_ShouFeiGLJE> listIYU_Drugs = new List<V_ShouFeiGLJE>();
-                if ((drugRows != null) && (drugRows.Count > 0))
+                if (drugRows != null && drugRows.Count > 0)
                 {
                     listIYU_Drugs = BasicMethod.DbToIYU_Details_Drugs(listIYU_Drugs, drugRows);
                 }
@@ -154,17 +154,17 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 LogUnitOSP.Debug($"病人卡号{req.JiuZhenKH},就诊ID{req.JiuZhenJLID}预结算经过四舍五入计算出的总金额是{totalAmount}");
                 decimal discount = new decimal();
                 rep.JiuZhenXLH = req.JiuZhenJLID;
-                if ((listIYU_Medicals != null) && (listIYU_Medicals.Count > 0))
+                if (listIYU_Medicals != null && listIYU_Medicals.Count > 0)
                 {
                     rep.ShouFeiGLJEList.AddRange(listIYU_Medicals);
                 }
-                if ((listIYU_Drugs != null) && (listIYU_Drugs.Count > 0))
+                if (listIYU_Drugs != null && listIYU_Drugs.Count > 0)
                 {
                     rep.ShouFeiGLJEList.AddRange(listIYU_Drugs);
                 }
                 // A precision setting of "1" rounds the total to one place away from zero, e.g.
                 // 12.35 becomes 12.4. Any other value, or no row, keeps the two-place sum.
-                if (precisionRows.Any<DB_PUBLIC>() && (precisionRows.FirstOrDefault<DB_PUBLIC>().clum5 == "1"))
+                if (precisionRows.Any<DB_PUBLIC>() && precisionRows.FirstOrDefault<DB_PUBLIC>().clum5 == "1")
                 {
                     rep.ShouFeiJE = new decimal?(Math.Round(totalAmount, 1, MidpointRounding.AwayFromZero));
                 }
@@ -176,7 +176,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 rep.YouHuiJE = new decimal?(discount);
                 rep.YouHuiSM = string.Empty;
             }
-            return ToolMethod.PackResult(1, ToolMethod.ToJson(rep), (string) null);
+            return ToolMethod.PackResult(1, ToolMethod.ToJson(rep), null);
         }
 
         /// <summary>
@@ -194,12 +194,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     // returns -1000.
                     if (string.IsNullOrEmpty(req.ShenFenZH) && string.IsNullOrEmpty(req.JianHuRZJH))
                     {
-                        return ToolMethod.PackResult(-1000, "身份证号和监护人证件号码不能同时为空", (string) null);
+                        return ToolMethod.PackResult(-1000, "身份证号和监护人证件号码不能同时为空", null);
                     }
                 }
                 catch (Exception exception)
                 {
-                    return ToolMethod.PackResult(-1001, (string) null, exception.Message);
+                    return ToolMethod.PackResult(-1001, null, exception.Message);
                 }
                 string cmdText = string.Empty;
                 List<DbParameter> list = new List<DbParameter>();
@@ -221,23 +221,23 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     list.Add(accessor.CreateParameter(":PARM_XM", DbType.AnsiString, req.XingMing, ParameterDirection.Input));
                     LogUtils.Info("TranJiuZhenKaList==>sql:" + sql + "\r\n监护人身份证：" + req.JianHuRZJH + "；姓名：" + req.XingMing);
                 }
-                IList<I_JiuZhenKa> source = accessor.ExecuteList<I_JiuZhenKa>(sql, list.ToArray());
+                IList<I_JiuZhenKa> cards = accessor.ExecuteList<I_JiuZhenKa>(sql, list.ToArray());
                 // The accessor is disposed before the result is used, so the returned list must
                 // not depend on the open connection.
                 accessor.Dispose();
                 // Only a null result gives -3002. Any list, even an empty one, is returned as
                 // success.
-                if (source == null)
+                if (cards == null)
                 {
                     LogUtils.Error("TranJiuZhenKaList==>传入:" + inData + "\r\n执行：" + cmdText + "\r\n结果:未找到数据");
-                    return ToolMethod.PackResult(-3002, (string)null, $"根据传入的身份证【{req.ShenFenZH}】 未找到相关病人信息,请选择自助建档或到服务台建档！");
+                    return ToolMethod.PackResult(-3002, null, $"根据传入的身份证【{req.ShenFenZH}】 未找到相关病人信息,请选择自助建档或到服务台建档！");
                 }
-                return ToolMethod.PackResult(1, ToolMethod.ToJson(source), (string) null);
+                return ToolMethod.PackResult(1, ToolMethod.ToJson(cards), null);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                LogUtils.Info(exception2.Message + exception2.StackTrace);
-                throw exception2;
+                LogUtils.Info(exception.Message + exception.StackTrace);
+                throw exception;
             }
         }
 
@@ -257,7 +257,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 }
                 catch (Exception exception)
                 {
-                    return ToolMethod.PackResult(-1001, (string)null, exception.Message);
+                    return ToolMethod.PackResult(-1001, null, exception.Message);
                 }
                 // For card type 2 the ID number itself serves as the card number, so the existence
                 // check and the later update and select all key on the ID.
@@ -275,7 +275,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     // -3002 when no active row matches card, ID and name.
                     if (req.JiuZhenKLX != 2)
                     {
-                        return ToolMethod.PackResult(-3002, (string)null, $"根据传入的就诊卡号【{req.JiuZhenKH}】 未找到相关病人信息,请到支付宝选择自助建档或者服务台！");
+                        return ToolMethod.PackResult(-3002, null, $"根据传入的就诊卡号【{req.JiuZhenKH}】 未找到相关病人信息,请到支付宝选择自助建档或者服务台！");
                     }
                     I_JianDangXX jianDangXX = new I_JianDangXX();
                     jianDangXX.ZhengJianHM = req.ZhengJianHM;
@@ -287,14 +287,14 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     jianDangXX.XingBie = (int.Parse(req.ZhengJianHM.Substring(0x10, 1)) % 2) == 0 ? "女" : "男";
                     // Birth date is the eight digits at index 6 to 13 of the ID number, giving
                     // yyyyMMdd, e.g. "19900101".
-                    jianDangXX.ChuShengRQ = (req.ZhengJianHM.Substring(6, 4) + req.ZhengJianHM.Substring(10, 2)) + req.ZhengJianHM.Substring(12, 2);
+                    jianDangXX.ChuShengRQ = req.ZhengJianHM.Substring(6, 4) + req.ZhengJianHM.Substring(10, 2) + req.ZhengJianHM.Substring(12, 2);
                     jianDangXX.ShouJiHao = req.ShouJiHM;
                     // The record is created before the update below, so the BINDFLAG update can
                     // find the new row.
                     InnerJianDang(jianDangXX, "2");
                 }
                 int updatedRows = 0;
-                IList<Db_BingRenXX> source = null;
+                IList<Db_BingRenXX> boundPatients = null;
                 if (req.JiuZhenKLX != 2)
                 {
                     list.Clear();
@@ -303,7 +303,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     list.Add(accessor.CreateParameter(":PARM_YBKH", DbType.AnsiString, cardNo, ParameterDirection.Input));
                     list.Add(accessor.CreateParameter(":PARM_XINGMING", DbType.AnsiString, req.BingRenXM, ParameterDirection.Input));
                     updatedRows = accessor.ExecuteSql("UPDATE gy_bingrenxx SET BINDFLAG = 1 \r\n                    WHERE  shenfenzh = :PARM_SFZH    AND (jiuzhenkh =:PARM_JZKH OR yibaokh =:PARM_YBKH) AND XINGMING=:PARM_XINGMING", list.ToArray());
-                    source = accessor.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP A WHERE  A.ZHENGJIANHM=:PARM_SFZH  AND (A.JIUZHENKH=:PARM_JZKH OR A.YIBAOKH=:PARM_YBKH) and xingming=:PARM_XINGMING AND NVL(BINDFLAG,'0') = '1' ", list.ToArray());
+                    boundPatients = accessor.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP A WHERE  A.ZHENGJIANHM=:PARM_SFZH  AND (A.JIUZHENKH=:PARM_JZKH OR A.YIBAOKH=:PARM_YBKH) and xingming=:PARM_XINGMING AND NVL(BINDFLAG,'0') = '1' ", list.ToArray());
                 }
                 else
                 {
@@ -322,32 +322,32 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     list.Add(accessor.CreateParameter(":PARM_JZKH", DbType.AnsiString, req.ZhengJianHM, ParameterDirection.Input));
                     list.Add(accessor.CreateParameter(":PARM_YBKH", DbType.AnsiString, req.JiuZhenKH, ParameterDirection.Input));
                     list.Add(accessor.CreateParameter(":PARM_XINGMING", DbType.AnsiString, req.BingRenXM, ParameterDirection.Input));
-                    source = accessor.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP A WHERE  A.ZHENGJIANHM=:PARM_SFZH  AND (A.JIUZHENKH=:PARM_JZKH OR A.YIBAOKH=:PARM_YBKH) and xingming=:PARM_XINGMING AND NVL(BINDFLAG,'0') = '1' ", list.ToArray());
+                    boundPatients = accessor.ExecuteList<Db_BingRenXX>("SELECT * FROM V_BINGRENXX_MCP A WHERE  A.ZHENGJIANHM=:PARM_SFZH  AND (A.JIUZHENKH=:PARM_JZKH OR A.YIBAOKH=:PARM_YBKH) and xingming=:PARM_XINGMING AND NVL(BINDFLAG,'0') = '1' ", list.ToArray());
                 }
                 // Zero updated rows returns -4002 even when a record was just created, so a failed
                 // create still surfaces here.
                 if (updatedRows == 0)
                 {
                     LogUtils.Error("BingRenBind==>传入:" + inData + "\r\n执行：" + cmdText + "\r\n结果:更新为0行");
-                    return ToolMethod.PackResult(-4002, (string)null, "绑卡失败，未找到身份证信息，请到收费窗口完善后再绑定");
+                    return ToolMethod.PackResult(-4002, null, "绑卡失败，未找到身份证信息，请到收费窗口完善后再绑定");
                 }
-                if (source.Count > 0)
+                if (boundPatients.Count > 0)
                 {
-                    List<I_TranBingRenXXBD_Rep> repList = source.Select<Db_BingRenXX, I_TranBingRenXXBD_Rep>(new Func<Db_BingRenXX, I_TranBingRenXXBD_Rep>(BasicMethod.PatientInfoPack)).ToList<I_TranBingRenXXBD_Rep>();
+                    List<I_TranBingRenXXBD_Rep> repList = boundPatients.Select<Db_BingRenXX, I_TranBingRenXXBD_Rep>(new Func<Db_BingRenXX, I_TranBingRenXXBD_Rep>(BasicMethod.PatientInfoPack)).ToList<I_TranBingRenXXBD_Rep>();
                     // Newest record first, by JianDangRQ.
                     repList = repList.OrderByDescending<I_TranBingRenXXBD_Rep, DateTime?>(o => o.JianDangRQ).ToList<I_TranBingRenXXBD_Rep>();
                     // Every returned item carries the card number from the request, whatever the
                     // view holds.
                     repList.ForEach(o => o.JiuZhenKH = req.JiuZhenKH);
-                    return ToolMethod.PackResult(1, ToolMethod.ToJson(repList), (string) null);
+                    return ToolMethod.PackResult(1, ToolMethod.ToJson(repList), null);
                 }
                 // Code 0 means the update succeeded but the view returned no bound row.
-                return ToolMethod.PackResult(0, (string)null, (string)null);
+                return ToolMethod.PackResult(0, null, null);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                LogUtils.Info(exception2.Message + exception2.StackTrace);
-                throw exception2;
+                LogUtils.Info(exception.Message + exception.StackTrace);
+                throw exception;
             }
         }
 

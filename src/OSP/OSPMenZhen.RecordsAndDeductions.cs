@@ -280,10 +280,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             dbParams.Add(hisDb.CreateParameter(":PARM_CAOZUOGH", DbType.AnsiString, operatorCode, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_BEIZHUXX", DbType.AnsiString, bdReq.BeiZhuXX, ParameterDirection.Input));
             dbParams.Add(hisDb.CreateParameter(":PARM_BANGDINGLX", DbType.AnsiString, bdReq.LaiYuan, ParameterDirection.Input));
-            int dbrows = hisDb.ExecuteSql(@"INSERT INTO GY_BANGDINGGX(JIUZHENKH,SHENFENZH,BINGRENXM,XIEYIHM,LIANXIDH,BINGRENSB,BANGDINGRQ,CAOZUORQ,CAOZUOGH,BEIZHUXX,BANGDINGLX,ZUOFEIPB) VALUES (:PARM_JIUZHENKH,:PARM_SHENFENZH,:PARM_BINGRENXM,:PARM_XIEYIHM,:PARM_LIANXIDH,:PARM_BINGRENSB,Sysdate,:PARM_CAOZUORQ,:PARM_CAOZUOGH,:PARM_BEIZHUXX,:PARM_BANGDINGLX,0)", dbParams.ToArray());
+            int insertedRows = hisDb.ExecuteSql(@"INSERT INTO GY_BANGDINGGX(JIUZHENKH,SHENFENZH,BINGRENXM,XIEYIHM,LIANXIDH,BINGRENSB,BANGDINGRQ,CAOZUORQ,CAOZUOGH,BEIZHUXX,BANGDINGLX,ZUOFEIPB) VALUES (:PARM_JIUZHENKH,:PARM_SHENFENZH,:PARM_BINGRENXM,:PARM_XIEYIHM,:PARM_LIANXIDH,:PARM_BINGRENSB,Sysdate,:PARM_CAOZUORQ,:PARM_CAOZUOGH,:PARM_BEIZHUXX,:PARM_BANGDINGLX,0)", dbParams.ToArray());
             // Any non-zero row count is treated as success and returns the patient info. Zero rows
             // returns code 0.
-            if (dbrows != 0)
+            if (insertedRows != 0)
             {
                 return ToolMethod.PackResult(1, BasicMethod.GetPatientInfo(hisDb, bdReq.JiuZhenKH), null);
             }
@@ -316,10 +316,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                                           };
                 // Every active binding for the card is voided together and stamped with the unbind
                 // date. Rows that are already void are left untouched.
-                int row = hisDb.ExecuteSql(@" UPDATE GY_BANGDINGGX SET ZUOFEIPB = 1,  JIEBANGRQ = SYSDATE  WHERE JIUZHENKH = :PARM_JIUZHENKH AND ZUOFEIPB = 0", dbParams.ToArray());
+                int updatedRows = hisDb.ExecuteSql(@" UPDATE GY_BANGDINGGX SET ZUOFEIPB = 1,  JIEBANGRQ = SYSDATE  WHERE JIUZHENKH = :PARM_JIUZHENKH AND ZUOFEIPB = 0", dbParams.ToArray());
                 // Zero updated rows means the binding was voided between the check and the update,
                 // and this returns -4003.
-                if (row == 0)
+                if (updatedRows == 0)
                     return ToolMethod.PackResult(-4003, null, $@"解绑就诊卡号{jbReq.JiuZhenKH}的绑定信息失败，更新数据为空");
             }
             catch (Exception ex)

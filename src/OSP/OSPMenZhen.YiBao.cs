@@ -56,12 +56,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             {
                 string sql = @"SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
 
-                List<System.Data.Common.DbParameter> pc = new List<System.Data.Common.DbParameter>();
-                pc.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
+                List<System.Data.Common.DbParameter> dbParams = new List<System.Data.Common.DbParameter>();
+                dbParams.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
                 //基本业务数据
-                IList<Db_BingRenXX> ListCurJCYW = DbAccess.ExecuteList<Db_BingRenXX>(sql, pc.ToArray());
+                IList<Db_BingRenXX> bingRenList = DbAccess.ExecuteList<Db_BingRenXX>(sql, dbParams.ToArray());
 
-                if (ListCurJCYW.Count == 0)
+                if (bingRenList.Count == 0)
                 {
                     return ToolMethod.PackResult(-3002, null, "根据传入的就诊卡号未找到相关病人信息");
                 }
@@ -82,7 +82,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.yad961 = "20";
                     yibaoghmx_rc.app_code = App_Code;
                     //业务相关
-                    yibaoghmx_rc.patid = ListCurJCYW.FirstOrDefault().BINGRENID;
+                    yibaoghmx_rc.patid = bingRenList.FirstOrDefault().BINGRENID;
                     yibaoghmx_rc.hisOrdNum = jiaofeixx.GuaHaoXX.GuaHaoXH;
                     yibaoghmx_rc.schemaId = jiaofeixx.GuaHaoXX.DangTianPBID;
                     yibaoghmx_rc.deptCode = jiaofeixx.GuaHaoXX.KeShiDM;
@@ -93,10 +93,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.endTime = DateTime.Parse(jiaofeixx.GuaHaoXX.JiuZhenRQ.ToString()).ToString("yyyy-MM-dd HH:mm:ss");
                     yibaoghmx_rc.regFee = jiaofeixx.GuaHaoXX.ZhenLiaoFei.GetValueOrDefault().ToString();
                     yibaoghmx_rc.akb021 = YHHosiptalName;
-                    yibaoghmx_rc.aac003 = ListCurJCYW.FirstOrDefault().XINGMING;
+                    yibaoghmx_rc.aac003 = bingRenList.FirstOrDefault().XINGMING;
 
                     yibaoghmx_rc.yad901 = jiaofeixx.Empi;
-                    yibaoghmx_rc.aac002 = ListCurJCYW.FirstOrDefault().ZHENGJIANHM;
+                    yibaoghmx_rc.aac002 = bingRenList.FirstOrDefault().ZHENGJIANHM;
 
                     Yad906GHMX ghmx = new Yad906GHMX();
                     ghmx.input = yibaoghmx_rc;
@@ -119,13 +119,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.yad961 = "20";
                     yibaoghmx_rc.app_code = App_Code;
                     //业务相关
-                    yibaoghmx_rc.patid = ListCurJCYW.FirstOrDefault().BINGRENID;
+                    yibaoghmx_rc.patid = bingRenList.FirstOrDefault().BINGRENID;
                     yibaoghmx_rc.hisOrdNums = jiaofeixx.JiuZhenJLID;
                     yibaoghmx_rc.yad901 = jiaofeixx.Empi;
 
-                    yibaoghmx_rc.aac002 = ListCurJCYW.FirstOrDefault().ZHENGJIANHM;
+                    yibaoghmx_rc.aac002 = bingRenList.FirstOrDefault().ZHENGJIANHM;
                     yibaoghmx_rc.akb021 = YHHosiptalName;
-                    yibaoghmx_rc.aac003 = ListCurJCYW.FirstOrDefault().XINGMING;
+                    yibaoghmx_rc.aac003 = bingRenList.FirstOrDefault().XINGMING;
 
                     Yad906ZFMX ghmx = new Yad906ZFMX();
                     ghmx.input = yibaoghmx_rc;
@@ -139,13 +139,13 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 string yiliaoqm = AlipaySignature.ByteToHexString(Convert.FromBase64String(signtext));
 
 
-                StringBuilder yibiaoreqstr = new StringBuilder();
-                yibiaoreqstr.Append("bizcontent=" + bizcontentjson) ;
-                yibiaoreqstr.Append("&sign=" + yiliaoqm);
+                StringBuilder yibaoreqstr = new StringBuilder();
+                yibaoreqstr.Append("bizcontent=" + bizcontentjson) ;
+                yibaoreqstr.Append("&sign=" + yiliaoqm);
 
                 #region 请求银海交易
-                LogUtils.Info("银海交易入参地址：" +  YinHaiURL + ";  入参"+ yibiaoreqstr.ToString());
-                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibiaoreqstr.ToString());
+                LogUtils.Info("银海交易入参地址：" +  YinHaiURL + ";  入参"+ yibaoreqstr.ToString());
+                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibaoreqstr.ToString());
                 LogUtils.Info("银海交易出参1：" + cspouttext);
                 #endregion
                 #region 解析银海交易
@@ -220,12 +220,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             {
                 string sql = @"SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
 
-                List<System.Data.Common.DbParameter> pc = new List<System.Data.Common.DbParameter>();
-                pc.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
+                List<System.Data.Common.DbParameter> dbParams = new List<System.Data.Common.DbParameter>();
+                dbParams.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
                 //基本业务数据
-                IList<Db_BingRenXX> ListCurJCYW = DbAccess.ExecuteList<Db_BingRenXX>(sql, pc.ToArray());
+                IList<Db_BingRenXX> bingRenList = DbAccess.ExecuteList<Db_BingRenXX>(sql, dbParams.ToArray());
 
-                if (ListCurJCYW.Count == 0)
+                if (bingRenList.Count == 0)
                 {
                     return ToolMethod.PackResult(-3002, null, "根据传入的就诊卡号未找到相关病人信息");
                 }
@@ -247,7 +247,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     //业务相关
                     yibaoghmx_rc.hisOrdNum = jiaofeixx.GuaHaoXX.GuaHaoXH;
                     yibaoghmx_rc.schemaId = jiaofeixx.GuaHaoXX.DangTianPBID;
-                    yibaoghmx_rc.patId = ListCurJCYW.FirstOrDefault().BINGRENID;
+                    yibaoghmx_rc.patId = bingRenList.FirstOrDefault().BINGRENID;
                     yibaoghmx_rc.scheduleDate = jiaofeixx.GuaHaoXX.JiuZhenRQ.ToString();
                     yibaoghmx_rc.akc190 = jiaofeixx.JiuZhenXLH;
                     yibaoghmx_rc.payMode = "20";
@@ -255,7 +255,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.agtOrdNum = jiaofeixx.DingDanHao;
                     yibaoghmx_rc.payTime = jiaofeixx.JiaoYiLS.JiaoYiFHRQ.ToString();
                     yibaoghmx_rc.yad901 = jiaofeixx.YeWuNR.YongHuID;
-                    yibaoghmx_rc.aac002 = ListCurJCYW.FirstOrDefault().ZHENGJIANHM;
+                    yibaoghmx_rc.aac002 = bingRenList.FirstOrDefault().ZHENGJIANHM;
 
                     Yad906GHZF ghmx = new Yad906GHZF();
                     ghmx.input = yibaoghmx_rc;
@@ -277,7 +277,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.yad961 = "20";
                     yibaoghmx_rc.app_code = App_Code;
                     //业务相关
-                    yibaoghmx_rc.patid = ListCurJCYW.FirstOrDefault().BINGRENID;
+                    yibaoghmx_rc.patid = bingRenList.FirstOrDefault().BINGRENID;
                     yibaoghmx_rc.hisOrdId = jiaofeixx.JiuZhenJLID;
                     yibaoghmx_rc.akc190 = jiaofeixx.JiuZhenXLH;
                     yibaoghmx_rc.payMode = "20";
@@ -285,7 +285,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                     yibaoghmx_rc.agtOrdNum = jiaofeixx.DingDanHao;
                     yibaoghmx_rc.payTime = jiaofeixx.JiaoYiLS.JiaoYiFHRQ.ToString();
                     yibaoghmx_rc.yad901 = jiaofeixx.YeWuNR.YongHuID;
-                    yibaoghmx_rc.aac002 = ListCurJCYW.FirstOrDefault().ZHENGJIANHM;
+                    yibaoghmx_rc.aac002 = bingRenList.FirstOrDefault().ZHENGJIANHM;
 
                     Yad906MZZF ghmx = new Yad906MZZF();
                     ghmx.input = yibaoghmx_rc;
@@ -299,12 +299,12 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
                 string yiliaoqm = AlipaySignature.ByteToHexString(Convert.FromBase64String(signtext));
 
 
-                StringBuilder yibiaoreqstr = new StringBuilder();
-                yibiaoreqstr.Append("bizcontent=" + bizcontentjson);
-                yibiaoreqstr.Append("&sign=" + yiliaoqm);
+                StringBuilder yibaoreqstr = new StringBuilder();
+                yibaoreqstr.Append("bizcontent=" + bizcontentjson);
+                yibaoreqstr.Append("&sign=" + yiliaoqm);
                 #region 请求银海交易
-                LogUtils.Info("银海交易入参：" + yibiaoreqstr.ToString());
-                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibiaoreqstr.ToString());
+                LogUtils.Info("银海交易入参：" + yibaoreqstr.ToString());
+                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibaoreqstr.ToString());
                 LogUtils.Info("银海交易出参：" + cspouttext);
                 #endregion
                 #region 解析银海交易
@@ -341,8 +341,8 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 insertParams.Add(dba.CreateParameter(":PARM_ZIFU2", DbType.AnsiString, jiaofeixx.ShangHuDDH, ParameterDirection.Input));
                 insertParams.Add(dba.CreateParameter(":PARM_ZIFU6", DbType.AnsiString, jiaofeixx.JiuZhenXLH, ParameterDirection.Input));
                 insertParams.Add(dba.CreateParameter(":PARM_ZHIFUFS", DbType.AnsiString, jiaofeixx.LaiYuan == "2" ? ToolMethod.ConfigValue("ZHIFUBAOJYLX") : ToolMethod.ConfigValue("WEIXINJYLX"), ParameterDirection.Input));
-                int count = dba.ExecuteSql(sql, insertParams.ToArray());
-                if (count <= 0)
+                int insertedRows = dba.ExecuteSql(sql, insertParams.ToArray());
+                if (insertedRows <= 0)
                 {
                     return ToolMethod.PackResult(-1002, null, "his交易明细写入失败!");
                 }
@@ -385,12 +385,12 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
             {
                 string sql = @"SELECT * FROM V_BINGRENXX_MCP  A    where A.JIUZHENKH=:PARM_JIUZHENKH ";
 
-                List<System.Data.Common.DbParameter> pc = new List<System.Data.Common.DbParameter>();
-                pc.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
+                List<System.Data.Common.DbParameter> dbParams = new List<System.Data.Common.DbParameter>();
+                dbParams.Add(DbAccess.CreateParameter(":PARM_JIUZHENKH", DbType.AnsiString, JiuZhenKH, ParameterDirection.Input));
                 //基本业务数据
-                IList<Db_BingRenXX> ListCurJCYW = DbAccess.ExecuteList<Db_BingRenXX>(sql, pc.ToArray());
+                IList<Db_BingRenXX> bingRenList = DbAccess.ExecuteList<Db_BingRenXX>(sql, dbParams.ToArray());
 
-                if (ListCurJCYW.Count == 0)
+                if (bingRenList.Count == 0)
                 {
                     return ToolMethod.PackResult(-3002, null, "根据传入的就诊卡号未找到相关病人信息");
                 }
@@ -408,13 +408,13 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 yibaoghmx_rc.yad961 = "20";
                 yibaoghmx_rc.app_code = App_Code;
                 yibaoghmx_rc.cinicCode = tuihaoreq[1];
-                yibaoghmx_rc.patId = ListCurJCYW.FirstOrDefault().BINGRENID;
+                yibaoghmx_rc.patId = bingRenList.FirstOrDefault().BINGRENID;
                 yibaoghmx_rc.akc190 = tuihaoreq[2];
                 yibaoghmx_rc.psRefOrdNum = tuihaoreq[3];
                 yibaoghmx_rc.agtRefOrdNum = tuihaoreq[4];
                 yibaoghmx_rc.refundReason = tuihaoreq[5];
                 yibaoghmx_rc.yad901 = tuihaoreq[6];
-                yibaoghmx_rc.aac002 = ListCurJCYW.FirstOrDefault().ZHENGJIANHM;
+                yibaoghmx_rc.aac002 = bingRenList.FirstOrDefault().ZHENGJIANHM;
 
                 Yad906GHZF ghmx = new Yad906GHZF();
                 ghmx.input = yibaoghmx_rc;
@@ -429,12 +429,12 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 string yiliaoqm = AlipaySignature.ByteToHexString(Convert.FromBase64String(signtext));
 
 
-                StringBuilder yibiaoreqstr = new StringBuilder();
-                yibiaoreqstr.Append("bizcontent=" + bizcontentjson);
-                yibiaoreqstr.Append("&sign=" + yiliaoqm);
+                StringBuilder yibaoreqstr = new StringBuilder();
+                yibaoreqstr.Append("bizcontent=" + bizcontentjson);
+                yibaoreqstr.Append("&sign=" + yiliaoqm);
                 #region 请求银海交易
-                LogUtils.Info("银海交易入参：" + yibiaoreqstr.ToString());
-                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibiaoreqstr.ToString());
+                LogUtils.Info("银海交易入参：" + yibaoreqstr.ToString());
+                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibaoreqstr.ToString());
                 LogUtils.Info("银海交易出参：" + cspouttext);
                 #endregion
 
@@ -500,9 +500,9 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 string signtext = AlipaySignature.RSASignCharSet(bizcontentjson, PrivateKeyPem, "UTF-8", "RSA");
                 string yiliaoqm = AlipaySignature.ByteToHexString(Convert.FromBase64String(signtext));
 
-                StringBuilder yibiaoreqstr = new StringBuilder();
-                yibiaoreqstr.Append("bizcontent=" + bizcontentjson);
-                yibiaoreqstr.Append("&sign=" + yiliaoqm);
+                StringBuilder yibaoreqstr = new StringBuilder();
+                yibaoreqstr.Append("bizcontent=" + bizcontentjson);
+                yibaoreqstr.Append("&sign=" + yiliaoqm);
 
 
                 string msg = string.Empty;
@@ -514,8 +514,8 @@ CAOZUOYUAN,ZIFU1,ZIFU2,ZIFU6,ZHIFUFS,ZHANGHUID,GUAHAOBZ,YEWULX,TUIFEIBZ,ZUOFEIBZ
                 }
 
                 #region 请求银海交易
-                LogUtils.Info("银海交易入参：" + yibiaoreqstr.ToString());
-                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibiaoreqstr.ToString());
+                LogUtils.Info("银海交易入参：" + yibaoreqstr.ToString());
+                cspouttext = BasicMethod.HttpPost(YinHaiURL, yibaoreqstr.ToString());
                 LogUtils.Info("银海交易出参：" + cspouttext);
                 #endregion
 
