@@ -1,4 +1,5 @@
 using MediMCP.Entity.General;
+using MediMCP.Enum_Define;
 using Brivivia.CSPAdapter.BizHandler;
 using Brivivia.CSPAdapter.Common;
 using Brivivia.CSPAdapter.Entity;
@@ -110,7 +111,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
             {
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Day,
+                    PaiBanLX = (int)HaoYuanLX.Day,
                     YiZhouPBID = pbxx.YIZHOUPBID.ToString(),
                     GuaHaoLB = pbxx.DANGTIANPBLBDM.ToString(),
                     JiuZhenDD = pbxx.GUAHAOKSWZMC,
@@ -216,7 +217,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
                 int xiaWuHYS = (item.YIZHOUXWXH ?? string.Empty).Split(new[] { '^' }, StringSplitOptions.RemoveEmptyEntries).Length;
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Week,
+                    PaiBanLX = (int)HaoYuanLX.Week,
                     YiZhouPBID = item.YIZHOUPBID.ToString(),
                     XingQi = int.Parse(item.YIZHOUXQ.ToString()),
                     GuaHaoLB = item.YIZHOUPBLBDM.ToString(),
@@ -417,7 +418,7 @@ namespace Brivivia.CSPAdapter.BizMenZhen
 
                 result.Add(new I_TranPaiBanHY_Rep()
                 {
-                    PaiBanLX = (int)MediMCP.Enum_Define.HaoYuanLX.Week,
+                    PaiBanLX = (int)HaoYuanLX.Week,
                     YiZhouPBID = item["YIZHOUPBID"].ToString(),
                     XingQi = int.Parse(item["YIZHOUXQ"].ToString()),
                     GuaHaoLB = item["YIZHOUPBLBDM"].ToString(),

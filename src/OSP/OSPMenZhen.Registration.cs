@@ -262,10 +262,10 @@ namespace Brivivia.CSPAdapter.BizMenZhen.OSP
             #region 判断挂号序号是不是已经预约了
             if (req.KeShiDM == "")
             {
-                var Bingrxx = new List<DbParameter>();
+                var noParams = new List<DbParameter>();
                 var sql2 = " select * from v_YGUAHAOHYXX_mcp where JIUZHENSJ>sysdate-1";
-                Db_BingRenXX bingrenxm = DbAccess.ExecuteSingle<Db_BingRenXX>(sql2, Bingrxx.ToArray());
-                if (bingrenxm != null)
+                Db_BingRenXX takenSlot = DbAccess.ExecuteSingle<Db_BingRenXX>(sql2, noParams.ToArray());
+                if (takenSlot != null)
                 {
                     return ToolMethod.PackResult(-1008, null, string.Format("挂号操作：挂号序号{0}已被挂掉,请重新选择", req.GuaHaoXH));
                 }
